@@ -156,10 +156,10 @@ public class DB : MonoBehaviour {
 				Util.Debug_SELMEDEX("User_Info.life_add_Time  "+User_Info.life_add_Time);
 				if(User_Info.life_add_Time < 0){
 					
-					// Each 600 seconds over adds one life; -700 adds 1 life and leaves 100 seconds
-					// on the timer.
-					User_Info.life = User_Info.life+ (int)(-(User_Info.life_add_Time/600f));
-					User_Info.life_add_Time = -((User_Info.life_add_Time%600f));
+					// The timer reaching 0 gives one life and restarts at 600; each further 600
+					// seconds over adds one more. -100 adds 1 life and leaves 500 seconds.
+					User_Info.life = User_Info.life+ 1 + (int)(-(User_Info.life_add_Time/600f));
+					User_Info.life_add_Time = 600f + (User_Info.life_add_Time%600f);
 					Util.Debug_SELMEDEX("User_Info.life  "+User_Info.life);
 					// Lives are capped at 5 and the timer cleared once full.
 					if(User_Info.life >= 5){

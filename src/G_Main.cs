@@ -238,7 +238,7 @@ public class G_Main : MonoBehaviour
 				}
 				// The regen state is written to the local db straight away, so quitting mid-stage
 				// cannot give the life back.
-				DBControl.Instance.insert_addTime("bradevio_addTime_db.db");
+				DBControl.Instance.insert_addTime("pororo_addTime_db.db");
 				// Without a network start, the scene is never registered as Main_Obj and
 				// compulsion is not cleared.
 				if(!User_Info.Start_Network)
@@ -304,7 +304,7 @@ public class G_Main : MonoBehaviour
 					{
 						User_Info.life_add_Time = 600f;
 					}
-					DBControl.Instance.insert_addTime("bradevio_addTime_db.db");
+					DBControl.Instance.insert_addTime("pororo_addTime_db.db");
 					
 				}
 			}
@@ -523,7 +523,7 @@ public class G_Main : MonoBehaviour
 			// present for this stage are added. The strict < puts a new entry after any existing
 			// ones with an equal count.
 			Variable.Instance.regen_type= new List<int[]>();
-			foreach (var type in  Enum.GetValues(typeof(Variable.Blocks)) )
+			foreach (var type in  System.Enum.GetValues(typeof(Variable.Blocks)) )
 			{
 				string block_count = string.Empty;
 				block_count = jsParse["Regen_Data"][Map_level][Util.string_converting("_", (int) type,"")].Value;
@@ -804,7 +804,7 @@ public class G_Main : MonoBehaviour
 						   Variable.Instance.Block_Data[i, j].Block_type != 601)
 						{
 							
-							G_Controler.Instance.CheckBlock_JustONE(i, j);
+							G_Controler.Instance.CheckBlock_JustONE(i, j, false);
 							
 						}
 						
@@ -1414,7 +1414,7 @@ public class G_Main : MonoBehaviour
 					}
 				}	
 				
-				if(max_count == remove_count)
+				else
 				{
 					
 					rand_block = true;
@@ -1727,10 +1727,10 @@ public class G_Main : MonoBehaviour
 				P_Control.Instance.popup_list = "noMoves";
 				
 				GameObject _obj = Util.FindChild("noMoves", "dia_text", true);
-				Util.Draw_UILabel_Text(_obj, 2, User_Info.result_re_val[0]);
+				Util.Draw_UILabel_Text(_obj, 2, User_Info.result_re_val[1]);
 				
 				GameObject _obj2 = Util.FindChild("noMoves", "life_text", true);
-				Util.Draw_UILabel_Text(_obj2, 2, User_Info.result_re_val[1]);
+				Util.Draw_UILabel_Text(_obj2, 2, User_Info.result_re_val[0]);
 			}
 		}
 		

@@ -265,10 +265,10 @@ public class Main_Menu : MonoBehaviour
 		// The back key closes the open popup first. Otherwise it leaves the stage map for the page
 		// map, and only on the page map does it save the timer and pass the key to Android.
 		if (Input.GetKeyDown (KeyCode.Escape)) {
-			if (P_Control.Instance.popup_list != "fortune" && P_Control.Instance.popup_list != string.Empty) {
+			if (P_Control.Instance.popup_list != "fortunecookie" && P_Control.Instance.popup_list != string.Empty) {
 				P_Control.Instance.Exit ();
 				// 팝업창 닫기
-			} else if (P_Control.Instance.popup_list == "fortune") {
+			} else if (P_Control.Instance.popup_list == "fortunecookie") {
 				P_Control.Instance.fortune_exit();
 			}else if (P_Control.Instance.popup_list == string.Empty && !Main_Map && map_any == null) {
 				// Stopping coroutines cancels a pending ani_destroy before the map is switched.

@@ -425,7 +425,7 @@ public class Net_Control : MonoBehaviour
                 }
                 if (int.Parse(json["user"]["day_ck"]) != 0)
                 {
-                    User_Info.Login_POP_LIST.Add("fortune");
+                    User_Info.Login_POP_LIST.Add("fortunecookie");
                 }
                 if (json["event_info"].Count > 0)
                 {
@@ -1983,12 +1983,12 @@ public  void Postpost_GET(int _all)
                         User_Info.item[_index] = int.Parse(json["my_inventory"][i]["item_count"]);
                         Util.Debug_PJO("PostITEM_USE OK: " + User_Info.item[_index]);
                 }
-               // The item shop view is not refreshed during a sync pass. The queued use row,
-               // identified by item_use[last][1], is deleted on every success.
+               // The item shop view is not refreshed during a sync pass. Only a sync pass sends a
+               // queued use row, identified by item_use[last][1], and deletes it on success.
                if(!User_Info.Synchronize_ing) P_Control.Instance.item_buy_setting();
 					User_Info.connect_server = "Y";
                     success = false;
-                    DBControl.Instance.del_item_use("Item_Use.db", User_Info.item_use[User_Info.item_use.Count - 1][1]);
+                    if(User_Info.Synchronize_ing) DBControl.Instance.del_item_use("Item_Use.db", User_Info.item_use[User_Info.item_use.Count - 1][1]);
             }
             else
             {

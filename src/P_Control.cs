@@ -1152,12 +1152,11 @@ public class P_Control : MonoBehaviour
 						if(_target_tmp[j].name == Util.string_converting("block",_num,string.Empty)){	
 							string sprit_name = string.Empty;
 							
-							// Id 4 gives "3b06_0". The second test holds only for id 101, since
-							// (101-1)*0.01*100 is exactly 100. Id 500 has its own sprite. Any
-							// other id of 101 or more leaves the sprite name empty.
+							// Id 4 gives "3b06_0". Ids 101..200 fall in the 100 bucket, as in
+							// G_Main. Id 500 has its own sprite. Any other id leaves the name empty.
 							if(_tar_val[i,0]-1 <100){
 								sprit_name = (_tar_val[i,0]-1) + "b06_0";
-							}else if((_tar_val[i,0]-1)*0.01*100 == 100){
+							}else if((int)((_tar_val[i,0]-1)*0.01)*100 == 100){
 								sprit_name = "2sb_0";
 							}else if(_tar_val[i,0] == 500){
 								sprit_name = "8sb_6";

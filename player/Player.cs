@@ -1,0 +1,91 @@
+// The game in one process: registers the scenes and resources, boots at the logo scene and runs
+// typed commands (the finger, the back key, the clock and the screen dump).
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Player
+{
+	static bool registered;
+
+	// Scenes in build order (index 0 first) and every asset the scripts load by name.
+	public static void Register()
+	{
+		if (registered) return;
+		registered = true;
+		Host.RegisterScene("LogoScene", LogoScene.Build);
+		Host.RegisterScene("TitleScene", TitleScene.Build);
+		Host.RegisterScene("LoadScene", LoadScene.Build);
+		Host.RegisterScene("MenuScene", MenuScene.Build);
+		Host.RegisterScene("GameScene", GameScene.Build);
+		ResourceAssets.Register();
+		GameScene.RegisterPrefabs();
+	}
+
+	public static void Boot(string dataDir = null, string serverUrl = null)
+	{
+		if (dataDir != null) Host.PersistentDataPath = dataDir;
+		if (serverUrl != null) User_Info.Server_url = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
+		Register();
+		Host.Start();
+	}
+
+	// One command; returns what it prints. Errors come back as one line, never as an exception.
+	public static string Do(string command)
+	{
+		string[] words = (command ?? string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return string.Empty;
+		try {
+			switch (words[0]) {
+				case "tap":
+					if (words.Length != 2) return "usage: tap NAME";
+					GameObject button = Host.FindActive(words[1]);
+					if (button == null) return "no active object " + words[1];
+					Host.Tap(button);
+					Host.Frame();
+					return "ok";
+				case "drag":
+					if (words.Length != 3) return "usage: drag X_Y X_Y";
+					return Drag(words[1], words[2]);
+				case "back":
+					Host.PressKey(KeyCode.Escape);
+					Host.Frame();
+					return "ok";
+				case "wait":
+					float seconds;
+					if (words.Length != 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) {
+						return "usage: wait SECONDS";
+					}
+					Host.Wait(seconds);
+					return "ok";
+				case "dump":
+					return Host.Dump();
+				case "scene":
+					return Application.loadedLevelName;
+				default:
+					return "unknown command " + words[0] + " (tap, drag, back, wait, dump, scene, quit)";
+			}
+		} catch (Exception e) {
+			return "error: " + e.GetType().Name + ": " + e.Message;
+		}
+	}
+
+	// Drags the tile named X_Y under the board parent onto the cell of the second name.
+	static string Drag(string from, string to)
+	{
+		int x, y;
+		if (!Cell(to, out x, out y)) return "not a cell: " + to;
+		GameObject tile = Host.FindActive("block_main/" + from);
+		if (tile == null) return "no tile " + from;
+		Host.Drag(tile, new Vector3(96 * x - 288, 336 - 96 * y, tile.transform.localPosition.z));
+		Host.Frame();
+		return "ok";
+	}
+
+	static bool Cell(string name, out int x, out int y)
+	{
+		y = 0;
+		string[] parts = name.Split('_');
+		return int.TryParse(parts[0], out x) && parts.Length == 2 && int.TryParse(parts[1], out y);
+	}
+}
