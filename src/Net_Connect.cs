@@ -30,14 +30,13 @@ public class Net_Connect : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Pings the server: an answer sets Connect_Network; no answer clears it and turns on
-	/// no_Network_Mode. A run that went offline before the title scene took its network snapshot
-	/// (Start_Network false) stays offline until restart: its requests would return unanswered and
-	/// the scenes would wait for them.
+	/// Pings the server: an answer sets Connect_Network; no answer clears it. A run whose title
+	/// scene started offline (Main_Obj set, Start_Network false) stays offline until restart: its
+	/// requests would return unanswered and the scenes would wait for them.
 	/// </summary>
 	public void Net_Connect_Check()
 	{
-		if (User_Info.no_Network_Mode && !User_Info.Start_Network) {
+		if (User_Info.Main_Obj != null && !User_Info.Start_Network) {
 			return;
 		}
 
@@ -62,7 +61,6 @@ public class Net_Connect : MonoBehaviour {
 		} else {
 			Util.Debug_PJO("Net_Connect ping Error: " + www.error);
 			User_Info.Connect_Network = false;
-			User_Info.no_Network_Mode = true;
 		}
 		www.Dispose();
 	}

@@ -13,7 +13,7 @@ public static class User_Info {
 	public static string Server_url = Make_Server_url();
 	public static string connect_server = string.Empty;	// "C" request in flight, "Y" ok, "N" failed, "" skipped
 	public static bool Connect_Network = false;			// server reachable now (Net_Connect)
-	public static bool no_Network_Mode = false;			// offline play with the local databases
+	public static bool no_Network_Mode = true;			// the local databases and life timer; the title syncs them when online
 	public static bool Start_Network = false;			// Connect_Network when the title scene started
 
 	// Scenes
