@@ -24,8 +24,10 @@ public static class GamePrefabs
 			Host.RegisterResource(monster, () => Effect(monster, false));
 		}
 
-		// The item bomb's overlay: block_cross and the marks tagged 0-4, only "0" shown at first.
+		// The bomb overlay (700 blocks and the bomb item): block_cross and the marks tagged 0-4. Every object
+		// under a tile carries a UISprite, whose depth the scripts shift.
 		Host.RegisterResource("bomb", () => Host.Asset("bomb", go => {
+			go.AddComponent<UISprite>();
 			UI.Sprite(go, "block_cross", "block_cross");
 			for (int i = 0; i <= 4; i++) {
 				UI.Sprite(go, "bomb" + i, "bomb" + i, i == 0, i.ToString());

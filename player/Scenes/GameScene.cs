@@ -178,7 +178,8 @@ public static class GameScene
 		p.popup_list = string.Empty;
 		GameObject popUp = UI.Child(popupControl, "pop_up", false);
 		p.pop_up = popUp;
-		UI.Button(popUp, "back", root, "back_button", false);
+		// The dimmed backdrop; a tap on it is G_Main's back button (it closes the open popup).
+		UI.Wire(UI.Sprite(popUp, "back", "back", false).gameObject, root, "back_button");
 		UI.Label(popupControl, "serverERROR", "Server error.", false);
 
 		GameObject pause = Popup(popUp, "pause", root, "pause");
@@ -238,11 +239,12 @@ public static class GameScene
 			UI.Sprite(itemOpen, i.ToString(), "item_open" + i, false);
 		}
 
-		// Reached from the result popups when lives or diamonds are short.
-		GameObject energy = Popup(popUp, "shop_energy", popupControl, "back_Button");
+		// Reached from the result popups (and the item shop) when lives or diamonds are short; closing them in
+		// the result leaves for the map.
+		GameObject energy = Result(popUp, "shop_energy", root);
 		UI.Label(energy, "text_ui");
 		UI.Button(energy, "bt_life_buy", popupControl, "Life_Buy_click");
-		GameObject dia = Popup(popUp, "Buy_Dia", popupControl, "back_Button");
+		GameObject dia = Result(popUp, "Buy_Dia", root);
 		for (int i = 1; i <= 6; i++) {
 			GameObject pack = UI.Button(dia, i.ToString(), popupControl, "Dia_Buy_click");
 			UI.Label(pack, i + "_dia_text");

@@ -104,12 +104,12 @@ public static class MenuScene
 			}
 		}
 
-		// Stage maps: 20 stage buttons each, named by the global 0-based stage index.
+		// Stage maps: 20 stage buttons each, named by the global 0-based stage index; hidden until the map has opened.
 		for (int m = 0; m < maps; m++) {
 			GameObject sub = UI.Child(mapRoot, string.Format("sub_map{0:D3}", m), false);
 			for (int n = 0; n < StagesPerMap; n++) {
 				int s = m * StagesPerMap + n;
-				GameObject stage = UI.Button(sub, string.Format("stage{0:D3}", s), stageControl, "Click_Sub_Map");
+				GameObject stage = UI.Button(sub, string.Format("stage{0:D3}", s), stageControl, "Click_Sub_Map", false);
 				stage.transform.localPosition = StagePosition(n);
 				UI.Label(stage, "stage_num", (s + 1).ToString());
 				GameObject star = UI.Child(stage, "star", false);

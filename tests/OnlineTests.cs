@@ -1,0 +1,416 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Server;
+using Xunit;
+
+// Online play: the player against the stand-in game server (issue 5).
+public class OnlineTests : IDisposable
+{
+	readonly GameServer server = GameServer.Start(0);
+	readonly StringWriter log = new StringWriter();
+
+	public OnlineTests() => server.Log = log;
+
+	public void Dispose() => server.Stop();
+
+	// How many requests of that endpoint ("post/post300") the server answered.
+	int Sent(string endpoint) => log.ToString().Split('\n').Count(l => l.StartsWith(endpoint + ".nzin "));
+
+	static List<string> Errors(GameRun game) => game.Get<List<string>>("UnityEngine.Host", "Errors");
+
+	// Starts the game (online unless no server is given) and waits at the title.
+	static GameRun Title(GameServer server, string dataDir = null)
+	{
+		var game = new GameRun(server?.Url, dataDir);
+		Assert.True(game.WaitFor("TitleScene"));
+		game.Do("wait 2");
+		return game;
+	}
+
+	// Taps start, waits for the menu and closes the login popups one by one.
+	static void Menu(GameRun game)
+	{
+		game.Do("tap start");
+		Assert.True(game.WaitFor("MenuScene"));
+		game.Do("wait 1");
+		for (int i = 0; i < 10 && Popups(game).Count > 0; i++) {
+			if (game.Do("tap pop_up/close") != "ok") game.Do("tap pop_up/bt_close");
+			game.Do("wait 0.5");
+		}
+		Assert.Empty(Popups(game));
+	}
+
+	static List<string> Popups(GameRun game) => game.Get<List<string>>("User_Info", "Login_POP_LIST");
+
+	// The account the game logs in with, made on the server before the login.
+	User Account(GameRun game) => server.State.AddUser(game.Get<string>("User_Info", "user_ID"));
+
+	// A Facebook friend who plays ("Friends") or can be invited ("InvitableFriends").
+	static void FacebookFriend(GameRun game, string list, string id)
+	{
+		var engine = game.Load("UnityEngine");
+		((IList)engine.GetType("FB").GetField(list).GetValue(null)).Add(Activator.CreateInstance(engine.GetType("FBFriend"), id, id, null));
+	}
+
+	// Opens the stage (0-based; 0 and 5 open with a tutorial) on the first map, starts it and waits for the game.
+	static void Play(GameRun game, int stage)
+	{
+		game.Do("tap page0/0");
+		game.Do("wait 2");
+		Assert.Equal("ok", game.Do($"tap stage{stage:D3}"));
+		game.Do("wait 1");
+		game.Do("tap bt_start");
+		Assert.True(game.WaitFor("GameScene"));
+		game.Do("wait 3");
+	}
+
+	static List<long> Query(string dir, string file, string sql)
+	{
+		using var db = new SqliteConnection("Data Source=" + Path.Combine(dir, file) + ";Pooling=False");
+		db.Open();
+		using var cmd = db.CreateCommand();
+		cmd.CommandText = sql;
+		using var reader = cmd.ExecuteReader();
+		var values = new List<long>();
+		while (reader.Read()) for (int i = 0; i < reader.FieldCount; i++) values.Add(reader.GetInt64(i));
+		return values;
+	}
+
+	static string Server(GameRun game) => game.Get<string>("User_Info", "connect_server");
+
+	[Fact]
+	public void Login_fills_the_client_and_a_facebook_login_links_the_account()
+	{
+		string dir;
+		User me;
+		using (var first = Title(server)) {
+			me = Account(first);
+			Menu(first);
+			dir = first.DataDir;
+		}
+		me.diamond = 42;
+		me.life = 3;
+		me.life_time = DateTime.Now;
+		me.items[2] = 4;
+		me.LastStage = 7;
+		me.stages[2] = new StageResult { score = 900, star = 2 };
+		server.State.AddUser("f1").LastStage = 12;
+		server.State.Notices.Add(new Notice { title = "Sale", description = "Half price", index_seq = "2" });
+
+		using var game = Title(server, dir);
+		FacebookFriend(game, "Friends", "f1");
+		game.Do("tap facebook");
+		game.Do("wait 1");
+		Assert.Equal("fb_user", me.upgrade_id);
+
+		game.Do("tap start");
+		Assert.True(game.WaitFor("MenuScene"));
+		Assert.Equal(3, game.Get<int>("User_Info", "life"));
+		Assert.Equal(42, game.Get<int>("User_Info", "diamond"));
+		Assert.Equal(4, game.Get<int[]>("User_Info", "item")[2]);
+		Assert.Equal(2, game.Get<int[,]>("User_Info", "Clear_stage_Ranking")[1, 1]);
+		Assert.Equal(8, game.Get<int>("User_Info", "lastStage"));
+		Assert.Equal(new[] { "f1", "12" }, game.Get<List<string[]>>("User_Info", "Friends_Map").Single());
+		// The first run's notice was closed with "don't show today" (on by default).
+		Assert.Equal("Sale", game.Get<List<string[]>>("User_Info", "Notice_list").Single()[0]);
+		Assert.Equal(new[] { "notice", "fortunecookie" }, Popups(game));
+		Assert.Contains("life [3]", game.Screen);
+		Assert.Contains("dia [42]", game.Screen);
+	}
+
+	[Fact]
+	public void Mail_lists_accepts_one_and_accepts_all()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		server.State.DayBonus = "dia2";
+		server.State.AddPost(me, null, "COUPON", "item1");
+		Menu(game);
+
+		game.Do("tap bt_mail");
+		Assert.Equal("Y", Server(game));
+		Assert.Equal(2, me.posts.Count);
+		Assert.Contains("row2", game.Screen);
+		game.Do("tap messages/1");
+		Assert.Single(me.posts);
+		game.Do("tap acceptall");
+		game.Do("wait 0.5");
+		Assert.Empty(me.posts);
+		Assert.Equal(1, me.items[0]);
+		Assert.Equal(32, me.diamond);
+		Assert.Equal(32, game.Get<int>("User_Info", "diamond"));
+		Assert.Equal(0, game.Get<int>("User_Info", "mail_count"));
+	}
+
+	[Fact]
+	public void Friends_get_a_life_and_invitable_friends_an_invite()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		User friend = server.State.AddUser("f1");
+		FacebookFriend(game, "Friends", "f1");
+		FacebookFriend(game, "InvitableFriends", "i1");
+		FacebookFriend(game, "InvitableFriends", "i2");
+		game.Do("tap facebook");
+		Menu(game);
+
+		game.Do("tap bt_friend");
+		Assert.Equal(1, Sent("friend/friend300"));
+		Assert.Equal("ok", game.Do("tap friends/1"));
+		Assert.Equal("Y", Server(game));
+		Assert.Equal("life_SEND", friend.posts.Single().post_type);
+		Assert.Equal(1, me.life_send_accrue_count);
+		game.Do("tap friends/close");
+
+		game.Do("tap bt_invite");
+		Assert.Equal(1, Sent("friend/friend000"));
+		Assert.Contains("row2", game.Screen);
+		game.Do("tap invite/all");
+		Assert.Equal("Y", Server(game));
+		Assert.Equal(new[] { "i1", "i2" }, me.invited.Keys.OrderBy(k => k));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void Ad_reward_and_coupons_put_prizes_in_the_mailbox()
+	{
+		server.State.Coupons["GIFT"] = "dia5";
+		using var game = Title(server);
+		User me = Account(game);
+		Menu(game);
+		int mail = me.posts.Count;
+
+		game.Do("tap bt_vungle");
+		game.Do("tap vungle_mine/ok");
+		game.Do("wait 1.5");
+		Assert.Equal(1, me.vungle_count);
+		Assert.Equal(1, game.Get<int>("User_Info", "vung_count"));
+		Assert.Contains("vungle_reward", game.Screen);
+		game.Do("tap vungle_reward/close");
+
+		foreach (var (code, text) in new[] { ("gift", "text_0000"), ("gift", "text_7010"), ("nope", "text_7000") }) {
+			game.Do("tap bt_coupon");
+			game.Set("User_Info", "coupon_str", code);
+			game.Do("tap coupon/ok");
+			Assert.Contains(text, game.Screen);
+			game.Do("tap coupon_success/close");
+		}
+		Assert.Equal(mail + 2, me.posts.Count);
+		Assert.Equal(mail + 2, game.Get<int>("User_Info", "mail_count"));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void The_free_fortune_cookie_draws_a_prize()
+	{
+		server.State.Rng = new Random(3);
+		int prize = new Random(3).Next(GameServer.FortunePrizes.Length);
+		using var game = Title(server);
+		User me = Account(game);
+		game.Do("tap start");
+		Assert.True(game.WaitFor("MenuScene"));
+		game.Do("wait 1");
+		while (Popups(game)[0] != "fortunecookie") game.Do("tap pop_up/close");
+
+		game.Do("tap free");
+		game.Do("wait 1.5");
+		game.Do("tap cookie0");
+		game.Do("wait 2");
+		Assert.Equal(1, me.gacha_day_count);
+		Assert.Contains("get_item" + prize, game.Screen);
+		Assert.Equal(me.diamond, game.Get<int>("User_Info", "diamond"));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void Lives_and_diamonds_are_bought()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.life = 2;
+		me.life_time = DateTime.Now;
+		Menu(game);
+
+		game.Do("tap top_lightning/buy");
+		game.Do("tap bt_life_buy");
+		Assert.Equal(5, me.life);
+		Assert.Equal(30 - 3 * 2, me.diamond);
+		Assert.Contains("life [5]", game.Screen);
+
+		game.Set("Billing", "Paid", true);
+		game.Do("tap top_dia/buy_dia");
+		game.Do("tap Buy_Dia/1");
+		Assert.Equal(24 + 10, me.diamond);
+		Assert.Contains("dia [34]", game.Screen);
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void A_life_the_timer_gives_is_reported()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.life = 4;
+		me.life_time = DateTime.Now.AddSeconds(-597);
+		Menu(game);
+		game.Do("wait 4");
+		Assert.Equal(1, Sent("user/user120"));
+		Assert.Equal(5, me.life);
+		Assert.Equal(5, game.Get<int>("User_Info", "life"));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void A_pause_is_reported()
+	{
+		using var game = Title(server);
+		Account(game);
+		Menu(game);
+		var net = game.Load("Assembly-CSharp").GetType("Net_Control");
+		net.GetMethod("PostPause").Invoke(game.Get("Net_Control", "Instance"), null);
+		game.Do("wait 0.5");
+		Assert.Contains("game/game200.nzin {\"user_seq\":1,\"clear_yn\":\"\"", log.ToString());
+		Assert.Equal("Y", Server(game));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void The_load_screen_reports_a_game_start_and_a_forced_return()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.LastStage = 1;
+		Menu(game);
+		Play(game, 1);
+		Assert.Equal(1, Sent("game/game100"));
+		Assert.Equal(4, me.life);
+
+		game.Do("tap bt_pause");
+		game.Do("tap pause/map");
+		Assert.True(game.WaitFor("MenuScene"));
+		Assert.Contains("game/game200.nzin {\"user_seq\":1,\"clear_yn\":\"N\",\"score\":0,\"stage_num\":2", log.ToString());
+		Assert.Equal(4, me.life);
+		Assert.Equal(4, game.Get<int>("User_Info", "life"));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void Diamonds_buy_more_time_when_it_runs_out()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.LastStage = 3;
+		Menu(game);
+		Play(game, 3);
+		game.Do("wait 62");
+		Assert.Contains("noTimes", game.Screen);
+		game.Do("tap bt_moremin");
+		Assert.Equal(30 - 9, me.diamond);
+		Assert.Equal(21, game.Get<int>("User_Info", "diamond"));
+		Assert.DoesNotContain("noTimes", game.Screen);
+		Assert.Contains("Now_Max [60]", game.Screen);
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void The_title_uploads_what_was_played_offline_then_logs_in()
+	{
+		string dir;
+		User me;
+		using (var online = Title(server)) {
+			me = Account(online);
+			Menu(online);
+			online.Do("tap page0/0");
+			online.Do("wait 2");
+			online.Do("tap stage000");
+			online.Do("tap start_item2");
+			online.Do("tap bt_buy_item");
+			Assert.Equal(1, me.items[1]);
+			dir = online.DataDir;
+		}
+		// Stage 1 cleared offline, queued for the upload (new = 1).
+		Query(dir, "Game_Data.db", "INSERT INTO stage_info VALUES (0, 4321, 2, 1)");
+
+		using (var offline = Title(null, dir)) {
+			offline.Do("tap ok");
+			Menu(offline);
+			Play(offline, 1);
+			offline.Do("tap item2");
+			Assert.Equal(0, offline.Get<int[]>("User_Info", "item")[1]);
+		}
+		Assert.Single(Query(dir, "Item_Use.db", "SELECT itemindex FROM item_use"));
+		Assert.Equal(1, me.items[1]);
+
+		using var game = Title(server, dir);
+		game.Do("tap start");
+		Assert.True(game.WaitFor("MenuScene"));
+		Assert.Equal(0, me.items[1]);
+		Assert.Equal(4321, me.stages[1].score);
+		Assert.Equal(2, me.stages[1].star);
+		Assert.Empty(Query(dir, "Item_Use.db", "SELECT itemindex FROM item_use"));
+		Assert.Equal(new long[] { 0, 4321, 2, -1 }, Query(dir, "Game_Data.db", "SELECT * FROM stage_info"));
+		// The first run's login, the title's and the one after the upload.
+		Assert.Equal(3, Sent("user/user000"));
+		Assert.Equal(2, game.Get<int>("User_Info", "lastStage"));
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void Items_are_bought_in_the_menu_and_used_in_a_stage()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.LastStage = 1;
+		Menu(game);
+		game.Do("tap page0/0");
+		game.Do("wait 2");
+		game.Do("tap stage001");
+		game.Do("tap start_item2");
+		game.Do("tap bt_buy_item");
+		Assert.Equal(1, me.items[1]);
+		Assert.Equal(25, me.diamond);
+		Assert.Equal(1, game.Get<int[]>("User_Info", "item")[1]);
+		game.Do("tap item_shop/close");
+
+		game.Do("tap bt_start");
+		Assert.True(game.WaitFor("GameScene"));
+		game.Do("wait 3");
+		game.Do("tap item2");
+		game.Do("wait 1");
+		Assert.Equal(0, me.items[1]);
+		Assert.Equal("Y", Server(game));
+		Assert.Equal(0, game.Get<int[]>("User_Info", "item")[1]);
+		Assert.Empty(Errors(game));
+	}
+
+	[Fact]
+	public void Error_answers_show_the_server_error_panel()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.LastStage = 1;
+		Menu(game);
+		game.Do("tap bt_mail");
+		me.posts.Clear();	// taken on another device
+		game.Do("tap messages/1");
+		game.Do("wait 0.2");
+		Assert.Equal("N", Server(game));
+		Assert.Contains("serverERROR", game.Screen);
+
+		me.life = 0;		// spent on another device
+		me.life_time = DateTime.Now;
+		game.Do("tap pop_up/close");
+		game.Do("tap page0/0");
+		game.Do("wait 2");
+		game.Do("tap stage001");
+		game.Do("tap bt_start");
+		game.Do("wait 3");
+		Assert.Equal("LoadScene", game.Scene);
+		Assert.Contains("serverERROR", game.Screen);
+		Assert.Empty(Errors(game));
+	}
+}
