@@ -58,7 +58,7 @@ public static class User_Info {
 	// Stages
 	public static int select_stage = 1;
 	public static int lastStage = 1;
-	public static int max_stage = 120;
+	public static int max_stage = 200;
 	public static int[,] Clear_stage_Ranking = new int[max_stage, 2];	// {best score, stars}, row = stage-1
 	public static bool[] map_open_ani = new bool[max_stage / 20];
 	public static bool Gaming_map_open = false;

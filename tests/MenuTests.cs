@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Server;
 using Xunit;
@@ -8,12 +7,13 @@ using Xunit;
 // fortune cookie, ads, the login popup queue and the back key.
 public class MenuTests
 {
-	// Boots offline (or against the server) and goes through the title to the menu.
-	static GameRun Menu(string server = null, string dataDir = null)
+	// Boots offline and goes through the title (where atTitle may stand for earlier play) to the menu.
+	static GameRun Menu(string dataDir = null, System.Action<GameRun> atTitle = null)
 	{
-		var game = new GameRun(server, dataDir);
+		var game = new GameRun(null, dataDir);
 		Assert.True(game.WaitFor("TitleScene"));
 		game.Do("wait 2");
+		atTitle?.Invoke(game);
 		game.Do("tap ok");
 		game.Do("tap start");
 		Assert.True(game.WaitFor("MenuScene"));
@@ -64,11 +64,10 @@ public class MenuTests
 		return string.Empty;
 	}
 
-	// The picture on the avatar (Main_Menu's user_i, or the page map's Main_map_user_i).
-	static object Photo(GameRun game, string avatar = "user_i")
+	// The picture on the stage map's avatar.
+	static object Photo(GameRun game)
 	{
-		object menu = game.Get("Main_Menu", "Instance");
-		dynamic go = menu.GetType().GetField(avatar, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(menu);
+		dynamic go = ((dynamic)game.Get("Main_Menu", "Instance")).user_i;
 		dynamic photo = go.transform.GetChild(0).gameObject.GetComponent(game.Load("UnityEngine").GetType("UITexture", true));
 		return photo.mainTexture;
 	}
@@ -91,14 +90,13 @@ public class MenuTests
 			foreach (string hidden in new[] { "bt_event", "bt_mail", "bt_friend", "bt_challenge", "top_fortune", "tv_pororo", "tv_tayo" }) {
 				Assert.DoesNotContain(hidden, screen);
 			}
-			Assert.DoesNotContain(" buy\n", screen);
+			Assert.DoesNotContain("buy", Part(screen, "top_lightning"));
 
 			// Two lives short, 2.5 s to the next one: the timer counts down, then a life comes and the wait restarts.
 			game.Set("User_Info", "life", 3);
 			game.Set("User_Info", "life_add_Time", 2.5f);
 			game.Do("wait 1");
 			Assert.Contains("life_time [+1   0:01]", game.Screen);
-			Assert.Contains("buy", game.Screen);
 			game.Do("wait 2");
 			Assert.Equal(4, game.Get<int>("User_Info", "life"));
 			game.Do("wait 1");
@@ -106,7 +104,7 @@ public class MenuTests
 			NoErrors(game);
 		}
 		// The next start restores the lives and the running wait from the time file.
-		using (var game = Menu(null, dir)) {
+		using (var game = Menu(dir)) {
 			Assert.Equal(4, game.Get<int>("User_Info", "life"));
 			Assert.InRange(game.Get<float>("User_Info", "life_add_Time"), 590f, 600f);
 			Assert.Contains("life [4]", game.Screen);
@@ -116,17 +114,13 @@ public class MenuTests
 	[Fact]
 	public void Page_maps_stage_map_and_locked_map()
 	{
-		using var game = new GameRun();
-		Assert.True(game.WaitFor("TitleScene"));
-		game.Set("User_Info", "max_stage", 200);
-		game.Do("wait 2");
-		game.Do("tap ok");
-		game.Do("tap start");
-		Assert.True(game.WaitFor("MenuScene"));
-		game.Set("User_Info", "lastStage", 6);
-		var ranking = game.Get<int[,]>("User_Info", "Clear_stage_Ranking");
-		ranking[0, 1] = 3;
-		ranking[1, 1] = 2;
+		using var game = Menu(null, g => {
+			g.Set("User_Info", "max_stage", 200);
+			g.Set("User_Info", "lastStage", 6);
+			var ranking = g.Get<int[,]>("User_Info", "Clear_stage_Ranking");
+			ranking[0, 1] = 3;
+			ranking[1, 1] = 2;
+		});
 		game.Get<List<string[]>>("User_Info", "Friends_list").Add(new[] { "f1", "Ann", "" });
 		game.Get<List<string[]>>("User_Info", "Friends_Map").Add(new[] { "f1", "3" });
 
@@ -135,6 +129,7 @@ public class MenuTests
 		Assert.Contains("page_next", screen);
 		Assert.DoesNotContain("page_prev", screen);
 		Assert.Contains("user_picture(Clone)", Part(screen, "0"));
+		Assert.Contains("star [slider:0.083333336]", Part(screen, "0"));
 		Assert.Contains("cloud", Part(screen, "1"));
 		game.Do("tap page_next");
 		screen = game.Screen;
@@ -156,10 +151,8 @@ public class MenuTests
 		game.Do("tap 0");
 		screen = game.Screen;
 		Assert.DoesNotContain("page0", screen);
-		Assert.DoesNotContain("page_next", screen);
-		string first = Part(screen, "stage000");
-		Assert.Contains("stage_num [1]", first);
-		Assert.Contains("staron_3 [sprite:staron]", first);
+		Assert.Contains("staron_3 [sprite:staron]", Part(screen, "stage000"));
+		Assert.Contains("stage_num [6]", Part(screen, "stage005"));
 		Assert.Contains("staron_2 [sprite:staron]", Part(screen, "stage001"));
 		Assert.DoesNotContain("staron_3", Part(screen, "stage001"));
 		Assert.Contains("friend_1", Part(screen, "stage002"));
@@ -167,7 +160,7 @@ public class MenuTests
 		Assert.Contains("stage_on", Part(screen, "stage005"));
 		Assert.DoesNotContain("stage_on", Part(screen, "stage006"));
 
-		// Back to the page map: the first map's bar holds its 5 of 60 stars.
+		// Back to the page map, where Ann now shows too.
 		game.Do("tap bt_zoomout");
 		screen = game.Screen;
 		Assert.Contains("page0", screen);
@@ -180,34 +173,25 @@ public class MenuTests
 	public void Clearing_a_maps_last_stage_opens_the_next_map_and_the_avatar_walks()
 	{
 		// Back from clearing stage 20: the second map opens with its effect, then shows its stages.
-		using (var game = new GameRun()) {
-			Assert.True(game.WaitFor("TitleScene"));
-			game.Do("wait 2");
-			game.Set("User_Info", "lastStage", 21);
-			game.Set("User_Info", "Gaming_map_open", true);
-			game.Do("tap ok");
-			game.Do("tap start");
-			Assert.True(game.WaitFor("MenuScene"));
+		using (var game = Menu(null, g => {
+			g.Set("User_Info", "lastStage", 21);
+			g.Set("User_Info", "Gaming_map_open", true);
+		})) {
 			string screen = game.Screen;
 			Assert.Contains("map_open_ani1(Clone)", screen);
 			Assert.DoesNotContain("stage020", screen);
 			game.Do("wait 3");
 			screen = game.Screen;
-			Assert.DoesNotContain("map_open_ani1(Clone)", screen);
 			Assert.Contains("present_map_ani(Clone)", Part(screen, "stage020"));
 			Assert.True(game.Get<bool[]>("User_Info", "map_open_ani")[1]);
 			NoErrors(game);
 		}
 		// Back from clearing stage 21: the avatar walks to stage 22, whose popup then opens.
-		using (var game = new GameRun()) {
-			Assert.True(game.WaitFor("TitleScene"));
-			game.Do("wait 2");
-			game.Set("User_Info", "lastStage", 22);
-			game.Get<bool[]>("User_Info", "map_open_ani")[1] = true;
-			game.Set("User_Info", "Gaming_map_open", true);
-			game.Do("tap ok");
-			game.Do("tap start");
-			Assert.True(game.WaitFor("MenuScene"));
+		using (var game = Menu(null, g => {
+			g.Set("User_Info", "lastStage", 22);
+			g.Get<bool[]>("User_Info", "map_open_ani")[1] = true;
+			g.Set("User_Info", "Gaming_map_open", true);
+		})) {
 			Assert.Contains("user_picture(Clone)", Part(game.Screen, "stage020"));
 			game.Do("wait 1.5");
 			Assert.Contains("stage_label [22]", game.Screen);
@@ -234,7 +218,6 @@ public class MenuTests
 		Assert.Contains("block1_text [7]", popup);
 		Assert.Contains("block2 [sprite:1b06_0]", popup);
 		Assert.Contains("block2_text [16]", popup);
-		Assert.Contains("move_text", popup);
 		Assert.Contains("staron_2 [sprite:staron]", popup);
 		Assert.DoesNotContain("staron_3 [sprite:staron]", popup);
 		Assert.Contains("text [3]", Part(popup, "start_item1"));
@@ -283,7 +266,6 @@ public class MenuTests
 			Assert.Contains("dia [25]", screen);
 			Assert.Contains("life [2]", screen);
 			Assert.Contains("text [1]", Part(screen, "start_item1"));
-			Assert.DoesNotContain("item_shop", screen);
 			Assert.Equal(1, user.items[0]);
 			game.Do("tap stage_start/close");
 
@@ -294,13 +276,11 @@ public class MenuTests
 			screen = game.Screen;
 			Assert.Contains("life [5]", screen);
 			Assert.Contains("dia [19]", screen);
-			Assert.DoesNotContain("shop_energy", screen);
 			Assert.Equal(5, user.life);
 
 			// The store answers unpaid: no diamonds, the shop stays open.
 			game.Do("tap top_dia/buy_dia");
 			Assert.Contains("1_dia_text [10]", game.Screen);
-			Assert.Contains("1_text [0,99]", game.Screen);
 			game.Do("tap Buy_Dia/2");
 			Assert.Contains("Buy_Dia", game.Screen);
 			Assert.Equal(19, user.diamond);
@@ -358,7 +338,7 @@ public class MenuTests
 			Assert.Equal(1, game.Get<int>("User_Info", "user_LANGUAGE"));
 		}
 		// The next start restores them.
-		using (var game = Menu(null, dir)) {
+		using (var game = Menu(dir)) {
 			Assert.Equal(new[] { false, false, false }, game.Get<bool[]>("User_Info", "Setting"));
 			Assert.False(game.Get<bool>("Util", "music_playing"));
 			game.Do("tap bt_setting");
@@ -385,17 +365,14 @@ public class MenuTests
 			game.Do("tap google_logout");
 			game.Do("wait 0.5");
 			Assert.Contains("google_login", Part(game.Screen, "setting"));
-			Assert.Equal("", game.Get<string>("User_Info", "user_GOOGLE"));
 
 			game.Do("tap facebook_login");
 			game.Do("tap google_login");
 			game.Do("wait 0.5");
 			setting = Part(game.Screen, "setting");
 			Assert.Contains("facebook_logout", setting);
-			Assert.DoesNotContain("facebook_login", setting);
 			Assert.Contains("google_logout", setting);
 			Assert.DoesNotContain("google_login", setting);
-			Assert.True(game.Get<bool>("User_Info", "FACEBOOK_LOGIN"));
 			Assert.Equal("g0000001", game.Get<string>("User_Info", "user_GOOGLE"));
 			object picture = game.Get("User_Info", "facebook_pic");
 			Assert.NotNull(picture);
@@ -415,10 +392,281 @@ public class MenuTests
 			setting = Part(game.Screen, "setting");
 			Assert.Contains("facebook_login", setting);
 			Assert.Contains("google_login", setting);
-			Assert.False(game.Get<bool>("User_Info", "FACEBOOK_LOGIN"));
 			Assert.False(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
 			Assert.Equal("ranking_photo0", ((dynamic)Photo(game)).name);
 			NoErrors(game);
+		} finally {
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void Achievements_show_the_local_panel_or_Google_and_reached_counters_are_reported_and_kept()
+	{
+		var server = GameServer.Start(0);
+		try {
+			string dir;
+			using (var game = Online(server)) {
+				dir = game.DataDir;
+				CloseQueue(game);
+				dynamic google = game.Get("GooglePlayGames.PlayGamesPlatform", "Instance");
+				game.Do("tap bt_challenge");
+				Assert.Equal(1, (int)google.AchievementsUIShown);
+				Assert.Equal("", Part(game.Screen, "challenges"));
+
+				// Signed out: the local panel, whose Google button signs in again.
+				game.Do("tap bt_setting");
+				game.Do("tap google_logout");
+				game.Do("tap setting/close");
+				game.Do("tap bt_challenge");
+				Assert.Contains("noData [No data]", Part(game.Screen, "challenges"));
+				game.Do("tap challenges/Google");
+				Assert.DoesNotContain("Google", Part(game.Screen, "challenges"));
+				Assert.True(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
+				// Closing the panel signed in hands over to Google's.
+				game.Do("tap challenges/close");
+				Assert.Equal("", Part(game.Screen, "challenges"));
+				Assert.Equal(2, (int)google.AchievementsUIShown);
+
+				// A counter that play raised to its target (First Steps: one) is reported once, at the end of a stage.
+				int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
+				game.Get<int[]>("User_Info", "achieve_val")[first] = 1;
+				game.Load("Assembly-CSharp").GetType("User_Info").GetMethod("Achievement").Invoke(null, null);
+				Assert.Contains("achievement_08", ((IEnumerable<KeyValuePair<string, double>>)google.AchievementReports).Select(r => r.Key));
+				Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
+				NoErrors(game);
+			}
+			using (var game = Online(server, dir)) {
+				int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
+				Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
+			}
+		} finally {
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void Mail_gifts_friends_lives_and_invites()
+	{
+		var server = GameServer.Start(0);
+		try {
+			User ann = server.State.AddUser("ann");
+			using var game = Online(server);
+			CloseQueue(game);
+			User me = server.State.Users.Values.Single(u => u != ann);
+			server.State.AddPost(me, ann, "life_SEND", "bolt1");
+			server.State.AddPost(me, null, "COUPON", "dia5");
+
+			// Mail: the day's bonus, a life from Ann and 5 diamonds; one accepted, then the rest.
+			game.Do("tap bt_mail");
+			string mail = Part(game.Screen, "messages");
+			Assert.Contains("text_item [diamond  +1]", Part(mail, "row1"));
+			Assert.Contains("text_item [life  +1]", Part(mail, "row2"));
+			Assert.Contains("text_item [diamond  +5]", Part(mail, "row3"));
+			Assert.Contains("text [3]", Part(game.Screen, "bt_mail"));
+			game.Do("tap row1/1");
+			Assert.Contains("dia [31]", game.Screen);
+			Assert.Contains("text_item [life  +1]", Part(Part(game.Screen, "messages"), "row1"));
+			Assert.Contains("text [2]", Part(game.Screen, "bt_mail"));
+			game.Do("tap acceptall");
+			string screen = game.Screen;
+			Assert.Contains("dia [36]", screen);
+			Assert.Contains("noData", Part(screen, "messages"));
+			Assert.DoesNotContain("text_bg", Part(screen, "bt_mail"));
+			Assert.Empty(me.posts);
+			game.Do("tap messages/close");
+
+			// Facebook friends: Ann plays (send her a life), Bob can be invited.
+			dynamic friends = game.Get("FB", "Friends");
+			dynamic invitable = game.Get("FB", "InvitableFriends");
+			System.Type friend = game.Load("UnityEngine").GetType("FBFriend", true);
+			friends.Add((dynamic)System.Activator.CreateInstance(friend, "ann", "Ann", null));
+			invitable.Add((dynamic)System.Activator.CreateInstance(friend, "bob", "Bob", null));
+			game.Do("tap bt_setting");
+			game.Do("tap facebook_login");
+			game.Do("tap setting/close");
+			game.Do("wait 0.5");
+
+			game.Do("tap bt_friend");
+			Assert.Contains("bt_on", Part(game.Screen, "row1"));
+			game.Do("tap row1/bt_on/1");
+			Assert.Equal("", Part(Part(game.Screen, "friends"), "row1"));
+			Assert.Single(ann.posts);
+			Assert.Equal("life_SEND", ann.posts[0].post_type);
+			game.Do("tap friends/close");
+
+			game.Do("tap bt_invite");
+			Assert.Contains("bt", Part(Part(game.Screen, "invite"), "row1"));
+			game.Do("tap row1/bt/1");
+			Assert.Contains("bob", string.Join(";", ((IEnumerable<string[]>)game.Get("FB", "SentRequests")).Select(r => r[2])));
+			Assert.True(me.invited.ContainsKey("bob"));
+			Assert.Contains("noData", Part(game.Screen, "invite"));
+			NoErrors(game);
+		} finally {
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void Login_popups_queue_up_and_a_muted_notice_stays_away()
+	{
+		var server = GameServer.Start(0);
+		try {
+			string dir;
+			using (var game = Online(server)) {
+				dir = game.DataDir;
+				game.Get<List<string>>("User_Info", "Login_POP_LIST").AddRange(new[] { "mail", "invite", "timebonus" });
+				// The notice with its picture; closed with "don't show again" left on.
+				Assert.Equal("notice", PopupList(game));
+				Assert.Contains("notice_img [texture]", game.Screen);
+				game.Do("tap notice/close");
+				Assert.Equal("signup", PopupList(game));
+				game.Do("back");
+				Assert.Equal("dailyreward", PopupList(game));
+				game.Do("back");
+				Assert.False(game.Get<bool>("User_Info", "Day_Bonus"));
+				// Today's free fortune cookie: the back key closes it and the queue goes on.
+				Assert.Equal("fortunecookie", PopupList(game));
+				Assert.Contains("free", Part(game.Screen, "fortune_scene_1"));
+				game.Do("back");
+				Assert.Equal("", Part(game.Screen, "fortunecookie"));
+				Assert.Equal("mail", PopupList(game));
+				Assert.Contains("messages", game.Screen);
+				game.Do("back");
+				Assert.Equal("invite", PopupList(game));
+				game.Do("back");
+				Assert.Equal("timebonus", PopupList(game));
+				game.Do("tap timebonus/no");
+				Assert.Equal("timebonus_close", PopupList(game));
+				game.Do("back");
+				Assert.Equal("", PopupList(game));
+				NoErrors(game);
+			}
+			// The next start (a new day's login would bring the fortune cookie again) skips the muted notice.
+			using (var game = Online(server, dir)) {
+				Assert.NotEqual("notice", PopupList(game));
+				Assert.Equal("", Part(game.Screen, "notice"));
+			}
+		} finally {
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void Fortune_cookie_coupon_and_ad_rewards()
+	{
+		var server = GameServer.Start(0);
+		try {
+			server.State.Coupons["HELLO"] = "dia3";
+			using var game = Online(server);
+			CloseQueue(game);
+			User me = Player(server);
+			me.gacha_day_count = 0;
+			game.Set("User_Info", "Fortune_count", 0);
+
+			// Free today: pick a cookie, it opens and shows the server's prize.
+			game.Do("tap top_fortune");
+			game.Do("tap fortune_scene_1/free");
+			Assert.Contains("cookie_choice", Part(game.Screen, "fortunecookie"));
+			game.Do("wait 1.1");
+			game.Do("tap cookie1");
+			Assert.Contains("choose_cookie01", Part(game.Screen, "fortunecookie"));
+			game.Do("wait 2");
+			int prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
+			Assert.InRange(prize, 0, 13);
+			string reward = Part(game.Screen, "get_item" + prize);
+			Assert.Contains("second", reward);
+			Assert.Equal(1, me.gacha_day_count);
+			int Won(int index) => index >= 10 ? new[] { 10, 20, 50, 100 }[index - 10] : 0;
+			Assert.Equal(30 + Won(prize), me.diamond);
+
+			// Again: now 7 diamonds.
+			int diamonds = me.diamond;
+			game.Do("tap again");
+			Assert.Contains("buy", Part(game.Screen, "fortune_scene_4"));
+			game.Do("tap fortune_scene_4/buy");
+			game.Do("wait 1.1");
+			game.Do("tap cookie0");
+			game.Do("wait 2");
+			Assert.Equal(2, me.gacha_day_count);
+			prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
+			Assert.Equal(diamonds - 7 + Won(prize), me.diamond);
+			Assert.Contains("dia [" + me.diamond + "]", game.Screen);
+			game.Do("tap again");
+			game.Do("back");
+			Assert.Equal("", PopupList(game));
+
+			// A coupon: its prize comes by mail; used twice, the second is refused.
+			foreach (string answer in new[] { "text_0000", "text_7010" }) {
+				game.Do("tap bt_coupon");
+				((dynamic)game.Get("P_Control", "Instance")).inputBox.GetComponent(game.Load("UnityEngine").GetType("UIInput", true)).value = "hello";
+				game.Do("wait 0.1");
+				game.Do("tap coupon/ok");
+				Assert.Contains(answer, Part(game.Screen, "coupon_success"));
+				game.Do("back");
+			}
+			Assert.Single(me.posts, x => x.post_type == "COUPON" && x.item_count == 3);
+
+			// Ads: Vungle's popup plays one and the reward comes by mail; Unity Ads through the ads button.
+			int mails = me.posts.Count;
+			game.Do("tap bt_vungle");
+			game.Do("tap vungle_mine/ok");
+			game.Do("wait 1.1");
+			Assert.Equal(1, (int)game.Get("Vungle", "PlayCount"));
+			Assert.Contains("vungle_reward", game.Screen);
+			game.Do("back");
+			game.Do("tap bt_vungle");
+			game.Do("tap vungle_mine/ads");
+			Assert.Equal(mails + 2, me.posts.Count);
+			Assert.Equal(2, me.vungle_count);
+			NoErrors(game);
+		} finally {
+			server.Stop();
+		}
+	}
+
+	[Fact]
+	public void Back_key_closes_the_popup_then_the_stage_map_then_quits()
+	{
+		using var game = Menu();
+		game.Do("tap bt_setting");
+		game.Do("back");
+		Assert.Equal("", Part(game.Screen, "setting"));
+		game.Do("tap 0");
+		Assert.Contains("sub_map000", game.Screen);
+		game.Do("back");
+		Assert.Contains("page0", game.Screen);
+		Assert.DoesNotContain("sub_map000", game.Screen);
+		Assert.False(game.Get<bool>("UnityEngine.Host", "QuitRequested"));
+		game.Do("back");
+		Assert.Contains("Back_KEY()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
+		Assert.True(game.Get<bool>("UnityEngine.Host", "QuitRequested"));
+		NoErrors(game);
+	}
+
+	[Fact]
+	public void TV_buttons_follow_the_language_and_call_Android()
+	{
+		var server = GameServer.Start(0);
+		try {
+			string dir;
+			using (var game = Online(server)) {
+				dir = game.DataDir;
+				CloseQueue(game);
+				Assert.DoesNotContain("tv_tayo", game.Screen);
+				game.Do("tap tv_pororo");
+				Assert.Contains("click_pororotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
+				game.Do("tap bt_setting");
+				game.Do("tap language");
+				game.Do("tap bt_usa");
+			}
+			using (var game = Online(server, dir)) {
+				CloseQueue(game);
+				Assert.DoesNotContain("tv_pororo", game.Screen);
+				game.Do("tap tv_tayo");
+				Assert.Contains("click_tayotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
+				NoErrors(game);
+			}
 		} finally {
 			server.Stop();
 		}

@@ -1,4 +1,5 @@
 // The stage: the board and its panels (G_Main, G_Controler, I_Control, I_Main) and the game popups (P_Control).
+using System.Collections.Generic;
 using UnityEngine;
 using UI = Build;
 
@@ -15,7 +16,8 @@ public static class GameScene
 		G_Main main = root.AddComponent<G_Main>();
 		UI.Label(root, "serverERROR", "Server error.", false);
 
-		UI.Child(root, "G_Controler").AddComponent<G_Controler>().special_change_check = new System.Collections.Generic.List<string>();
+		// Unity serializes the public list as an empty one; G_Main.Check_Block reads its Count before anything fills it.
+		UI.Child(root, "G_Controler").AddComponent<G_Controler>().special_change_check = new List<string>();
 		UI.Child(root, "I_Control").AddComponent<I_Control>();
 		GameObject popupControl = new GameObject("P_Control");
 		P_Control popups = popupControl.AddComponent<P_Control>();
@@ -76,11 +78,13 @@ public static class GameScene
 	static void Board(GameObject root, G_Main main)
 	{
 		main.Center_Back = UI.Sprite(root, "Center_Back", "center_back").gameObject;
+		// The tiles ("x_y", built by SetBlock) come before their backgrounds, so a tap on "x_y" finds the tile.
+		main.block_main = UI.Child(root, "block_main");
 
 		// One background per cell, named like its tile; back_1/back_2 alternate, back_3 lights an item target,
 		// choco_back1/2 the bonus phase.
 		GameObject backs = UI.Child(root, "board_back");
-		main.back_OBJECT = new System.Collections.Generic.List<GameObject>();
+		main.back_OBJECT = new List<GameObject>();
 		for (int x = 0; x < 7; x++) {
 			for (int y = 0; y < 8; y++) {
 				GameObject cell = UI.Child(backs, x + "_" + y);
@@ -95,7 +99,6 @@ public static class GameScene
 			}
 		}
 
-		main.block_main = UI.Child(root, "block_main");
 		main.play_trans = UI.Child(root, "play_trans").transform;
 
 		// Bonus slots tagged "1".."9" and the bonus icons with the same tags, lit when a slot fills.
@@ -263,9 +266,8 @@ public static class GameScene
 	static GameObject Result(GameObject popUp, string name, GameObject root)
 	{
 		GameObject popup = UI.Child(popUp, name, false);
-		NotifyButton close = UI.Child(popup, "close").AddComponent<NotifyButton>();
-		close.target = root;
-		close.functionName = "back_button";
+		// NGUI's On Click notify with its argument left empty: back_button(null) leaves for the map.
+		UI.Child(popup, "close").AddComponent<UIButton>().onClick.Add(new EventDelegate(root.GetComponent<G_Main>(), "back_button"));
 		return popup;
 	}
 
@@ -276,17 +278,5 @@ public static class GameScene
 			UI.Button(parent, name + "_on", popupControl, "pause_Button").AddComponent<UIButton>(),
 			UI.Button(parent, name + "_off", popupControl, "pause_Button", false).AddComponent<UIButton>()
 		};
-	}
-}
-
-// NGUI's button On Click notify with its argument left empty: a click sends functionName to target with null.
-public class NotifyButton : MonoBehaviour
-{
-	public GameObject target;
-	public string functionName;
-
-	void OnClick()
-	{
-		target.SendMessage(functionName, null, SendMessageOptions.DontRequireReceiver);
 	}
 }

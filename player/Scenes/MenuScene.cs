@@ -82,7 +82,7 @@ public static class MenuScene
 
 	static void Maps(GameObject root, Main_Menu menu, GameObject stageControl)
 	{
-		int stages = User_Info.max_stage > 0 ? User_Info.max_stage : 120;
+		int stages = User_Info.max_stage;
 		int maps = stages / StagesPerMap;
 		int pages = (maps + MapsPerPage - 1) / MapsPerPage;
 

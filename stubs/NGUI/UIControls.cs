@@ -52,7 +52,7 @@ public class UIButton : MonoBehaviour
 	}
 }
 
-// NGUI's EventDelegate: a method of a target chosen in the editor, called with its parameters' default values.
+// NGUI's EventDelegate: a method of a target chosen in the editor, called with its parameters left empty (their defaults, else null).
 public class EventDelegate
 {
 	public MonoBehaviour target;
@@ -67,7 +67,7 @@ public class EventDelegate
 	public void Execute()
 	{
 		MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		method.Invoke(target, method.GetParameters().Select(p => p.DefaultValue).ToArray());
+		method.Invoke(target, method.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
 	}
 }
 
