@@ -58,8 +58,9 @@ public class SetBlock
 				{
 					colour[x, y] = -1;
 				}
-				// The cells G_Controler.CheckBlock can join: plain, bonus, monster and bomb blocks.
-				link[x, y] = kind == 0 || kind == 400 || kind == 500 || kind == 700;
+				// The cells G_Controler.CheckBlock can join: plain, bonus, monster and bomb blocks; a colour cover
+				// (800) is not taken itself but joins the neighbours of its colour.
+				link[x, y] = kind == 0 || kind == 400 || kind == 500 || kind == 700 || kind == 800;
 			}
 		}
 

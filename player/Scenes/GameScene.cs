@@ -78,7 +78,7 @@ public static class GameScene
 	static void Board(GameObject root, G_Main main)
 	{
 		main.Center_Back = UI.Sprite(root, "Center_Back", "center_back").gameObject;
-		// The tiles ("x_y", built by SetBlock) come before their backgrounds, so a tap on "x_y" finds the tile.
+		// The tiles ("x_y", built by SetBlock); the cell backgrounds share their names, so tap a tile as block_main/x_y.
 		main.block_main = UI.Child(root, "block_main");
 
 		// One background per cell, named like its tile; back_1/back_2 alternate, back_3 lights an item target,
@@ -212,7 +212,8 @@ public static class GameScene
 		GameObject stars = UI.Child(clear, "stars");
 		p.Star_Trans_arr = new Transform[3];
 		for (int k = 1; k <= 3; k++) {
-			UI.Sprite(stars, "staron_" + k, "staron");
+			// Lit one by one by the star reveal; unlit for a clear without stars.
+			UI.Sprite(stars, "staron_" + k, "staron").enabled = false;
 			p.Star_Trans_arr[k - 1] = UI.Child(clear, "star_trans" + k).transform;
 		}
 		p.Star_obj = new GameObject[] { GamePrefabs.Effect("star_on_effect", false), GamePrefabs.Effect("star_effect", false), stars };
