@@ -6,27 +6,18 @@ using UnityEngine;
 
 public static class Player
 {
-	static bool registered;
-
-	// Scenes in build order (index 0 first) and every asset the scripts load by name.
-	public static void Register()
+	public static void Boot(string dataDir = null, string serverUrl = null)
 	{
-		if (registered) return;
-		registered = true;
+		if (dataDir != null) Host.PersistentDataPath = dataDir;
+		if (serverUrl != null) User_Info.Server_url = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
+		// Scenes in build order (index 0 first) and every asset the scripts load by name.
 		Host.RegisterScene("LogoScene", LogoScene.Build);
 		Host.RegisterScene("TitleScene", TitleScene.Build);
 		Host.RegisterScene("LoadScene", LoadScene.Build);
 		Host.RegisterScene("MenuScene", MenuScene.Build);
 		Host.RegisterScene("GameScene", GameScene.Build);
 		ResourceAssets.Register();
-		GameScene.RegisterPrefabs();
-	}
-
-	public static void Boot(string dataDir = null, string serverUrl = null)
-	{
-		if (dataDir != null) Host.PersistentDataPath = dataDir;
-		if (serverUrl != null) User_Info.Server_url = serverUrl.EndsWith("/") ? serverUrl : serverUrl + "/";
-		Register();
+		GamePrefabs.Register();
 		Host.Start();
 	}
 

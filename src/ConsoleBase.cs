@@ -36,14 +36,8 @@ public class ConsoleBase {
 			User_Info.user_name = FB.UserName;
 			user_picture = FB.UserPicture;
 
-			User_Info.Friends_list.Clear();
-			for (int i = 0; i < FB.Friends.Count; i++) {
-				User_Info.Friends_list.Add(new string[] {FB.Friends[i].id, FB.Friends[i].name, FB.Friends[i].picture});
-			}
-			User_Info.Invite_list.Clear();
-			for (int i = 0; i < FB.InvitableFriends.Count; i++) {
-				User_Info.Invite_list.Add(new string[] {FB.InvitableFriends[i].id, FB.InvitableFriends[i].name, FB.InvitableFriends[i].picture});
-			}
+			Rows(FB.Friends, User_Info.Friends_list);
+			Rows(FB.InvitableFriends, User_Info.Invite_list);
 			Util.Debug_PJO("FB login: " + User_Info.user_FACEBOOK + "  friends " + User_Info.Friends_list.Count + "  invitable " + User_Info.Invite_list.Count);
 
 			Net_Connect.Instance.start_fri_Pic_coroutine();
@@ -51,6 +45,15 @@ public class ConsoleBase {
 			Util.Debug_PJO("FB login failed: " + result.Error);
 		}
 		User_Info.FaceBook_login_ing = false;
+	}
+
+	// rows becomes {id, name, picture url} of each friend.
+	private void Rows(List<FBFriend> friends, List<string[]> rows)
+	{
+		rows.Clear();
+		for (int i = 0; i < friends.Count; i++) {
+			rows.Add(new string[] {friends[i].id, friends[i].name, friends[i].picture});
+		}
 	}
 
 	public void CallFBLogout()

@@ -17,18 +17,19 @@ public class DBControl {
 	private const string TABLE_ITEM = "user_item";
 	private const string TABLE_ITEM_USE = "item_use";
 
+	private DBControl()
+	{
+		GameObject obj = new GameObject("DBControl");
+		UnityEngine.Object.DontDestroyOnLoad(obj);
+		db = obj.AddComponent<DB>();
+	}
+
 	public static DBControl Instance
 	{
 		get
 		{
 			if (_instance == null) {
 				_instance = new DBControl();
-			}
-			// The DB object is made again if it was dropped.
-			if (_instance.db == null) {
-				GameObject obj = new GameObject("DBControl");
-				UnityEngine.Object.DontDestroyOnLoad(obj);
-				_instance.db = obj.AddComponent<DB>();
 			}
 			return _instance;
 		}

@@ -13,20 +13,12 @@ public class Net_Connect : MonoBehaviour {
 		get
 		{
 			if (_instance == null) {
-				_instance = FindObjectOfType(typeof(Net_Connect)) as Net_Connect;
-				if (_instance == null) {
-					GameObject obj = new GameObject("Net_Connect");
-					DontDestroyOnLoad(obj);
-					_instance = obj.AddComponent<Net_Connect>();
-				}
+				GameObject obj = new GameObject("Net_Connect");
+				DontDestroyOnLoad(obj);
+				_instance = obj.AddComponent<Net_Connect>();
 			}
 			return _instance;
 		}
-	}
-
-	public virtual void OnApplicationQuit()
-	{
-		_instance = null;
 	}
 
 	/// <summary>

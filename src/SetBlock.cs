@@ -82,22 +82,19 @@ public class SetBlock
 			{
 				float pos_x = 96 * x - 288;
 				float pos_y = 336 - 96 * y;
-				GameObject obj = Object.Instantiate(Get("block_" + colour[x, y]), Vector3.zero, Quaternion.identity) as GameObject;
-				obj.transform.parent = _obj.transform;
-				obj.transform.localScale = Vector3.one;
 				// Start_Block drops the tiles from above into their cells.
-				obj.transform.localPosition = new Vector3(pos_x, pos_y + 768, 0);
+				GameObject obj = Place("block_" + colour[x, y], _obj, new Vector3(pos_x, pos_y + 768, 0));
 				obj.name = x + "_" + y;
 
 				Variable.Block _block = new Variable.Block();
 				_block.SetBlock(colour[x, y], x, y, obj, pos_x, pos_y, colour[x, y]);
-				Variable.Instance.Block_Data[x, y] = _block.getBlock();
-				Variable.Instance.Block_Data[x, y].Block_Move = true;
-				Variable.Instance.Block_Data[x, y].Change_block_turn = 3;
+				_block.Block_Move = true;
+				_block.Change_block_turn = 3;
 				if(code[x, y] != 0)
 				{
-					Special_Block_setting(code[x, y], ref Variable.Instance.Block_Data[x, y]);
+					Special_Block_setting(code[x, y], ref _block);
 				}
+				Variable.Instance.Block_Data[x, y] = _block.getBlock();
 
 				Variable.Instance.delete_particle[x, y] = Particle("delete_particle", _obj, pos_x, pos_y);
 				Variable.Instance.choco_particle[x, y] = Particle("choco_particle", _obj, pos_x, pos_y);
@@ -150,11 +147,18 @@ public class SetBlock
 
 	private GameObject Particle(string name, GameObject parent, float pos_x, float pos_y)
 	{
+		GameObject obj = Place(name, parent, new Vector3(pos_x, pos_y, 0));
+		obj.SetActive(false);
+		return obj;
+	}
+
+	//a copy of the prefab name under parent at localPosition
+	private GameObject Place(string name, GameObject parent, Vector3 localPosition)
+	{
 		GameObject obj = Object.Instantiate(Get(name), Vector3.zero, Quaternion.identity) as GameObject;
 		obj.transform.parent = parent.transform;
 		obj.transform.localScale = Vector3.one;
-		obj.transform.localPosition = new Vector3(pos_x, pos_y, 0);
-		obj.SetActive(false);
+		obj.transform.localPosition = localPosition;
 		return obj;
 	}
 
@@ -215,10 +219,7 @@ public class SetBlock
 		case 700:
 			b.Change_block_turn = 3;
 			Face(g);
-			b.Special_object = Object.Instantiate(Get("bomb"), Vector3.zero, Quaternion.identity) as GameObject;
-			b.Special_object.transform.parent = b.Block_object.transform;
-			b.Special_object.transform.localScale = Vector3.one;
-			b.Special_object.transform.localPosition = Vector3.zero;
+			b.Special_object = Place("bomb", b.Block_object, Vector3.zero);
 			foreach(Transform child in b.Special_object.GetComponentsInChildren<Transform>(true))
 			{
 				if(child != b.Special_object.transform)

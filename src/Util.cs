@@ -119,27 +119,24 @@ public static class Util {
 
 	public static GameObject FindChild(string parentName, string childName, bool includeInactive)
 	{
-		GameObject parent = GameObject.Find(parentName);
-		if (parent == null) {
-			return null;
-		}
-		List<GameObject> list = Select_FindChild_List(parent, includeInactive);
-		for (int i = 0; i < list.Count; i++) {
-			if (list[i].name == childName) {
-				return list[i];
-			}
-		}
-		return null;
+		List<GameObject> found = Named(parentName, childName, includeInactive);
+		return found.Count > 0 ? found[0] : null;
 	}
 
 	public static List<GameObject> FindChild_List(string parentName, string childName)
+	{
+		return Named(parentName, childName, true);
+	}
+
+	// Every descendant named childName of the active object named parentName, in hierarchy order.
+	private static List<GameObject> Named(string parentName, string childName, bool includeInactive)
 	{
 		List<GameObject> found = new List<GameObject>();
 		GameObject parent = GameObject.Find(parentName);
 		if (parent == null) {
 			return found;
 		}
-		List<GameObject> list = Select_FindChild_List(parent, true);
+		List<GameObject> list = Select_FindChild_List(parent, includeInactive);
 		for (int i = 0; i < list.Count; i++) {
 			if (list[i].name == childName) {
 				found.Add(list[i]);
@@ -279,28 +276,24 @@ public static class Util {
 	/// </summary>
 	public static string AESEncrypt256(string text)
 	{
-		using (Aes aes = Aes.Create()) {
-			aes.Key = aes_key;
-			aes.IV = aes_iv;
-			aes.Mode = CipherMode.CBC;
-			aes.Padding = PaddingMode.PKCS7;
-			byte[] plain = Encoding.UTF8.GetBytes(text);
-			using (ICryptoTransform enc = aes.CreateEncryptor()) {
-				return Convert.ToBase64String(enc.TransformFinalBlock(plain, 0, plain.Length));
-			}
-		}
+		byte[] plain = Encoding.UTF8.GetBytes(text);
+		return Convert.ToBase64String(AES(plain, true));
 	}
 
 	public static string AESDecrypt256(string text)
+	{
+		return Encoding.UTF8.GetString(AES(Convert.FromBase64String(text), false));
+	}
+
+	private static byte[] AES(byte[] data, bool encrypt)
 	{
 		using (Aes aes = Aes.Create()) {
 			aes.Key = aes_key;
 			aes.IV = aes_iv;
 			aes.Mode = CipherMode.CBC;
 			aes.Padding = PaddingMode.PKCS7;
-			byte[] cipher = Convert.FromBase64String(text);
-			using (ICryptoTransform dec = aes.CreateDecryptor()) {
-				return Encoding.UTF8.GetString(dec.TransformFinalBlock(cipher, 0, cipher.Length));
+			using (ICryptoTransform t = encrypt ? aes.CreateEncryptor() : aes.CreateDecryptor()) {
+				return t.TransformFinalBlock(data, 0, data.Length);
 			}
 		}
 	}

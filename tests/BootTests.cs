@@ -46,18 +46,6 @@ public class BootTests
 	static dynamic Find(GameRun game, string name) =>
 		game.Load("UnityEngine").GetType("UnityEngine.Host").GetMethod("FindActive").Invoke(null, new object[] { name });
 
-	static void NoErrors(GameRun game) => Assert.Empty(game.Get<List<string>>("UnityEngine.Host", "Errors"));
-
-	// Offline from a fresh start to the menu (the offline notice's OK, then start).
-	static void ToMenu(GameRun game)
-	{
-		Assert.True(game.WaitFor("TitleScene"));
-		game.Do("wait 1");
-		game.Do("tap ok");
-		game.Do("tap start");
-		Assert.True(game.WaitFor("MenuScene"));
-	}
-
 	// Menu -> first map -> stage 1 -> its start button, into the game.
 	static void ToStage1(GameRun game)
 	{
@@ -91,7 +79,7 @@ public class BootTests
 			Assert.Contains("show_banner()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
 			game.Do("wait 0.5");
 			Assert.Equal("TitleScene", game.Scene);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		} finally {
 			server.Stop();
 		}
@@ -114,7 +102,7 @@ public class BootTests
 		Assert.DoesNotContain("No connection", game.Screen);
 		game.Do("tap start");
 		Assert.True(game.WaitFor("MenuScene"));
-		NoErrors(game);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -147,7 +135,7 @@ public class BootTests
 		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, game.Get<int[]>("User_Info", "item"));
 		Assert.Equal(2, Assert.Single(game.Get<List<int[]>>("User_Info", "item_use"))[0]);
 		Assert.Equal(new[] { true, true, false }, game.Get<bool[]>("User_Info", "map_open_ani").Take(3));
-		NoErrors(game);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -156,7 +144,7 @@ public class BootTests
 		string dir = NewDir();
 		Lives(dir, 1, 500, Now);
 		using var game = new GameRun(null, dir);
-		ToMenu(game);
+		game.ToMenu(titleWait: 1, menuWait: 0);
 		ToStage1(game);
 		game.Do("wait 0.5");
 		Assert.Equal("LoadScene", game.Scene);
@@ -170,7 +158,7 @@ public class BootTests
 		Assert.Equal("ok", game.Do("tap restart"));
 		Assert.Equal("LoadScene", game.Scene);
 		Assert.True(game.WaitFor("MenuScene"));
-		NoErrors(game);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -189,7 +177,7 @@ public class BootTests
 			game.Do("wait 600");
 			Assert.Equal(4, game.Get<int>("User_Info", "life"));
 			Assert.Equal("4", LivesInDb(dir));
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		}
 		using (var again = new GameRun(null, dir)) {
 			Assert.True(again.WaitFor("TitleScene"));
@@ -210,7 +198,7 @@ public class BootTests
 		Type renderer = game.Load("UnityEngine").GetType("UnityEngine.MeshRenderer");
 		Assert.Equal(3100, (int)background.GetComponent(renderer).material.renderQueue);
 		Assert.Null(background.GetComponent(game.Load("Assembly-CSharp").GetType("LV0_RQChanger")));
-		NoErrors(game);
+		Assert.Empty(game.Errors);
 	}
 
 	// Issue 6, slip 1: G_Main saved the life spent on entering a stage where nothing read it.
@@ -219,7 +207,7 @@ public class BootTests
 	{
 		string dir = NewDir();
 		using (var game = new GameRun(null, dir)) {
-			ToMenu(game);
+			game.ToMenu(titleWait: 1, menuWait: 0);
 			ToStage1(game);
 			Assert.True(game.WaitFor("GameScene"));
 		}

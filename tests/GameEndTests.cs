@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 // The end of a stage and what surrounds play (issue 3, jobs 6-11 and slip 3): the result popups, items,
@@ -12,79 +11,34 @@ public class GameEndTests
 	// engine's Random and starts it; past the intro, not past a tutorial.
 	static GameRun Stage(int stage, Action<GameRun> atTitle = null)
 	{
-		var game = new GameRun();
-		Assert.True(game.WaitFor("TitleScene"));
-		game.Do("wait 2");
-		game.Set("User_Info", "lastStage", stage);
-		atTitle?.Invoke(game);
-		game.Do("tap ok");
-		game.Do("tap start");
-		Assert.True(game.WaitFor("MenuScene"));
-		game.Do("wait 1");
-		game.Do("tap page0/0");
-		game.Do("wait 2");
-		Assert.Equal("ok", game.Do($"tap stage{stage - 1:D3}"));
-		game.Do("wait 1");
-		game.Set("UnityEngine.Random", "seed", 7);
-		game.Do("tap bt_start");
-		Assert.True(game.WaitFor("GameScene"));
-		game.Do("wait 4");
+		var game = new GameRun().ToMenu(g => {
+			g.Set("User_Info", "lastStage", stage);
+			atTitle?.Invoke(g);
+		});
+		game.EnterStage(stage, 7);
 		return game;
 	}
-
-	static dynamic Var(GameRun game) => game.Get("Variable", "Instance");
-
-	static string Popup(GameRun game) => ((dynamic)game.Get("P_Control", "Instance")).popup_list;
-
-	static List<string> Errors(GameRun game) => game.Get<List<string>>("UnityEngine.Host", "Errors");
 
 	// Stage 1: steps through its three tutorial steps, then sets the goals left and the moves left.
 	static void Stage1(GameRun game, int goals, int moves)
 	{
 		for (int i = 0; i < 3; i++) game.Do("tap bg_pattern");
 		game.Do("wait 1");
-		int[,] target = Var(game).Stage_Info.Target;
+		int[,] target = game.Var.Stage_Info.Target;
 		target[0, 1] = target[1, 1] = goals;
-		Var(game).Stage_Info.move_or_time_max = moves;
+		game.Var.Stage_Info.move_or_time_max = moves;
 	}
 
 	// Until the board has settled and takes a move again (state 5).
 	static void Settle(GameRun game)
 	{
-		for (int i = 0; i < 40 && Var(game).Game_State != 5; i++) game.Do("wait 0.5");
-		Assert.Equal(5, (int)Var(game).Game_State);
-	}
-
-	// The lines of the screen from the first object named name through its subtree.
-	static string Part(string screen, string name)
-	{
-		string[] lines = screen.Split('\n');
-		for (int i = 0; i < lines.Length; i++) {
-			string t = lines[i].TrimStart();
-			if (t != name && !t.StartsWith(name + " [")) continue;
-			int indent = lines[i].Length - t.Length;
-			int j = i + 1;
-			while (j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent) j++;
-			return string.Join("\n", lines, i, j - i) + "\n";
-		}
-		return string.Empty;
-	}
-
-	static List<long> Query(string dir, string file, string sql)
-	{
-		using var db = new SqliteConnection("Data Source=" + Path.Combine(dir, file) + ";Pooling=False");
-		db.Open();
-		using var cmd = db.CreateCommand();
-		cmd.CommandText = sql;
-		using var reader = cmd.ExecuteReader();
-		var values = new List<long>();
-		while (reader.Read()) for (int i = 0; i < reader.FieldCount; i++) values.Add(reader.GetInt64(i));
-		return values;
+		for (int i = 0; i < 40 && game.Var.Game_State != 5; i++) game.Do("wait 0.5");
+		Assert.Equal(5, (int)game.Var.Game_State);
 	}
 
 	static string Board(GameRun game)
 	{
-		dynamic v = Var(game);
+		dynamic v = game.Var;
 		var s = new System.Text.StringBuilder();
 		for (int y = 0; y < 8; y++) for (int x = 0; x < 7; x++) s.Append(v.Block_Data[x, y].Block_type + " ");
 		return s.ToString();
@@ -96,12 +50,12 @@ public class GameEndTests
 		using var game = Stage(1);
 		// The last move (3_6 onto 3_7 clears row 7) ends the goals, with 5000 points already made.
 		Stage1(game, 0, 1);
-		Var(game).Stage_Info.score = 5000;
+		game.Var.Stage_Info.score = 5000;
 		game.Do("drag 3_6 3_7");
 		game.Do("wait 4");
-		Assert.Equal("stage_clear", Popup(game));
-		int score = Var(game).Stage_Info.score;
-		string popup = Part(game.Screen, "stage_clear");
+		Assert.Equal("stage_clear", game.Popup);
+		int score = game.Var.Stage_Info.score;
+		string popup = game.Part("stage_clear");
 		Assert.Contains($"jumsu_text [{score}]", popup);
 		Assert.Contains("stage_text [1]", popup);
 		Assert.Contains("newrecord [sprite:newrecord]", popup);
@@ -113,7 +67,7 @@ public class GameEndTests
 		var ranking = game.Get<int[,]>("User_Info", "Clear_stage_Ranking");
 		Assert.Equal((score, 2), (ranking[0, 0], ranking[0, 1]));
 		// Offline the result waits in the stage DB for the next sync (new = 1); the life comes back.
-		Assert.Equal(new long[] { 0, score, 2, 1 }, Query(game.DataDir, "Game_Data.db", "SELECT * FROM stage_info"));
+		Assert.Equal(new long[] { 0, score, 2, 1 }, game.Query("Game_Data.db", "SELECT * FROM stage_info"));
 		Assert.Equal(5, game.Get<int>("User_Info", "life"));
 
 		// Retry: the stage again for a life; a lower score is no record and leaves the kept one.
@@ -125,17 +79,17 @@ public class GameEndTests
 		Stage1(game, 0, 1);
 		game.Do("drag 3_6 3_7");
 		game.Do("wait 4");
-		popup = Part(game.Screen, "stage_clear");
-		Assert.Contains($"jumsu_text [{Var(game).Stage_Info.score}]", popup);
+		popup = game.Part("stage_clear");
+		Assert.Contains($"jumsu_text [{game.Var.Stage_Info.score}]", popup);
 		Assert.DoesNotContain("newrecord", popup);
 		Assert.Equal(score, ranking[0, 0]);
-		Assert.Equal(new long[] { 0, score, 2, 1 }, Query(game.DataDir, "Game_Data.db", "SELECT * FROM stage_info"));
+		Assert.Equal(new long[] { 0, score, 2, 1 }, game.Query("Game_Data.db", "SELECT * FROM stage_info"));
 
 		// Next: stage 2 is the newest, so the map opens on it.
 		game.Do("tap next");
 		Assert.True(game.WaitFor("MenuScene"));
 		Assert.Equal(2, game.Get<int>("User_Info", "select_stage"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -147,9 +101,9 @@ public class GameEndTests
 			Stage1(game, 8, 1);
 			game.Do("drag 3_6 3_7");
 			game.Do("wait 3");
-			Assert.Equal("noMoves", Popup(game));
+			Assert.Equal("noMoves", game.Popup);
 			// Slip 3: diamonds for 5 more moves (bt_moremoves charges [1]), lives for a retry (bt_moveretry [0]).
-			string popup = Part(game.Screen, "noMoves");
+			string popup = game.Part("noMoves");
 			Assert.Contains($"dia_text [{price[1]}]", popup);
 			Assert.Contains($"life_text [{price[0]}]", popup);
 
@@ -165,22 +119,22 @@ public class GameEndTests
 			game.Do("drag 3_6 3_7");
 			game.Do("wait 3");
 			game.Do("tap bt_moremoves");
-			Assert.Equal("dia", Popup(game));
+			Assert.Equal("dia", game.Popup);
 			game.Do("tap Buy_Dia/close");
 			Assert.True(game.WaitFor("MenuScene"));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		// Stage 4 is against the clock: its last second runs out below the score goal.
 		using (var game = Stage(4)) {
-			Var(game).Stage_Info.move_or_time_max = 1;
+			game.Var.Stage_Info.move_or_time_max = 1;
 			game.Do("wait 4");
-			Assert.Equal("noTimes", Popup(game));
-			string popup = Part(game.Screen, "noTimes");
+			Assert.Equal("noTimes", game.Popup);
+			string popup = game.Part("noTimes");
 			Assert.Contains($"dia_text [{price[3]}]", popup);
 			Assert.Contains($"life_text [{price[2]}]", popup);
 			game.Do("tap noTimes/close");
 			Assert.True(game.WaitFor("MenuScene"));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 	}
 
@@ -188,14 +142,14 @@ public class GameEndTests
 	public void Items_act_on_the_board_or_the_moves_are_saved_offline_and_an_empty_one_opens_the_shop()
 	{
 		using var game = Stage(2, g => g.Set("User_Info", "item", new[] { 1, 1, 1, 1, 1, 0 }));
-		int[,] target = Var(game).Stage_Info.Target;
+		int[,] target = game.Var.Stage_Info.Target;
 		target[0, 1] = target[1, 1] = 999;
 		// Hammer, shuffle, bomb and rainbow change the board (the targeted ones on a chosen tile); +5 moves.
 		foreach (var (item, cell) in new[] { ("item1", "3_4"), ("item2", null), ("item3", "2_2"), ("item4", "5_5") }) {
 			string board = Board(game);
 			game.Do("tap " + item);
 			if (cell != null) {
-				Assert.Equal(8, (int)Var(game).Game_State);
+				Assert.Equal(8, (int)game.Var.Game_State);
 				game.Do("tap block_main/" + cell);
 			}
 			game.Do("wait 3");
@@ -204,25 +158,25 @@ public class GameEndTests
 		}
 		game.Do("tap item5");
 		game.Do("wait 1");
-		Assert.Equal(34, (int)Var(game).Stage_Info.move_or_time_max);
+		Assert.Equal(34, (int)game.Var.Stage_Info.move_or_time_max);
 		Assert.Contains("Now_Max [34]", game.Screen);
-		Assert.DoesNotContain("count [1]", Part(game.Screen, "items"));
+		Assert.DoesNotContain("count [1]", game.Part("items"));
 		// Offline: the stock in the item DB, each use queued in the item-use DB.
-		Assert.Equal(new long[] { 0, 0, 0, 0, 0, 0 }, Query(game.DataDir, "USER_Item.db", "SELECT * FROM user_item"));
-		Assert.Equal(new long[] { 0, 1, 2, 3, 4 }, Query(game.DataDir, "Item_Use.db", "SELECT itemindex FROM item_use"));
+		Assert.Equal(new long[] { 0, 0, 0, 0, 0, 0 }, game.Query("USER_Item.db", "SELECT * FROM user_item"));
+		Assert.Equal(new long[] { 0, 1, 2, 3, 4 }, game.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
 
 		// None left: the in-game item shop opens with its price.
 		game.Do("tap item1");
-		Assert.Equal("item_shop", Popup(game));
-		Assert.Contains("price [5]", Part(game.Screen, "item_shop"));
-		Assert.Empty(Errors(game));
+		Assert.Equal("item_shop", game.Popup);
+		Assert.Contains("price [5]", game.Part("item_shop"));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
 	public void Bonus_phase_with_all_nine_slots_plays_its_music_and_drops_a_special_every_3_seconds()
 	{
 		using var game = Stage(2);
-		bool[] slots = Var(game).bonustime;
+		bool[] slots = game.Var.bonustime;
 		for (int i = 0; i < 9; i++) slots[i] = true;
 		// The phase begins when the board settles after a move.
 		game.Do("drag 0_0 1_0");
@@ -231,7 +185,7 @@ public class GameEndTests
 		Assert.Equal("bgm_choco_time", ((dynamic)game.Get("Util", "music_clip")).name);
 		int Specials()
 		{
-			dynamic v = Var(game);
+			dynamic v = game.Var;
 			int n = 0;
 			for (int x = 0; x < 7; x++) for (int y = 0; y < 8; y++) if (v.Block_Data[x, y].Block_type / 100 == 7) n++;
 			return n;
@@ -248,29 +202,29 @@ public class GameEndTests
 		Assert.False(game.Get<bool>("User_Info", "choco_time"));
 		Assert.Equal(9, Specials());
 		Assert.Equal("bgm_game", ((dynamic)game.Get("Util", "music_clip")).name);
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
 	public void Tutorial_steps_by_its_button_and_play_starts_after_the_last_step()
 	{
 		using var game = Stage(1);
-		Assert.Contains("stage1_1 [Tutorial 1-1]", Part(game.Screen, "tutorial"));
+		Assert.Contains("stage1_1 [Tutorial 1-1]", game.Part("tutorial"));
 		// No move while it shows.
 		game.Do("drag 3_6 3_7");
-		Assert.Equal(20, (int)Var(game).Stage_Info.move_or_time_max);
+		Assert.Equal(20, (int)game.Var.Stage_Info.move_or_time_max);
 		game.Do("tap bg_pattern");
-		string tutorial = Part(game.Screen, "tutorial");
+		string tutorial = game.Part("tutorial");
 		Assert.Contains("stage1_2 [Tutorial 1-2]", tutorial);
 		Assert.DoesNotContain("stage1_1", tutorial);
 		game.Do("tap bg_pattern");
-		Assert.Contains("stage1_3 [Tutorial 1-3]", Part(game.Screen, "tutorial"));
+		Assert.Contains("stage1_3 [Tutorial 1-3]", game.Part("tutorial"));
 		game.Do("tap bg_pattern");
-		Assert.Equal("tutorial\n", Part(game.Screen, "tutorial").TrimStart());
+		Assert.Equal("tutorial\n", game.Part("tutorial").TrimStart());
 		Settle(game);
 		game.Do("drag 3_6 3_7");
-		Assert.Equal(19, (int)Var(game).Stage_Info.move_or_time_max);
-		Assert.Empty(Errors(game));
+		Assert.Equal(19, (int)game.Var.Stage_Info.move_or_time_max);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -278,10 +232,10 @@ public class GameEndTests
 	{
 		using var game = Stage(2);
 		game.Do("back");
-		Assert.Equal("pause", Popup(game));
-		Assert.Contains("music_on", Part(game.Screen, "pause"));
+		Assert.Equal("pause", game.Popup);
+		Assert.Contains("music_on", game.Part("pause"));
 		foreach (string setting in new[] { "music", "sound", "vibration" }) game.Do($"tap {setting}_on");
-		string pause = Part(game.Screen, "pause");
+		string pause = game.Part("pause");
 		Assert.Contains("music_off", pause);
 		Assert.Contains("sound_off", pause);
 		Assert.Contains("vibration_off", pause);
@@ -290,12 +244,12 @@ public class GameEndTests
 		for (int i = 0; i < 3; i++) Assert.Contains($"\"Setting_{i}\": 0", prefs);
 
 		game.Do("tap resume");
-		Assert.Equal("", Popup(game));
+		Assert.Equal("", game.Popup);
 		game.Do("back");
 		game.Do("tap help");
-		Assert.Equal("help", Popup(game));
+		Assert.Equal("help", game.Popup);
 		game.Do("back");
-		Assert.Equal("", Popup(game));
+		Assert.Equal("", game.Popup);
 
 		// Restart spends a life on the same stage; map leaves for the menu.
 		game.Do("back");
@@ -306,6 +260,6 @@ public class GameEndTests
 		game.Do("back");
 		game.Do("tap map");
 		Assert.True(game.WaitFor("MenuScene"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 }

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using Microsoft.Data.Sqlite;
+using Xunit;
 
 // One run of the game as the player starts it, in its own load context so that the game's
 // static state (User_Info, the singletons, the engine) starts fresh for every test.
@@ -20,7 +23,7 @@ public sealed class GameRun : IDisposable
 		Type player = Load("Player").GetType("Player", true);
 		doCommand = player.GetMethod("Do");
 		// An unreachable loopback port stands for "no server" unless a test gives one.
-		player.GetMethod("Boot").Invoke(null, new object[] { DataDir, serverUrl ?? "http://127.0.0.1:9/" });
+		player.GetMethod("Boot").Invoke(null, new object[] { DataDir, serverUrl ?? "http://localhost:9/" });
 	}
 
 	public Assembly Load(string name) => context.LoadFromAssemblyName(new AssemblyName(name));
@@ -55,6 +58,74 @@ public sealed class GameRun : IDisposable
 	{
 		for (int i = 0; i < seconds * 2 && Scene != scene; i++) Do("wait 0.5");
 		return Scene == scene;
+	}
+
+	// What the engine logged as errors.
+	public List<string> Errors => Get<List<string>>("UnityEngine.Host", "Errors");
+
+	// The name of the open popup ("" for none).
+	public string Popup => ((dynamic)Get("P_Control", "Instance")).popup_list;
+
+	// The stage being played.
+	public dynamic Var => Get("Variable", "Instance");
+
+	// The lines of the screen from the first object named name (or starting with "name [") through its subtree.
+	public string Part(string name) => Part(Screen, name);
+
+	public static string Part(string screen, string name)
+	{
+		string[] lines = screen.Split('\n');
+		for (int i = 0; i < lines.Length; i++) {
+			string t = lines[i].TrimStart();
+			if (t != name && !t.StartsWith(name + " [")) continue;
+			int indent = lines[i].Length - t.Length;
+			int j = i + 1;
+			while (j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent) j++;
+			return string.Join("\n", lines, i, j - i) + "\n";
+		}
+		return string.Empty;
+	}
+
+	// Runs SQL on a DB file of the data folder; the values it reads, row by row.
+	public List<long> Query(string file, string sql) => Query(DataDir, file, sql);
+
+	public static List<long> Query(string dir, string file, string sql)
+	{
+		using var db = new SqliteConnection("Data Source=" + Path.Combine(dir, file) + ";Pooling=False");
+		db.Open();
+		using var cmd = db.CreateCommand();
+		cmd.CommandText = sql;
+		using var reader = cmd.ExecuteReader();
+		var values = new List<long>();
+		while (reader.Read()) for (int i = 0; i < reader.FieldCount; i++) values.Add(reader.GetInt64(i));
+		return values;
+	}
+
+	// Offline from the start through the title (where atTitle may change the state; then the offline notice's OK and start) to the menu.
+	public GameRun ToMenu(Action<GameRun> atTitle = null, int titleWait = 2, int menuWait = 1)
+	{
+		Assert.True(WaitFor("TitleScene"));
+		Do("wait " + titleWait);
+		atTitle?.Invoke(this);
+		Do("tap ok");
+		Do("tap start");
+		Assert.True(WaitFor("MenuScene"));
+		if (menuWait > 0) Do("wait " + menuWait);
+		return this;
+	}
+
+	// From the menu: opens the stage (1-based) on its map, seeds the engine's Random if a seed is given, starts it
+	// and waits for the game scene, then the seconds given.
+	public void EnterStage(int stage, int? seed = null, int wait = 4)
+	{
+		Assert.Equal("ok", Do("tap page0/" + (stage - 1) / 20));
+		Do("wait 2");
+		Assert.Equal("ok", Do($"tap stage{stage - 1:D3}"));
+		Do("wait 1");
+		if (seed != null) Set("UnityEngine.Random", "seed", seed.Value);
+		Do("tap bt_start");
+		Assert.True(WaitFor("GameScene"));
+		Do("wait " + wait);
 	}
 
 	public void Dispose()

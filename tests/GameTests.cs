@@ -10,35 +10,17 @@ public class GameTests
 	// Boots offline, opens stage (1-based) on its map, seeds the engine's Random and starts it; past the intro and the tutorial.
 	static GameRun Stage(int stage, int seed = 1, System.Action<GameRun> atMenu = null)
 	{
-		var game = new GameRun();
-		Assert.True(game.WaitFor("TitleScene"));
-		game.Do("wait 2");
-		game.Set("User_Info", "lastStage", stage);
-		game.Do("tap ok");
-		game.Do("tap start");
-		Assert.True(game.WaitFor("MenuScene"));
-		game.Do("wait 1");
+		var game = new GameRun().ToMenu(g => g.Set("User_Info", "lastStage", stage));
 		game.Get<bool[]>("User_Info", "map_open_ani")[(stage - 1) / 20] = true;
 		atMenu?.Invoke(game);
-		Assert.Equal("ok", game.Do("tap page0/" + (stage - 1) / 20));
-		game.Do("wait 2");
-		Assert.Equal("ok", game.Do($"tap stage{stage - 1:D3}"));
-		game.Do("wait 1");
-		game.Set("UnityEngine.Random", "seed", seed);
-		game.Do("tap bt_start");
-		Assert.True(game.WaitFor("GameScene"));
-		game.Do("wait 4");
-		for (int i = 0; i < 5 && V(game).Game_State == 12; i++) game.Do("tap bg_pattern");
-		if (PopupList(game) == "itemopen") game.Do("tap itemopen/close");
+		game.EnterStage(stage, seed);
+		for (int i = 0; i < 5 && game.Var.Game_State == 12; i++) game.Do("tap bg_pattern");
+		if (game.Popup == "itemopen") game.Do("tap itemopen/close");
 		game.Do("wait 1");
 		return game;
 	}
 
-	static dynamic V(GameRun game) => game.Get("Variable", "Instance");
-
-	static dynamic Cell(GameRun game, int x, int y) => V(game).Block_Data[x, y];
-
-	static string PopupList(GameRun game) => ((dynamic)game.Get("P_Control", "Instance")).popup_list;
+	static dynamic Cell(GameRun game, int x, int y) => game.Var.Block_Data[x, y];
 
 	// Gives plain cells the colour c, then drags from onto to: from and the cells make a group of c around to.
 	static void Match(GameRun game, int c, string from, string to, params (int x, int y)[] cells)
@@ -51,8 +33,6 @@ public class GameTests
 	}
 
 	static (int, int) Xy(string name) => (name[0] - '0', name[2] - '0');
-
-	static List<string> Errors(GameRun game) => game.Get<List<string>>("UnityEngine.Host", "Errors");
 
 	static string[,] Tags(GameRun game)
 	{
@@ -80,9 +60,9 @@ public class GameTests
 		return main.Block_Destroy_count;
 	}
 
-	static int Score(GameRun game) => V(game).Stage_Info.score;
+	static int Score(GameRun game) => game.Var.Stage_Info.score;
 
-	static int Moves(GameRun game) => V(game).Stage_Info.move_or_time_max;
+	static int Moves(GameRun game) => game.Var.Stage_Info.move_or_time_max;
 
 	[Fact]
 	public void Entering_a_stage_spends_a_life_and_shows_its_goals_and_limits()
@@ -111,7 +91,7 @@ public class GameTests
 		Assert.Contains("item1\n      count [1]", game.Screen);
 		Assert.Contains("item5\n      count [5]", game.Screen);
 		Assert.Null(Line(game, "item6"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -127,7 +107,7 @@ public class GameTests
 			Assert.Equal("3_0", (string)tile.name);
 			Assert.Equal(-288f + 96 * 3, (float)tile.transform.localPosition.x);
 			Assert.Equal("Now_Max [19]", Line(game, "Now_Max"));
-			Assert.Equal(5, V(game).Game_State);
+			Assert.Equal(5, game.Var.Game_State);
 
 			// The same colour: back to its cell, no move spent.
 			tile = Cell(game, 0, 0).Block_object;
@@ -136,7 +116,7 @@ public class GameTests
 			Assert.Same(tile, Cell(game, 0, 0).Block_object);
 			Assert.Equal(-288f, (float)tile.transform.localPosition.x);
 			Assert.Equal(19, Moves(game));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(6)) {
 			// Row 4 of stage 6 is chocolate covers, which cannot move.
@@ -147,7 +127,7 @@ public class GameTests
 			Assert.Equal(336f - 96 * 3, (float)tile.transform.localPosition.y);
 			Assert.Equal(101, Type(game, 0, 4));
 			Assert.Equal(27, Moves(game));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 	}
 
@@ -163,14 +143,14 @@ public class GameTests
 		(before[3, 6], before[3, 7]) = (before[3, 7], before[3, 6]);
 		var pending = new List<string>();
 		int score = 0, clears = 0;
-		for (int i = 0; i < 150 && !(clears > 0 && V(game).Game_State == 5); i++) {
+		for (int i = 0; i < 150 && !(clears > 0 && game.Var.Game_State == 5); i++) {
 			game.Do("wait 0.03");
 			var queued = new List<string>();
 			foreach (dynamic b in controler.RemoveBlock) queued.Add(b.Block_object.tag);
 			if (queued.Count > 0) pending = queued;
 			if (Score(game) == score) continue;
 			// G_Controler.formula: 20 a block, 10 for a goal's colour (1 and 2), 100 x combo from the second clear on.
-			int n = main.Block_Destroy_count, goal = pending.Count(t => t == "1" || t == "2"), combo = V(game).Stage_Info.combo;
+			int n = main.Block_Destroy_count, goal = pending.Count(t => t == "1" || t == "2"), combo = game.Var.Stage_Info.combo;
 			Assert.Equal(pending.Count, n);
 			Assert.Equal(10 * goal + 20 * (n - goal) + (combo > 1 ? 100 * combo : 0), Score(game) - score);
 			Assert.Equal(++clears, combo);
@@ -191,7 +171,7 @@ public class GameTests
 		Assert.Equal("star_on1 [sprite:star_on]", Line(game, "star_on1"));
 		Assert.Equal("star_on2", Line(game, "star_on2"));
 		Assert.Equal($"gauge_bar [slider:{2410f / 9100f}]", Line(game, "gauge_bar"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -199,11 +179,11 @@ public class GameTests
 	{
 		using (var game = Stage(1)) {
 			// The last move without the goals: fails to the out-of-moves popup.
-			V(game).Stage_Info.move_or_time_max = 1;
+			game.Var.Stage_Info.move_or_time_max = 1;
 			game.Do("drag 2_0 3_0");
 			game.Do("wait 3");
-			Assert.Equal("fail", (string)V(game).Stage_Info.result);
-			Assert.Equal("noMoves", PopupList(game));
+			Assert.Equal("fail", (string)game.Var.Stage_Info.result);
+			Assert.Equal("noMoves", game.Popup);
 		}
 		using (var game = Stage(4)) {
 			// Stage 4 is time mode: 60 s and the score goal 3200.
@@ -215,12 +195,12 @@ public class GameTests
 			Assert.Equal(time - 3, Moves(game));
 			Assert.Equal($"Now_Max [{time - 3}]", Line(game, "Now_Max"));
 			// At 0 s the score goal decides: a pass with a clear.
-			V(game).Stage_Info.score = 3200;
-			V(game).Stage_Info.move_or_time_max = 1;
+			game.Var.Stage_Info.score = 3200;
+			game.Var.Stage_Info.move_or_time_max = 1;
 			game.Do("wait 4");
-			Assert.Equal("jumsu", (string)V(game).Stage_Info.result);
-			Assert.Equal("stage_clear", PopupList(game));
-			Assert.Empty(Errors(game));
+			Assert.Equal("jumsu", (string)game.Var.Stage_Info.result);
+			Assert.Equal("stage_clear", game.Popup);
+			Assert.Empty(game.Errors);
 		}
 	}
 
@@ -229,12 +209,12 @@ public class GameTests
 	{
 		using var game = Stage(1);
 		// The first move's clear finishes both goals; as many moves are left as plain blocks (slip 7).
-		V(game).Stage_Info.Target[0, 1] = 5;
-		V(game).Stage_Info.Target[1, 1] = 0;
-		V(game).Stage_Info.move_or_time_max = 57;
+		game.Var.Stage_Info.Target[0, 1] = 5;
+		game.Var.Stage_Info.Target[1, 1] = 0;
+		game.Var.Stage_Info.move_or_time_max = 57;
 		game.Do("drag 3_6 3_7");
-		for (int i = 0; i < 100 && V(game).Game_State != 10; i++) game.Do("wait 0.05");
-		Assert.Equal("move", (string)V(game).Stage_Info.result);
+		for (int i = 0; i < 100 && game.Var.Game_State != 10; i++) game.Do("wait 0.05");
+		Assert.Equal("move", (string)game.Var.Stage_Info.result);
 		int atGoals = Score(game);
 		Assert.Equal(56, Moves(game));
 		for (int i = 0; i < 400 && Moves(game) > 0; i++) game.Do("wait 0.05");
@@ -246,10 +226,10 @@ public class GameTests
 		// All 56 blocks go in one clear at the end bonus's 200 (100 for a goal's colour).
 		Assert.True(Score(game) >= atGoals + 100 * goal + 200 * (56 - goal));
 		game.Do("wait 10");
-		Assert.Equal("stage_clear", PopupList(game));
+		Assert.Equal("stage_clear", game.Popup);
 		Assert.Equal(0, Moves(game));
 		Assert.Equal($"jumsu_text [{Score(game)}]", game.Screen.Split('\n').Select(l => l.Trim()).Last(l => l.StartsWith("jumsu_text")));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -260,9 +240,9 @@ public class GameTests
 			// Chocolate covers (101) under the group lose their one hit and count for the 101 goal (7).
 			Match(game, 6, "3_2", "3_3", (0, 3), (1, 3), (2, 3));
 			game.Do("wait 3");
-			Assert.Equal(3, (int)V(game).Stage_Info.Target[0, 1]);
+			Assert.Equal(3, (int)game.Var.Stage_Info.Target[0, 1]);
 			Assert.Equal("0 0 0 0 101 101 101", string.Join(" ", Enumerable.Range(0, 7).Select(x => Type(game, x, 4) < 100 ? 0 : Type(game, x, 4))));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(16)) {
 			// The column bomb 702 at 3_2 in the group blows column 3, whose cross bomb 703 at 3_5 blows row 5 too:
@@ -271,7 +251,7 @@ public class GameTests
 			Assert.Equal(17, Cleared(game));
 			game.Do("wait 0.5");
 			Assert.Equal(703, Type(game, 6, 2));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(11)) {
 			// The mole 301 at 1_2 takes a hit of its two, drops into the cleared cell and then swaps with a tile of its colour.
@@ -282,7 +262,7 @@ public class GameTests
 			Assert.Equal(2, (int)Cell(game, 5, 2).Block_Destroy_turn);
 			game.Do("wait 3");
 			Assert.NotEqual(301, Type(game, 1, 3));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(14)) {
 			// Each chocolate monster (500) moves to a neighbour and leaves a chocolate cover behind.
@@ -290,7 +270,7 @@ public class GameTests
 			game.Do("wait 3");
 			Assert.Equal("101 101", Type(game, 1, 5) + " " + Type(game, 5, 5));
 			Assert.Equal(2, Count(game, t => t == 500));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(9)) {
 			// Walls (601) stay put and tiles fall past them: the 4 swapped down to 3_5 also clears with 3_6, 2_6 and 3_7,
@@ -300,21 +280,21 @@ public class GameTests
 			Assert.Equal(8, Cleared(game));
 			Assert.Same(above, Cell(game, 2, 6).Block_object);
 			Assert.Equal("601 601", Type(game, 2, 3) + " " + Type(game, 2, 5));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(12)) {
 			// Cream (900) at 3_3 takes the colour of the group next to it.
 			Match(game, 6, "3_1", "3_2", (0, 2), (1, 2), (2, 2));
 			Cleared(game);
 			Assert.Equal("6 6", Type(game, 3, 3) + " " + Cell(game, 3, 3).Block_object.tag);
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(13)) {
 			// The random block (1000) at 1_1 turns into a bomb, a layer or a cover and drops into the cleared 1_2.
 			Match(game, 6, "3_3", "3_2", (0, 2), (1, 2), (2, 2));
 			Cleared(game);
 			Assert.Contains(Type(game, 1, 2), new[] { 701, 702, 703, 704, 201, 103 });
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(21)) {
 			// The chameleon cover 801 at 0_6 next to the group opens to its colour 1; the cover 803 is made anew each turn.
@@ -326,15 +306,15 @@ public class GameTests
 			Assert.Equal(1, Type(game, 0, 6));
 			Assert.InRange(Type(game, 6, 6), 801, 806);
 			Assert.NotSame(chameleon, Cell(game, 6, 6).Block_object);
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(22)) {
 			// The bonus block 401 cleared flies to bonus slot 1 and lights it.
 			Match(game, 6, "1_5", "0_5", (0, 2), (0, 3), (0, 4));
 			game.Do("wait 3");
-			Assert.Equal(new[] { true, false, false }, ((bool[])V(game).bonustime).Take(3));
+			Assert.Equal(new[] { true, false, false }, ((bool[])game.Var.bonustime).Take(3));
 			Assert.Equal("bonus1 [sprite:bonus1]", Line(game, "bonus1"));
-			Assert.Empty(Errors(game));
+			Assert.Empty(game.Errors);
 		}
 	}
 }

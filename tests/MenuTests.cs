@@ -8,18 +8,7 @@ using Xunit;
 public class MenuTests
 {
 	// Boots offline and goes through the title (where atTitle may stand for earlier play) to the menu.
-	static GameRun Menu(string dataDir = null, System.Action<GameRun> atTitle = null)
-	{
-		var game = new GameRun(null, dataDir);
-		Assert.True(game.WaitFor("TitleScene"));
-		game.Do("wait 2");
-		atTitle?.Invoke(game);
-		game.Do("tap ok");
-		game.Do("tap start");
-		Assert.True(game.WaitFor("MenuScene"));
-		game.Do("wait 1");
-		return game;
-	}
+	static GameRun Menu(string dataDir = null, System.Action<GameRun> atTitle = null) => new GameRun(null, dataDir).ToMenu(atTitle);
 
 	// Boots against the server and goes through the title to the menu, the login popups still queued.
 	static GameRun Online(GameServer server, string dataDir = null)
@@ -33,36 +22,14 @@ public class MenuTests
 		return game;
 	}
 
-	// The name of the open popup ("" for none).
-	static string PopupList(GameRun game)
-	{
-		object popups = game.Get("P_Control", "Instance");
-		return (string)popups.GetType().GetField("popup_list").GetValue(popups);
-	}
-
 	// Closes the login popups with the back key.
 	static void CloseQueue(GameRun game)
 	{
-		for (int i = 0; i < 10 && PopupList(game) != ""; i++) game.Do("back");
-		Assert.Equal("", PopupList(game));
+		for (int i = 0; i < 10 && game.Popup != ""; i++) game.Do("back");
+		Assert.Equal("", game.Popup);
 	}
 
 	static User Player(GameServer server) => server.State.Users.Values.Single();
-
-	// The lines of the screen from the first object named name (or starting with "name [") through its subtree.
-	static string Part(string screen, string name)
-	{
-		string[] lines = screen.Split('\n');
-		for (int i = 0; i < lines.Length; i++) {
-			string t = lines[i].TrimStart();
-			if (t != name && !t.StartsWith(name + " [")) continue;
-			int indent = lines[i].Length - t.Length;
-			int j = i + 1;
-			while (j < lines.Length && lines[j].Length - lines[j].TrimStart().Length > indent) j++;
-			return string.Join("\n", lines, i, j - i) + "\n";
-		}
-		return string.Empty;
-	}
 
 	// The picture on the stage map's avatar.
 	static object Photo(GameRun game)
@@ -70,11 +37,6 @@ public class MenuTests
 		dynamic go = ((dynamic)game.Get("Main_Menu", "Instance")).user_i;
 		dynamic photo = go.transform.GetChild(0).gameObject.GetComponent(game.Load("UnityEngine").GetType("UITexture", true));
 		return photo.mainTexture;
-	}
-
-	static void NoErrors(GameRun game)
-	{
-		Assert.Empty(game.Get<List<string>>("UnityEngine.Host", "Errors"));
 	}
 
 	[Fact]
@@ -90,7 +52,7 @@ public class MenuTests
 			foreach (string hidden in new[] { "bt_event", "bt_mail", "bt_friend", "bt_challenge", "top_fortune", "tv_pororo", "tv_tayo" }) {
 				Assert.DoesNotContain(hidden, screen);
 			}
-			Assert.DoesNotContain("buy", Part(screen, "top_lightning"));
+			Assert.DoesNotContain("buy", GameRun.Part(screen, "top_lightning"));
 
 			// Two lives short, 2.5 s to the next one: the timer counts down, then a life comes and the wait restarts.
 			game.Set("User_Info", "life", 3);
@@ -101,7 +63,7 @@ public class MenuTests
 			Assert.Equal(4, game.Get<int>("User_Info", "life"));
 			game.Do("wait 1");
 			Assert.Contains("life_time [+1   9:58]", game.Screen);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		}
 		// The next start restores the lives and the running wait from the time file.
 		using (var game = Menu(dir)) {
@@ -128,16 +90,16 @@ public class MenuTests
 		string screen = game.Screen;
 		Assert.Contains("page_next", screen);
 		Assert.DoesNotContain("page_prev", screen);
-		Assert.Contains("user_picture(Clone)", Part(screen, "0"));
-		Assert.Contains("star [slider:0.083333336]", Part(screen, "0"));
-		Assert.Contains("cloud", Part(screen, "1"));
+		Assert.Contains("user_picture(Clone)", GameRun.Part(screen, "0"));
+		Assert.Contains("star [slider:0.083333336]", GameRun.Part(screen, "0"));
+		Assert.Contains("cloud", GameRun.Part(screen, "1"));
 		game.Do("tap page_next");
 		screen = game.Screen;
 		Assert.Contains("page1", screen);
 		Assert.DoesNotContain("page0", screen);
 		Assert.Contains("page_prev", screen);
 		Assert.DoesNotContain("page_next", screen);
-		Assert.Contains("cloud", Part(screen, "7"));
+		Assert.Contains("cloud", GameRun.Part(screen, "7"));
 		game.Do("tap page_prev");
 		Assert.Contains("page0", game.Screen);
 
@@ -151,22 +113,22 @@ public class MenuTests
 		game.Do("tap 0");
 		screen = game.Screen;
 		Assert.DoesNotContain("page0", screen);
-		Assert.Contains("staron_3 [sprite:staron]", Part(screen, "stage000"));
-		Assert.Contains("stage_num [6]", Part(screen, "stage005"));
-		Assert.Contains("staron_2 [sprite:staron]", Part(screen, "stage001"));
-		Assert.DoesNotContain("staron_3", Part(screen, "stage001"));
-		Assert.Contains("friend_1", Part(screen, "stage002"));
-		Assert.Contains("present_map_ani(Clone)", Part(screen, "stage005"));
-		Assert.Contains("stage_on", Part(screen, "stage005"));
-		Assert.DoesNotContain("stage_on", Part(screen, "stage006"));
+		Assert.Contains("staron_3 [sprite:staron]", GameRun.Part(screen, "stage000"));
+		Assert.Contains("stage_num [6]", GameRun.Part(screen, "stage005"));
+		Assert.Contains("staron_2 [sprite:staron]", GameRun.Part(screen, "stage001"));
+		Assert.DoesNotContain("staron_3", GameRun.Part(screen, "stage001"));
+		Assert.Contains("friend_1", GameRun.Part(screen, "stage002"));
+		Assert.Contains("present_map_ani(Clone)", GameRun.Part(screen, "stage005"));
+		Assert.Contains("stage_on", GameRun.Part(screen, "stage005"));
+		Assert.DoesNotContain("stage_on", GameRun.Part(screen, "stage006"));
 
 		// Back to the page map, where Ann now shows too.
 		game.Do("tap bt_zoomout");
 		screen = game.Screen;
 		Assert.Contains("page0", screen);
 		Assert.DoesNotContain("sub_map000", screen);
-		Assert.Contains("friend_1", Part(screen, "0"));
-		NoErrors(game);
+		Assert.Contains("friend_1", GameRun.Part(screen, "0"));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -182,9 +144,9 @@ public class MenuTests
 			Assert.DoesNotContain("stage020", screen);
 			game.Do("wait 3");
 			screen = game.Screen;
-			Assert.Contains("present_map_ani(Clone)", Part(screen, "stage020"));
+			Assert.Contains("present_map_ani(Clone)", GameRun.Part(screen, "stage020"));
 			Assert.True(game.Get<bool[]>("User_Info", "map_open_ani")[1]);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		}
 		// Back from clearing stage 21: the avatar walks to stage 22, whose popup then opens.
 		using (var game = Menu(null, g => {
@@ -192,11 +154,11 @@ public class MenuTests
 			g.Get<bool[]>("User_Info", "map_open_ani")[1] = true;
 			g.Set("User_Info", "Gaming_map_open", true);
 		})) {
-			Assert.Contains("user_picture(Clone)", Part(game.Screen, "stage020"));
+			Assert.Contains("user_picture(Clone)", game.Part("stage020"));
 			game.Do("wait 1.5");
 			Assert.Contains("stage_label [22]", game.Screen);
 			Assert.False(game.Get<bool>("User_Info", "Gaming_map_open"));
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		}
 	}
 
@@ -211,7 +173,7 @@ public class MenuTests
 		game.Do("tap 0");
 		game.Do("tap stage005");
 		// Stage 6: 7 of goal 101 (the "2sb_0" block) and 16 of colour 2 within 27 moves, two stars won.
-		string popup = Part(game.Screen, "stage_start");
+		string popup = game.Part("stage_start");
 		Assert.Contains("stage_label [6]", popup);
 		Assert.Contains("clear_stage [27]", popup);
 		Assert.Contains("block1 [sprite:2sb_0]", popup);
@@ -220,9 +182,9 @@ public class MenuTests
 		Assert.Contains("block2_text [16]", popup);
 		Assert.Contains("staron_2 [sprite:staron]", popup);
 		Assert.DoesNotContain("staron_3 [sprite:staron]", popup);
-		Assert.Contains("text [3]", Part(popup, "start_item1"));
-		Assert.DoesNotContain("lock", Part(popup, "start_item1"));
-		Assert.Contains("lock", Part(popup, "start_item2"));
+		Assert.Contains("text [3]", GameRun.Part(popup, "start_item1"));
+		Assert.DoesNotContain("lock", GameRun.Part(popup, "start_item1"));
+		Assert.Contains("lock", GameRun.Part(popup, "start_item2"));
 		game.Do("tap stage_start/close");
 		Assert.DoesNotContain("stage_start", game.Screen);
 
@@ -232,7 +194,7 @@ public class MenuTests
 		game.Do("tap bt_start");
 		string screen = game.Screen;
 		Assert.DoesNotContain("stage_start", screen);
-		Assert.Contains("text_ui [10]", Part(screen, "shop_energy"));
+		Assert.Contains("text_ui [10]", GameRun.Part(screen, "shop_energy"));
 		game.Do("tap shop_energy/close");
 
 		game.Set("User_Info", "life", 5);
@@ -240,7 +202,7 @@ public class MenuTests
 		game.Do("tap bt_start");
 		Assert.True(game.WaitFor("GameScene"));
 		Assert.Equal(6, game.Get<int>("User_Info", "select_stage"));
-		NoErrors(game);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -260,18 +222,18 @@ public class MenuTests
 			game.Do("tap 0");
 			game.Do("tap stage000");
 			game.Do("tap start_item1/bt_buy");
-			Assert.Contains("price [5]", Part(game.Screen, "item_shop"));
+			Assert.Contains("price [5]", game.Part("item_shop"));
 			game.Do("tap bt_buy_item");
 			string screen = game.Screen;
 			Assert.Contains("dia [25]", screen);
 			Assert.Contains("life [2]", screen);
-			Assert.Contains("text [1]", Part(screen, "start_item1"));
+			Assert.Contains("text [1]", GameRun.Part(screen, "start_item1"));
 			Assert.Equal(1, user.items[0]);
 			game.Do("tap stage_start/close");
 
 			// The life shop refills to five for 3 x 2 diamonds.
 			game.Do("tap top_lightning/buy");
-			Assert.Contains("text_ui [6]", Part(game.Screen, "shop_energy"));
+			Assert.Contains("text_ui [6]", game.Part("shop_energy"));
 			game.Do("tap bt_life_buy");
 			screen = game.Screen;
 			Assert.Contains("life [5]", screen);
@@ -294,7 +256,7 @@ public class MenuTests
 			Assert.DoesNotContain("Buy_Dia", screen);
 			Assert.False(game.Get<bool>("User_Info", "inapp_check"));
 			Assert.Equal(51, user.diamond);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		} finally {
 			server.Stop();
 		}
@@ -307,13 +269,13 @@ public class MenuTests
 		using (var game = Menu()) {
 			dir = game.DataDir;
 			game.Do("tap bt_setting");
-			string setting = Part(game.Screen, "setting");
+			string setting = game.Part("setting");
 			Assert.Contains("music_on", setting);
 			Assert.Contains("kor [sprite:flag_kor]", setting);
 			game.Do("tap music_on");
 			game.Do("tap sound_on");
 			game.Do("tap vibration_on");
-			setting = Part(game.Screen, "setting");
+			setting = game.Part("setting");
 			Assert.Contains("music_off", setting);
 			Assert.DoesNotContain("sound_on", setting);
 			Assert.Contains("vibration_off", setting);
@@ -321,20 +283,20 @@ public class MenuTests
 
 			// Help: 16 pages that wrap around.
 			game.Do("tap setting/help");
-			Assert.Equal("", Part(game.Screen, "setting"));
-			Assert.Contains("view [1]", Part(game.Screen, "help"));
+			Assert.Equal("", game.Part("setting"));
+			Assert.Contains("view [1]", game.Part("help"));
 			game.Do("tap right");
-			Assert.Contains("1 [sprite:help1]", Part(game.Screen, "help"));
+			Assert.Contains("1 [sprite:help1]", game.Part("help"));
 			game.Do("tap left");
 			game.Do("tap left");
-			Assert.Contains("view [16]", Part(game.Screen, "help"));
+			Assert.Contains("view [16]", game.Part("help"));
 			game.Do("tap help/close");
 
 			game.Do("tap bt_setting");
 			game.Do("tap language");
-			Assert.Contains("kor [sprite:check]", Part(game.Screen, "choose_language"));
+			Assert.Contains("kor [sprite:check]", game.Part("choose_language"));
 			game.Do("tap bt_usa");
-			Assert.Equal("", PopupList(game));
+			Assert.Equal("", game.Popup);
 			Assert.Equal(1, game.Get<int>("User_Info", "user_LANGUAGE"));
 		}
 		// The next start restores them.
@@ -342,11 +304,11 @@ public class MenuTests
 			Assert.Equal(new[] { false, false, false }, game.Get<bool[]>("User_Info", "Setting"));
 			Assert.False(game.Get<bool>("Util", "music_playing"));
 			game.Do("tap bt_setting");
-			string setting = Part(game.Screen, "setting");
+			string setting = game.Part("setting");
 			Assert.Contains("music_off", setting);
 			Assert.Contains("sound_off", setting);
 			Assert.Contains("usa [sprite:flag_usa]", setting);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		}
 	}
 
@@ -359,17 +321,17 @@ public class MenuTests
 			CloseQueue(game);
 			// The logo scene signed in to Google; Facebook waits for its button.
 			game.Do("tap bt_setting");
-			string setting = Part(game.Screen, "setting");
+			string setting = game.Part("setting");
 			Assert.Contains("facebook_login", setting);
 			Assert.Contains("google_logout", setting);
 			game.Do("tap google_logout");
 			game.Do("wait 0.5");
-			Assert.Contains("google_login", Part(game.Screen, "setting"));
+			Assert.Contains("google_login", game.Part("setting"));
 
 			game.Do("tap facebook_login");
 			game.Do("tap google_login");
 			game.Do("wait 0.5");
-			setting = Part(game.Screen, "setting");
+			setting = game.Part("setting");
 			Assert.Contains("facebook_logout", setting);
 			Assert.Contains("google_logout", setting);
 			Assert.DoesNotContain("google_login", setting);
@@ -382,19 +344,19 @@ public class MenuTests
 			game.Do("tap 0");
 			Assert.Same(picture, Photo(game));
 			game.Do("tap stage000");
-			Assert.Contains("user_id_text [fb_user]", Part(game.Screen, "ranking"));
+			Assert.Contains("user_id_text [fb_user]", game.Part("ranking"));
 			game.Do("tap stage_start/close");
 
 			game.Do("tap bt_setting");
 			game.Do("tap facebook_logout");
 			game.Do("tap google_logout");
 			game.Do("wait 0.5");
-			setting = Part(game.Screen, "setting");
+			setting = game.Part("setting");
 			Assert.Contains("facebook_login", setting);
 			Assert.Contains("google_login", setting);
 			Assert.False(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
 			Assert.Equal("ranking_photo0", ((dynamic)Photo(game)).name);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		} finally {
 			server.Stop();
 		}
@@ -412,20 +374,20 @@ public class MenuTests
 				dynamic google = game.Get("GooglePlayGames.PlayGamesPlatform", "Instance");
 				game.Do("tap bt_challenge");
 				Assert.Equal(1, (int)google.AchievementsUIShown);
-				Assert.Equal("", Part(game.Screen, "challenges"));
+				Assert.Equal("", game.Part("challenges"));
 
 				// Signed out: the local panel, whose Google button signs in again.
 				game.Do("tap bt_setting");
 				game.Do("tap google_logout");
 				game.Do("tap setting/close");
 				game.Do("tap bt_challenge");
-				Assert.Contains("noData [No data]", Part(game.Screen, "challenges"));
+				Assert.Contains("noData [No data]", game.Part("challenges"));
 				game.Do("tap challenges/Google");
-				Assert.DoesNotContain("Google", Part(game.Screen, "challenges"));
+				Assert.DoesNotContain("Google", game.Part("challenges"));
 				Assert.True(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
 				// Closing the panel signed in hands over to Google's.
 				game.Do("tap challenges/close");
-				Assert.Equal("", Part(game.Screen, "challenges"));
+				Assert.Equal("", game.Part("challenges"));
 				Assert.Equal(2, (int)google.AchievementsUIShown);
 
 				// A counter that play raised to its target (First Steps: one) is reported once, at the end of a stage.
@@ -434,7 +396,7 @@ public class MenuTests
 				game.Load("Assembly-CSharp").GetType("User_Info").GetMethod("Achievement").Invoke(null, null);
 				Assert.Contains("achievement_08", ((IEnumerable<KeyValuePair<string, double>>)google.AchievementReports).Select(r => r.Key));
 				Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
-				NoErrors(game);
+				Assert.Empty(game.Errors);
 			}
 			using (var game = Online(server, dir)) {
 				int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
@@ -459,20 +421,20 @@ public class MenuTests
 
 			// Mail: the day's bonus, a life from Ann and 5 diamonds; one accepted, then the rest.
 			game.Do("tap bt_mail");
-			string mail = Part(game.Screen, "messages");
-			Assert.Contains("text_item [diamond  +1]", Part(mail, "row1"));
-			Assert.Contains("text_item [life  +1]", Part(mail, "row2"));
-			Assert.Contains("text_item [diamond  +5]", Part(mail, "row3"));
-			Assert.Contains("text [3]", Part(game.Screen, "bt_mail"));
+			string mail = game.Part("messages");
+			Assert.Contains("text_item [diamond  +1]", GameRun.Part(mail, "row1"));
+			Assert.Contains("text_item [life  +1]", GameRun.Part(mail, "row2"));
+			Assert.Contains("text_item [diamond  +5]", GameRun.Part(mail, "row3"));
+			Assert.Contains("text [3]", game.Part("bt_mail"));
 			game.Do("tap row1/1");
 			Assert.Contains("dia [31]", game.Screen);
-			Assert.Contains("text_item [life  +1]", Part(Part(game.Screen, "messages"), "row1"));
-			Assert.Contains("text [2]", Part(game.Screen, "bt_mail"));
+			Assert.Contains("text_item [life  +1]", GameRun.Part(game.Part("messages"), "row1"));
+			Assert.Contains("text [2]", game.Part("bt_mail"));
 			game.Do("tap acceptall");
 			string screen = game.Screen;
 			Assert.Contains("dia [36]", screen);
-			Assert.Contains("noData", Part(screen, "messages"));
-			Assert.DoesNotContain("text_bg", Part(screen, "bt_mail"));
+			Assert.Contains("noData", GameRun.Part(screen, "messages"));
+			Assert.DoesNotContain("text_bg", GameRun.Part(screen, "bt_mail"));
 			Assert.Empty(me.posts);
 			game.Do("tap messages/close");
 
@@ -488,20 +450,20 @@ public class MenuTests
 			game.Do("wait 0.5");
 
 			game.Do("tap bt_friend");
-			Assert.Contains("bt_on", Part(game.Screen, "row1"));
+			Assert.Contains("bt_on", game.Part("row1"));
 			game.Do("tap row1/bt_on/1");
-			Assert.Equal("", Part(Part(game.Screen, "friends"), "row1"));
+			Assert.Equal("", GameRun.Part(game.Part("friends"), "row1"));
 			Assert.Single(ann.posts);
 			Assert.Equal("life_SEND", ann.posts[0].post_type);
 			game.Do("tap friends/close");
 
 			game.Do("tap bt_invite");
-			Assert.Contains("bt", Part(Part(game.Screen, "invite"), "row1"));
+			Assert.Contains("bt", GameRun.Part(game.Part("invite"), "row1"));
 			game.Do("tap row1/bt/1");
 			Assert.Contains("bob", string.Join(";", ((IEnumerable<string[]>)game.Get("FB", "SentRequests")).Select(r => r[2])));
 			Assert.True(me.invited.ContainsKey("bob"));
-			Assert.Contains("noData", Part(game.Screen, "invite"));
-			NoErrors(game);
+			Assert.Contains("noData", game.Part("invite"));
+			Assert.Empty(game.Errors);
 		} finally {
 			server.Stop();
 		}
@@ -517,35 +479,35 @@ public class MenuTests
 				dir = game.DataDir;
 				game.Get<List<string>>("User_Info", "Login_POP_LIST").AddRange(new[] { "mail", "invite", "timebonus" });
 				// The notice with its picture; closed with "don't show again" left on.
-				Assert.Equal("notice", PopupList(game));
+				Assert.Equal("notice", game.Popup);
 				Assert.Contains("notice_img [texture]", game.Screen);
 				game.Do("tap notice/close");
-				Assert.Equal("signup", PopupList(game));
+				Assert.Equal("signup", game.Popup);
 				game.Do("back");
-				Assert.Equal("dailyreward", PopupList(game));
+				Assert.Equal("dailyreward", game.Popup);
 				game.Do("back");
 				Assert.False(game.Get<bool>("User_Info", "Day_Bonus"));
 				// Today's free fortune cookie: the back key closes it and the queue goes on.
-				Assert.Equal("fortunecookie", PopupList(game));
-				Assert.Contains("free", Part(game.Screen, "fortune_scene_1"));
+				Assert.Equal("fortunecookie", game.Popup);
+				Assert.Contains("free", game.Part("fortune_scene_1"));
 				game.Do("back");
-				Assert.Equal("", Part(game.Screen, "fortunecookie"));
-				Assert.Equal("mail", PopupList(game));
+				Assert.Equal("", game.Part("fortunecookie"));
+				Assert.Equal("mail", game.Popup);
 				Assert.Contains("messages", game.Screen);
 				game.Do("back");
-				Assert.Equal("invite", PopupList(game));
+				Assert.Equal("invite", game.Popup);
 				game.Do("back");
-				Assert.Equal("timebonus", PopupList(game));
+				Assert.Equal("timebonus", game.Popup);
 				game.Do("tap timebonus/no");
-				Assert.Equal("timebonus_close", PopupList(game));
+				Assert.Equal("timebonus_close", game.Popup);
 				game.Do("back");
-				Assert.Equal("", PopupList(game));
-				NoErrors(game);
+				Assert.Equal("", game.Popup);
+				Assert.Empty(game.Errors);
 			}
 			// The next start (a new day's login would bring the fortune cookie again) skips the muted notice.
 			using (var game = Online(server, dir)) {
-				Assert.NotEqual("notice", PopupList(game));
-				Assert.Equal("", Part(game.Screen, "notice"));
+				Assert.NotEqual("notice", game.Popup);
+				Assert.Equal("", game.Part("notice"));
 			}
 		} finally {
 			server.Stop();
@@ -567,14 +529,14 @@ public class MenuTests
 			// Free today: pick a cookie, it opens and shows the server's prize.
 			game.Do("tap top_fortune");
 			game.Do("tap fortune_scene_1/free");
-			Assert.Contains("cookie_choice", Part(game.Screen, "fortunecookie"));
+			Assert.Contains("cookie_choice", game.Part("fortunecookie"));
 			game.Do("wait 1.1");
 			game.Do("tap cookie1");
-			Assert.Contains("choose_cookie01", Part(game.Screen, "fortunecookie"));
+			Assert.Contains("choose_cookie01", game.Part("fortunecookie"));
 			game.Do("wait 2");
 			int prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
 			Assert.InRange(prize, 0, 13);
-			string reward = Part(game.Screen, "get_item" + prize);
+			string reward = game.Part("get_item" + prize);
 			Assert.Contains("second", reward);
 			Assert.Equal(1, me.gacha_day_count);
 			int Won(int index) => index >= 10 ? new[] { 10, 20, 50, 100 }[index - 10] : 0;
@@ -583,7 +545,7 @@ public class MenuTests
 			// Again: now 7 diamonds.
 			int diamonds = me.diamond;
 			game.Do("tap again");
-			Assert.Contains("buy", Part(game.Screen, "fortune_scene_4"));
+			Assert.Contains("buy", game.Part("fortune_scene_4"));
 			game.Do("tap fortune_scene_4/buy");
 			game.Do("wait 1.1");
 			game.Do("tap cookie0");
@@ -594,7 +556,7 @@ public class MenuTests
 			Assert.Contains("dia [" + me.diamond + "]", game.Screen);
 			game.Do("tap again");
 			game.Do("back");
-			Assert.Equal("", PopupList(game));
+			Assert.Equal("", game.Popup);
 
 			// A coupon: its prize comes by mail; used twice, the second is refused.
 			foreach (string answer in new[] { "text_0000", "text_7010" }) {
@@ -602,7 +564,7 @@ public class MenuTests
 				((dynamic)game.Get("P_Control", "Instance")).inputBox.GetComponent(game.Load("UnityEngine").GetType("UIInput", true)).value = "hello";
 				game.Do("wait 0.1");
 				game.Do("tap coupon/ok");
-				Assert.Contains(answer, Part(game.Screen, "coupon_success"));
+				Assert.Contains(answer, game.Part("coupon_success"));
 				game.Do("back");
 			}
 			Assert.Single(me.posts, x => x.post_type == "COUPON" && x.item_count == 3);
@@ -619,7 +581,7 @@ public class MenuTests
 			game.Do("tap vungle_mine/ads");
 			Assert.Equal(mails + 2, me.posts.Count);
 			Assert.Equal(2, me.vungle_count);
-			NoErrors(game);
+			Assert.Empty(game.Errors);
 		} finally {
 			server.Stop();
 		}
@@ -631,7 +593,7 @@ public class MenuTests
 		using var game = Menu();
 		game.Do("tap bt_setting");
 		game.Do("back");
-		Assert.Equal("", Part(game.Screen, "setting"));
+		Assert.Equal("", game.Part("setting"));
 		game.Do("tap 0");
 		Assert.Contains("sub_map000", game.Screen);
 		game.Do("back");
@@ -641,7 +603,7 @@ public class MenuTests
 		game.Do("back");
 		Assert.Contains("Back_KEY()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
 		Assert.True(game.Get<bool>("UnityEngine.Host", "QuitRequested"));
-		NoErrors(game);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -665,7 +627,7 @@ public class MenuTests
 				Assert.DoesNotContain("tv_pororo", game.Screen);
 				game.Do("tap tv_tayo");
 				Assert.Contains("click_tayotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
-				NoErrors(game);
+				Assert.Empty(game.Errors);
 			}
 		} finally {
 			server.Stop();

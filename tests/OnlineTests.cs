@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Microsoft.Data.Sqlite;
 using Server;
 using Xunit;
 
@@ -19,8 +18,6 @@ public class OnlineTests : IDisposable
 
 	// How many requests of that endpoint ("post/post300") the server answered.
 	int Sent(string endpoint) => log.ToString().Split('\n').Count(l => l.StartsWith(endpoint + ".nzin "));
-
-	static List<string> Errors(GameRun game) => game.Get<List<string>>("UnityEngine.Host", "Errors");
 
 	// Starts the game (online unless no server is given) and waits at the title.
 	static GameRun Title(GameServer server, string dataDir = null)
@@ -54,30 +51,6 @@ public class OnlineTests : IDisposable
 	{
 		var engine = game.Load("UnityEngine");
 		((IList)engine.GetType("FB").GetField(list).GetValue(null)).Add(Activator.CreateInstance(engine.GetType("FBFriend"), id, id, null));
-	}
-
-	// Opens the stage (0-based; 0 and 5 open with a tutorial) on the first map, starts it and waits for the game.
-	static void Play(GameRun game, int stage)
-	{
-		game.Do("tap page0/0");
-		game.Do("wait 2");
-		Assert.Equal("ok", game.Do($"tap stage{stage:D3}"));
-		game.Do("wait 1");
-		game.Do("tap bt_start");
-		Assert.True(game.WaitFor("GameScene"));
-		game.Do("wait 3");
-	}
-
-	static List<long> Query(string dir, string file, string sql)
-	{
-		using var db = new SqliteConnection("Data Source=" + Path.Combine(dir, file) + ";Pooling=False");
-		db.Open();
-		using var cmd = db.CreateCommand();
-		cmd.CommandText = sql;
-		using var reader = cmd.ExecuteReader();
-		var values = new List<long>();
-		while (reader.Read()) for (int i = 0; i < reader.FieldCount; i++) values.Add(reader.GetInt64(i));
-		return values;
 	}
 
 	static string Server(GameRun game) => game.Get<string>("User_Info", "connect_server");
@@ -172,7 +145,7 @@ public class OnlineTests : IDisposable
 		game.Do("tap invite/all");
 		Assert.Equal("Y", Server(game));
 		Assert.Equal(new[] { "i1", "i2" }, me.invited.Keys.OrderBy(k => k));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -201,7 +174,7 @@ public class OnlineTests : IDisposable
 		}
 		Assert.Equal(mail + 2, me.posts.Count);
 		Assert.Equal(mail + 2, game.Get<int>("User_Info", "mail_count"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -223,7 +196,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, me.gacha_day_count);
 		Assert.Contains("get_item" + prize, game.Screen);
 		Assert.Equal(me.diamond, game.Get<int>("User_Info", "diamond"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -246,7 +219,7 @@ public class OnlineTests : IDisposable
 		game.Do("tap Buy_Dia/1");
 		Assert.Equal(24 + 10, me.diamond);
 		Assert.Contains("dia [34]", game.Screen);
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -261,7 +234,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, Sent("user/user120"));
 		Assert.Equal(5, me.life);
 		Assert.Equal(5, game.Get<int>("User_Info", "life"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -275,7 +248,7 @@ public class OnlineTests : IDisposable
 		game.Do("wait 0.5");
 		Assert.Contains("game/game200.nzin {\"user_seq\":1,\"clear_yn\":\"\"", log.ToString());
 		Assert.Equal("Y", Server(game));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -285,7 +258,7 @@ public class OnlineTests : IDisposable
 		User me = Account(game);
 		me.LastStage = 1;
 		Menu(game);
-		Play(game, 1);
+		game.EnterStage(2, wait: 3);
 		Assert.Equal(1, Sent("game/game100"));
 		Assert.Equal(4, me.life);
 
@@ -295,7 +268,7 @@ public class OnlineTests : IDisposable
 		Assert.Contains("game/game200.nzin {\"user_seq\":1,\"clear_yn\":\"N\",\"score\":0,\"stage_num\":2", log.ToString());
 		Assert.Equal(4, me.life);
 		Assert.Equal(4, game.Get<int>("User_Info", "life"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -305,7 +278,7 @@ public class OnlineTests : IDisposable
 		User me = Account(game);
 		me.LastStage = 3;
 		Menu(game);
-		Play(game, 3);
+		game.EnterStage(4, wait: 3);
 		game.Do("wait 62");
 		Assert.Contains("noTimes", game.Screen);
 		game.Do("tap bt_moremin");
@@ -313,7 +286,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal(21, game.Get<int>("User_Info", "diamond"));
 		Assert.DoesNotContain("noTimes", game.Screen);
 		Assert.Contains("Now_Max [60]", game.Screen);
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -333,16 +306,16 @@ public class OnlineTests : IDisposable
 			dir = online.DataDir;
 		}
 		// Stage 1 cleared offline, queued for the upload (new = 1).
-		Query(dir, "Game_Data.db", "INSERT INTO stage_info VALUES (0, 4321, 2, 1)");
+		GameRun.Query(dir, "Game_Data.db", "INSERT INTO stage_info VALUES (0, 4321, 2, 1)");
 
 		using (var offline = Title(null, dir)) {
 			offline.Do("tap ok");
 			Menu(offline);
-			Play(offline, 1);
+			offline.EnterStage(2, wait: 3);
 			offline.Do("tap item2");
 			Assert.Equal(0, offline.Get<int[]>("User_Info", "item")[1]);
 		}
-		Assert.Single(Query(dir, "Item_Use.db", "SELECT itemindex FROM item_use"));
+		Assert.Single(GameRun.Query(dir, "Item_Use.db", "SELECT itemindex FROM item_use"));
 		Assert.Equal(1, me.items[1]);
 
 		using var game = Title(server, dir);
@@ -351,12 +324,12 @@ public class OnlineTests : IDisposable
 		Assert.Equal(0, me.items[1]);
 		Assert.Equal(4321, me.stages[1].score);
 		Assert.Equal(2, me.stages[1].star);
-		Assert.Empty(Query(dir, "Item_Use.db", "SELECT itemindex FROM item_use"));
-		Assert.Equal(new long[] { 0, 4321, 2, -1 }, Query(dir, "Game_Data.db", "SELECT * FROM stage_info"));
+		Assert.Empty(game.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
+		Assert.Equal(new long[] { 0, 4321, 2, -1 }, game.Query("Game_Data.db", "SELECT * FROM stage_info"));
 		// The first run's login, the title's and the one after the upload.
 		Assert.Equal(3, Sent("user/user000"));
 		Assert.Equal(2, game.Get<int>("User_Info", "lastStage"));
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -384,7 +357,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal(0, me.items[1]);
 		Assert.Equal("Y", Server(game));
 		Assert.Equal(0, game.Get<int[]>("User_Info", "item")[1]);
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -411,6 +384,18 @@ public class OnlineTests : IDisposable
 		game.Do("wait 3");
 		Assert.Equal("LoadScene", game.Scene);
 		Assert.Contains("serverERROR", game.Screen);
-		Assert.Empty(Errors(game));
+		Assert.Empty(game.Errors);
+	}
+
+	[Fact]
+	public void A_server_gone_down_before_the_login_leaves_the_game_playing_offline()
+	{
+		using var game = Title(server);
+		server.Stop();
+		game.Do("tap start");
+		Assert.True(game.WaitFor("MenuScene"));
+		Assert.False(game.Get<bool>("User_Info", "Connect_Network"));
+		Assert.DoesNotContain("serverERROR", game.Screen);
+		Assert.Empty(game.Errors);
 	}
 }

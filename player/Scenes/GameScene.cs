@@ -8,13 +8,12 @@ public static class GameScene
 	const int Goals = 4;
 	const int Items = 6;
 	const int BonusSlots = 9;
-	const int HelpPages = 16;
 
 	public static void Build()
 	{
 		GameObject root = new GameObject("G_Main");
 		G_Main main = root.AddComponent<G_Main>();
-		UI.Label(root, "serverERROR", "Server error.", false);
+		UI.ServerError(root);
 
 		// Unity serializes the public list as an empty one; G_Main.Check_Block reads its Count before anything fills it.
 		UI.Child(root, "G_Controler").AddComponent<G_Controler>().special_change_check = new List<string>();
@@ -27,11 +26,6 @@ public static class GameScene
 		Panels(root, main);
 		GamePrefabs.Fill(main);
 		Popups(root, popupControl, popups);
-	}
-
-	public static void RegisterPrefabs()
-	{
-		GamePrefabs.Register();
 	}
 
 	// Lives and diamonds, stage, score, moves or time, the star gauge, pause and items.
@@ -64,9 +58,7 @@ public static class GameScene
 		main.Item_Move_Time = new GameObject[Items];
 		main.item_text = new UILabel[Items];
 		for (int i = 0; i < Items; i++) {
-			GameObject item = UI.Child(items, "item" + (i + 1), true, (i + 1).ToString());
-			item.AddComponent<I_Main>();
-			UI.Wire(item, item, "Item_Select");
+			GameObject item = UI.ItemButton(items, "item" + (i + 1), i + 1);
 			item.transform.localPosition = new Vector3(100 * i - 250, -480, 0);
 			main.item_text[i] = UI.Label(item, "count", "0");
 			UI.Sprite(item, "lock", "lock");
@@ -132,11 +124,10 @@ public static class GameScene
 
 		// Target[0]: goal counts (moves mode), Target[1]: the score goal (time mode).
 		GameObject target = UI.Child(root, "target");
-		main.Target = new GameObject[] { GoalBlocks(target), GoalScore(target) };
+		main.Target = UI.Goals(target, true);
 
 		main.mission = UI.Child(root, "mission", false);
-		GoalBlocks(main.mission);
-		GoalScore(main.mission);
+		UI.Goals(main.mission, true);
 
 		main.Combo_obj = UI.Child(root, "combo", false);
 		for (int i = 2; i <= 11; i++) {
@@ -158,23 +149,6 @@ public static class GameScene
 		}
 	}
 
-	static GameObject GoalBlocks(GameObject parent)
-	{
-		GameObject block = UI.Child(parent, "block");
-		for (int i = 1; i <= Goals; i++) {
-			UI.Sprite(block, "block" + i, "", false);
-			UI.Label(block, "block" + i + "_text", "", false);
-		}
-		return block;
-	}
-
-	static GameObject GoalScore(GameObject parent)
-	{
-		GameObject jumsu = UI.Child(parent, "jumsu");
-		UI.Label(jumsu, "jumsu_text");
-		return jumsu;
-	}
-
 	// The game popups under pop_up; each closes through G_Main (Exit, Item_shop) or P_Control.
 	static void Popups(GameObject root, GameObject popupControl, P_Control p)
 	{
@@ -183,23 +157,17 @@ public static class GameScene
 		p.pop_up = popUp;
 		// The dimmed backdrop; a tap on it is G_Main's back button (it closes the open popup).
 		UI.Wire(UI.Sprite(popUp, "back", "back", false).gameObject, root, "back_button");
-		UI.Label(popupControl, "serverERROR", "Server error.", false);
+		UI.ServerError(popupControl);
 
-		GameObject pause = Popup(popUp, "pause", root, "pause");
-		p.music = Toggle(pause, "music", popupControl);
-		p.sound = Toggle(pause, "sound", popupControl);
-		p.vibration = Toggle(pause, "vibration", popupControl);
+		GameObject pause = UI.Popup(popUp, "pause", root, "pause");
+		p.music = UI.Toggle(pause, "music", popupControl, "pause_Button");
+		p.sound = UI.Toggle(pause, "sound", popupControl, "pause_Button");
+		p.vibration = UI.Toggle(pause, "vibration", popupControl, "pause_Button");
 		foreach (string name in new[] { "restart", "map", "help", "resume" }) {
 			UI.Button(pause, name, popupControl, "pause_Button");
 		}
 
-		GameObject shop = Popup(popUp, "item_shop", root, "Item_shop");
-		UI.Label(shop, "price");
-		p.item = new GameObject[Items];
-		for (int i = 0; i < Items; i++) {
-			p.item[i] = UI.Sprite(shop, "shop_item" + (i + 1), "item" + (i + 1), false).gameObject;
-		}
-		UI.Button(shop, "bt_buy_item", popupControl, "Click_Buy");
+		UI.ItemShop(UI.Popup(popUp, "item_shop", root, "Item_shop"), popupControl, p);
 
 		// Results: the close button leaves for the map (G_Main.back_button with no button, as NGUI's notify sends it).
 		GameObject clear = Result(popUp, "stage_clear", root);
@@ -230,38 +198,13 @@ public static class GameScene
 		UI.Button(noTimes, "bt_moremin", popupControl, "noTimeMove_Button");
 		UI.Button(noTimes, "bt_timeretry", popupControl, "noTimeMove_Button");
 
-		GameObject help = Popup(popUp, "help", root, "Exit");
-		for (int i = 0; i < HelpPages; i++) {
-			UI.Sprite(help, i.ToString(), "help" + i, i == 0);
-		}
-		UI.Label(help, "view", "1");
-		UI.Button(help, "left", popupControl, "Help_click_page");
-		UI.Button(help, "right", popupControl, "Help_click_page");
-
-		GameObject itemOpen = Popup(popUp, "itemopen", root, "Exit");
-		for (int i = 1; i <= Items; i++) {
-			UI.Sprite(itemOpen, i.ToString(), "item_open" + i, false);
-		}
+		UI.Help(UI.Popup(popUp, "help", root, "Exit"), popupControl);
+		UI.ItemOpen(UI.Popup(popUp, "itemopen", root, "Exit"));
 
 		// Reached from the result popups (and the item shop) when lives or diamonds are short; closing them in
 		// the result leaves for the map.
-		GameObject energy = Result(popUp, "shop_energy", root);
-		UI.Label(energy, "text_ui");
-		UI.Button(energy, "bt_life_buy", popupControl, "Life_Buy_click");
-		GameObject dia = Result(popUp, "Buy_Dia", root);
-		for (int i = 1; i <= 6; i++) {
-			GameObject pack = UI.Button(dia, i.ToString(), popupControl, "Dia_Buy_click");
-			UI.Label(pack, i + "_dia_text");
-			UI.Label(pack, i + "_text");
-		}
-	}
-
-	// A hidden popup under pop_up with a close button sending closeFunction to target.
-	static GameObject Popup(GameObject popUp, string name, GameObject target, string closeFunction)
-	{
-		GameObject popup = UI.Child(popUp, name, false);
-		UI.Button(popup, "close", target, closeFunction);
-		return popup;
+		UI.EnergyShop(Result(popUp, "shop_energy", root), popupControl);
+		UI.DiaShop(Result(popUp, "Buy_Dia", root), popupControl);
 	}
 
 	static GameObject Result(GameObject popUp, string name, GameObject root)
@@ -270,14 +213,5 @@ public static class GameScene
 		// NGUI's On Click notify with its argument left empty: back_button(null) leaves for the map.
 		UI.Child(popup, "close").AddComponent<UIButton>().onClick.Add(new EventDelegate(root.GetComponent<G_Main>(), "back_button"));
 		return popup;
-	}
-
-	// The on/off button pair of a setting: [0] shown when on.
-	static UIButton[] Toggle(GameObject parent, string name, GameObject popupControl)
-	{
-		return new UIButton[] {
-			UI.Button(parent, name + "_on", popupControl, "pause_Button").AddComponent<UIButton>(),
-			UI.Button(parent, name + "_off", popupControl, "pause_Button", false).AddComponent<UIButton>()
-		};
 	}
 }

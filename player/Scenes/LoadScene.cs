@@ -11,6 +11,6 @@ public static class LoadScene
 		for (int i = 0; i < 10; i++) {
 			UI.Sprite(root, "loading0" + i, "loading0" + i, false);
 		}
-		UI.Label(root, "serverERROR", "Server error.", false);
+		UI.ServerError(root);
 	}
 }

@@ -7,8 +7,6 @@ public static class MenuScene
 {
 	const int StagesPerMap = 20;
 	const int MapsPerPage = 5;
-	const int Goals = 4;
-	const int HelpPages = 16;
 	static readonly string[] Languages = { "kor", "usa", "chn", "jpn", "deu", "rus", "fra", "esp" };
 
 	public static void Build()
@@ -148,7 +146,7 @@ public static class MenuScene
 		UI.Sprite(popUp, "back", "back", false);
 
 		StageStart(popUp, popupControl, p, menu);
-		ItemShop(popUp, popupControl, p);
+		UI.ItemShop(UI.Popup(popUp, "item_shop", popupControl, "Item_shop"), popupControl, p);
 		Lists(popUp, popupControl, menu);
 		Settings(popUp, popupControl, p);
 		Fortune(popUp, popupControl);
@@ -159,29 +157,10 @@ public static class MenuScene
 		UI.Wire(p.inputBox, popupControl, "getCoupon_str");
 		UI.Button(coupon, "ok", popupControl, "coupon_ok");
 
-		GameObject itemOpen = Popup(popUp, "itemopen", popupControl);
-		for (int i = 1; i <= 6; i++) {
-			UI.Sprite(itemOpen, i.ToString(), "item_open" + i, false);
-		}
-
-		GameObject help = Popup(popUp, "help", popupControl);
-		for (int i = 0; i < HelpPages; i++) {
-			UI.Sprite(help, i.ToString(), "help" + i, i == 0);
-		}
-		UI.Label(help, "view", "1");
-		UI.Button(help, "left", popupControl, "Help_click_page");
-		UI.Button(help, "right", popupControl, "Help_click_page");
-
-		GameObject energy = Popup(popUp, "shop_energy", popupControl);
-		UI.Label(energy, "text_ui");
-		UI.Button(energy, "bt_life_buy", popupControl, "Life_Buy_click");
-
-		GameObject dia = Popup(popUp, "Buy_Dia", popupControl);
-		for (int i = 1; i <= 6; i++) {
-			GameObject pack = UI.Button(dia, i.ToString(), popupControl, "Dia_Buy_click");
-			UI.Label(pack, i + "_dia_text");
-			UI.Label(pack, i + "_text");
-		}
+		UI.ItemOpen(Popup(popUp, "itemopen", popupControl));
+		UI.Help(Popup(popUp, "help", popupControl), popupControl);
+		UI.EnergyShop(Popup(popUp, "shop_energy", popupControl), popupControl);
+		UI.DiaShop(Popup(popUp, "Buy_Dia", popupControl), popupControl);
 
 		GameObject timebonus = Popup(popUp, "timebonus", popupControl);
 		UI.Button(timebonus, "ok", popupControl, "timebonus_yes_no");
@@ -211,15 +190,13 @@ public static class MenuScene
 			UI.Label(Popup(popUp, name, popupControl), "text", name);
 		}
 
-		UI.Label(popupControl, "serverERROR", "Server error.", false);
+		UI.ServerError(popupControl);
 	}
 
-	// A hidden popup under pop_up with a close button (P_Control.back_Button closes the open one).
-	static GameObject Popup(GameObject popUp, string name, GameObject popupControl, string closeFunction = "back_Button")
+	// A hidden popup under pop_up whose close button calls P_Control.back_Button (it closes the open one).
+	static GameObject Popup(GameObject popUp, string name, GameObject popupControl)
 	{
-		GameObject popup = UI.Child(popUp, name, false);
-		UI.Button(popup, "close", popupControl, closeFunction);
-		return popup;
+		return UI.Popup(popUp, name, popupControl, "back_Button");
 	}
 
 	static void StageStart(GameObject popUp, GameObject popupControl, P_Control p, Main_Menu menu)
@@ -228,23 +205,15 @@ public static class MenuScene
 		p.stage_label = UI.Label(start, "stage_label");
 		p.clear_stage = UI.Label(start, "clear_stage");
 
-		GameObject block = UI.Child(start, "block", false);
-		for (int i = 1; i <= Goals; i++) {
-			UI.Sprite(block, "block" + i, "", false);
-			UI.Label(block, "block" + i + "_text", "", false);
-		}
-		UI.Label(UI.Child(start, "jumsu", false), "jumsu_text");
+		UI.Goals(start, false);
 		UI.Label(start, "move_text", "Moves", false);
 		UI.Label(start, "time_text", "Time", false);
 		UI.Button(start, "facebook", popupControl, "facebook_Login", false);
 		UI.Button(start, "bt_start", popupControl, "Game_Start");
 
-		// Item slots: tag = 1-based item number, as I_Main.Item_Select passes them on.
 		p.Start_item = new GameObject[4];
 		for (int i = 0; i < 4; i++) {
-			GameObject item = UI.Child(start, "start_item" + (i + 1), true, (i + 1).ToString());
-			item.AddComponent<I_Main>();
-			UI.Wire(item, item, "Item_Select");
+			GameObject item = UI.ItemButton(start, "start_item" + (i + 1), i + 1);
 			UI.Button(item, "bt_buy", item, "Item_Select");
 			UI.Label(item, "text", "", false);
 			UI.Sprite(item, "text_bg", "text_bg", false);
@@ -273,17 +242,6 @@ public static class MenuScene
 			UI.Label(row, "user_score_text");
 			UI.Texture(row, "photo_none");
 		});
-	}
-
-	static void ItemShop(GameObject popUp, GameObject popupControl, P_Control p)
-	{
-		GameObject shop = Popup(popUp, "item_shop", popupControl, "Item_shop");
-		UI.Label(shop, "price");
-		p.item = new GameObject[6];
-		for (int i = 0; i < 6; i++) {
-			p.item[i] = UI.Sprite(shop, "item" + i, "item" + i, false).gameObject;
-		}
-		UI.Button(shop, "bt_buy_item", popupControl, "Click_Buy");
 	}
 
 	// Mail, friends and invite lists.
@@ -350,9 +308,9 @@ public static class MenuScene
 		foreach (string lan in Languages) {
 			UI.Sprite(language, lan, "flag_" + lan, false);
 		}
-		p.music = Toggle(setting, "music", popupControl);
-		p.sound = Toggle(setting, "sound", popupControl);
-		p.vibration = Toggle(setting, "vibration", popupControl);
+		p.music = UI.Toggle(setting, "music", popupControl, "Setting");
+		p.sound = UI.Toggle(setting, "sound", popupControl, "Setting");
+		p.vibration = UI.Toggle(setting, "vibration", popupControl, "Setting");
 
 		GameObject choose = Popup(popUp, "choose_language", popupControl);
 		GameObject check = UI.Child(choose, "check");
@@ -360,15 +318,6 @@ public static class MenuScene
 			UI.Sprite(check, lan, "check", false);
 			UI.Button(choose, "bt_" + lan, popupControl, "choose_lan");
 		}
-	}
-
-	// The on/off button pair of a setting: [0] shown when on.
-	static UIButton[] Toggle(GameObject parent, string name, GameObject popupControl)
-	{
-		return new UIButton[] {
-			UI.Button(parent, name + "_on", popupControl, "Setting").AddComponent<UIButton>(),
-			UI.Button(parent, name + "_off", popupControl, "Setting", false).AddComponent<UIButton>()
-		};
 	}
 
 	// The fortune cookie steps (P_Control.fortunecookie): intro free/paid, choice, cookie animation, reward.

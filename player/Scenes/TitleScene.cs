@@ -28,6 +28,6 @@ public static class TitleScene
 		UI.Button(title.confirm, "ok", root, "guestLogin_OK");
 		UI.Button(title.confirm, "no", root, "guestLogin_NO");
 
-		UI.Label(root, "serverERROR", "Server error.", false);
+		UI.ServerError(root);
 	}
 }

@@ -82,7 +82,6 @@ namespace Server
 		public int AdLimit = 3;
 		public string AdReward = "bolt1";
 		public string DayBonus = "dia1";
-		public Func<DateTime> Clock = () => DateTime.Now;
 		public Random Rng = new Random();
 		public int next_user_seq = 1;
 		public long next_post_seq = 1;
@@ -92,7 +91,7 @@ namespace Server
 			Notices.Add(new Notice { title = "Welcome", description = "Welcome! Clear stages, collect stars and send lives to your friends.", index_seq = "1" });
 		}
 
-		public DateTime Now { get { return Clock(); } }
+		public DateTime Now { get { return DateTime.Now; } }
 
 		/// <summary>The user with this user_id, or the one an account link (user200) gave this id.</summary>
 		public User Find(string id)
@@ -210,7 +209,6 @@ namespace Server
 		public static readonly string[] FortunePrizes = { "item1", "item2", "item3", "item4", "item5", "item6", "bolt1", "bolt3", "bolt5", "bolt10", "dia10", "dia20", "dia50", "dia100" };
 
 		public readonly State State;
-		public int Port { get; private set; }
 		public string Url { get; private set; }
 		public TextWriter Log;
 
@@ -233,7 +231,6 @@ namespace Server
 				probe.Stop();
 			}
 			GameServer s = new GameServer(state ?? new State());
-			s.Port = port;
 			s.Url = "http://" + IPAddress.Loopback + ":" + port + "/";
 			s.listener = new HttpListener();
 			s.listener.Prefixes.Add(s.Url);
@@ -246,7 +243,6 @@ namespace Server
 
 		public void Stop()
 		{
-			if (listener.IsListening) { listener.Stop(); }
 			listener.Close();
 			thread.Join(2000);
 		}
@@ -278,7 +274,6 @@ namespace Server
 				string text;
 				using (StreamReader r = new StreamReader(c.Request.InputStream, Encoding.UTF8)) { text = r.ReadToEnd(); }
 				string packet = HttpUtility.ParseQueryString(text, Encoding.UTF8)["packet_data"];
-				if (packet == null && text.TrimStart().StartsWith("{")) { packet = text; }
 				JsonObject reply;
 				lock (State) { reply = Handle(path.Substring(0, path.Length - 5), Packet.Parse(packet)); }
 				if (reply != null)

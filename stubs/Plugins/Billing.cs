@@ -9,9 +9,6 @@ public static class Billing
 	/// </summary>
 	public static bool Paid { get; set; } = false;
 
-	/// <summary>The receipt of the last paid purchase, or null.</summary>
-	public static string LastReceipt { get; private set; }
-
 	private static int orderCount = 0;
 
 	/// <summary>
@@ -28,9 +25,9 @@ public static class Billing
 		}
 		orderCount++;
 		string orderId = "ORDER_" + store + "_" + orderCount.ToString("D6");
-		LastReceipt = "{\"store\":\"" + store + "\",\"receipt\":{\"order_id\":\"" + orderId + "\",\"purchase_time\":" + DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond
+		string receipt = "{\"store\":\"" + store + "\",\"receipt\":{\"order_id\":\"" + orderId + "\",\"purchase_time\":" + DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond
 			+ ",\"purchases\":[{\"product_id\":\"" + productId + "\",\"order_id\":\"" + orderId + "\",\"quantity\":1}]}}";
-		if (answer != null) answer(true, LastReceipt);
+		if (answer != null) answer(true, receipt);
 		return 0;
 	}
 }

@@ -17,7 +17,6 @@ namespace GooglePlayGames
 
 		public readonly List<KeyValuePair<string, double>> AchievementReports = new List<KeyValuePair<string, double>>();
 		public int AchievementsUIShown;
-		public int LeaderboardUIShown;
 
 		readonly PlayGamesLocalUser mLocalUser;
 		bool mAuthenticated;
@@ -71,7 +70,7 @@ namespace GooglePlayGames
 		}
 
 		public void ShowAchievementsUI() { if (mAuthenticated) AchievementsUIShown++; }
-		public void ShowLeaderboardUI() { if (mAuthenticated) LeaderboardUIShown++; }
+		public void ShowLeaderboardUI() { }
 	}
 
 	public class PlayGamesLocalUser : ILocalUser

@@ -1,35 +1,23 @@
-// Stand-in for the Igaworks analytics / LiveOps plug-in (IgaworksUnityAOS): sessions and popups are only noted.
-using System.Collections.Generic;
-
+// Stand-in for the Igaworks analytics / LiveOps plug-in (IgaworksUnityAOS): every call is a no-op.
 namespace IgaworksUnityAOS
 {
 	public class IgaworksUnityPluginAOS
 	{
-		public static bool Initialized;
-
-		public static void InitPlugin()
-		{
-			Initialized = true;
-		}
+		public static void InitPlugin() { }
 
 		public static class Common
 		{
-			public static bool InSession;
-			public static string UserId;
-
 			public static void startApplication() { }
-			public static void startSession() { InSession = true; }
-			public static void endSession() { InSession = false; }
-			public static void setUserId(string userId) { UserId = userId; }
+			public static void startSession() { }
+			public static void endSession() { }
+			public static void setUserId(string userId) { }
 		}
 
 		public static class LiveOps
 		{
-			public static readonly List<string> PopupsShown = new List<string>();
-
 			public static void initialize() { }
 			public static void requestPopupResource() { }
-			public static void showPopUp(string spaceKey) { PopupsShown.Add(spaceKey); }
+			public static void showPopUp(string spaceKey) { }
 			public static void resume() { }
 		}
 	}

@@ -28,12 +28,8 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { Record(methodName, args); }
 		public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(); }
-		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(); }
 		public T Get<T>(string fieldName) { return Result<T>(); }
-		public T GetStatic<T>(string fieldName) { return Result<T>(); }
 		public void Set<T>(string fieldName, T value) { }
-		public void SetStatic<T>(string fieldName, T value) { }
 		public void Dispose() { }
 	}
 

@@ -14,42 +14,25 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static void LoadLevel(string name) { Host.RequestLevel(name); }
-		public static void LoadLevel(int index) { Host.RequestLevel(Host.SceneName(index)); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Host.RequestLevelAsync(levelName); }
-		public static AsyncOperation LoadLevelAsync(int index) { return Host.RequestLevelAsync(Host.SceneName(index)); }
 
 		public static string loadedLevelName { get { return Host.s_LoadedLevelName; } }
-		public static int loadedLevel { get { return Host.s_LoadedLevel; } }
-		public static int levelCount { get { return Host.SceneCount; } }
-		public static bool isLoadingLevel { get { return Host.IsLoadingLevel; } }
 
 		public static string dataPath { get { return Host.DataPath; } }
-		public static string streamingAssetsPath { get { return Host.DataPath; } }
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
-		public static string temporaryCachePath { get { return Host.PersistentDataPath; } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
-
-		public static void Quit() { Host.QuitRequested = true; }
 	}
 
 	public static class Time
 	{
 		public static float time { get { return (float)Host.s_Time; } }
 		public static float deltaTime { get { return Host.s_DeltaTime; } }
-		public static float unscaledDeltaTime { get { return Host.s_TimeScale == 0 ? 0 : Host.s_DeltaTime / Host.s_TimeScale; } }
 		public static int frameCount { get { return Host.s_FrameCount; } }
-		public static float realtimeSinceStartup { get { return (float)Host.s_RealTime; } }
-		public static float unscaledTime { get { return (float)Host.s_RealTime; } }
+		public static float realtimeSinceStartup { get { return (float)Host.s_Time; } }
 		public static float timeSinceLevelLoad { get { return (float)(Host.s_Time - Host.s_LevelLoadTime); } }
-		public static float timeScale { get { return Host.s_TimeScale; } set { Host.s_TimeScale = value; } }
 	}
 
 	public enum KeyCode
@@ -66,8 +49,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) { return Host.KeyDown(key); }
-		public static bool GetKey(KeyCode key) { return Host.KeyDown(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 	}
 
 	public static class Screen
@@ -80,17 +61,10 @@ namespace UnityEngine
 	{
 		static readonly bool s_On = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
 
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(string kind, object message) { if (s_On) Console.Error.WriteLine(kind + message); }
 
 		public static void Log(object message) { Write("", message); }
 		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
-		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception exception) { Write("Exception: ", exception); }
 	}
 
 	public static class Resources
@@ -98,7 +72,6 @@ namespace UnityEngine
 		public static Object Load(string path) { return Host.LoadResource(path, null); }
 		public static Object Load(string path, Type systemTypeInstance) { return Host.LoadResource(path, systemTypeInstance); }
 		public static T Load<T>(string path) where T : Object { return Host.LoadResource(path, typeof(T)) as T; }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
 	}
 
 	// Keys live in PersistentDataPath/PlayerPrefs.json; every change is written at once.
@@ -154,16 +127,12 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Prefs.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return Prefs.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return Prefs.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
 
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 	}
 
 	public static class Handheld

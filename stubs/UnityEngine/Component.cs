@@ -23,20 +23,13 @@ namespace UnityEngine
 
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
 		// What this component shows on the screen, for Host.Dump (null: nothing).
 		public virtual string DumpText() { return null; }
-
-		// Engine-side work done at Awake time (e.g. ParticleSystem.playOnAwake).
-		internal virtual void EngineAwake() { }
 
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
@@ -61,19 +54,11 @@ namespace UnityEngine
 			get { return m_Enabled; }
 			set { if (m_Enabled == value) return; m_Enabled = value; Host.Refresh(this); }
 		}
-
-		public bool isActiveAndEnabled { get { return m_Live; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return Host.StartCoroutine(this, methodName, null, false); }
 
@@ -94,9 +79,5 @@ namespace UnityEngine
 		public void CancelInvoke() { Host.CancelInvoke(this, null); }
 
 		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-
-		public bool IsInvoking() { return Host.IsInvoking(this, null); }
-
-		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 	}
 }

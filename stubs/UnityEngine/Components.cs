@@ -42,7 +42,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public byte[] EncodeToPNG() { return m_Data; }
 		public void Apply() { }
 	}
 
@@ -85,9 +84,6 @@ namespace UnityEngine
 
 		public void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
-		public bool HasProperty(string propertyName) { return true; }
-		public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; }
-		public void SetFloat(string propertyName, float value) { }
 	}
 
 	public class Renderer : Component
@@ -97,9 +93,7 @@ namespace UnityEngine
 		public bool enabled = true;
 
 		public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
-		public Material[] sharedMaterials { get { return m_Materials; } set { materials = value; } }
 		public Material material { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length > 0) m_Materials[0] = value; else m_Materials = new[] { value }; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -107,80 +101,29 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
 	}
 
-	// Plays on the game clock: isPlaying stays true for `duration` seconds after Play (always when looping).
 	public class ParticleSystem : Component
 	{
-		double m_StartTime;
-		bool m_Playing, m_Paused;
-
 		public float duration = 5f;
-		public bool loop = true;
-		public bool playOnAwake = true;
-		public float startDelay, startLifetime = 5f, emissionRate = 10f;
-
-		internal override void EngineAwake() { if (playOnAwake) Play(false); }
-
-		public bool isPlaying { get { return m_Playing && !m_Paused && (loop || Host.s_Time - m_StartTime < duration); } }
-		public bool isStopped { get { return !isPlaying && !m_Paused; } }
-		public bool isPaused { get { return m_Paused; } }
-		public float time { get { return m_Playing ? (float)(Host.s_Time - m_StartTime) : 0f; } }
-
-		public void Play() { Play(true); }
-		public void Play(bool withChildren) { m_Playing = true; m_Paused = false; m_StartTime = Host.s_Time; if (withChildren) Children(p => p.Play(false)); }
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { m_Playing = false; m_Paused = false; if (withChildren) Children(p => p.Stop(false)); }
-		public void Pause() { m_Paused = true; }
-		public void Clear() { }
-
-		void Children(Action<ParticleSystem> action)
-		{
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) action(p);
-		}
 	}
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-
-		public float speed = 1f;
-		public bool isRecording { get; private set; }
-		public string currentState { get; private set; }
-
-		public void StartRecording(int frameCount) { isRecording = true; }
-		public void StopRecording() { isRecording = false; }
-		public void Play(string stateName) { currentState = stateName; }
-		public void Play(string stateName, int layer) { currentState = stateName; }
-		public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
-		public void SetTrigger(string name) { m_Parameters[name] = true; }
-		public void ResetTrigger(string name) { m_Parameters.Remove(name); }
-		public void SetBool(string name, bool value) { m_Parameters[name] = value; }
-		public bool GetBool(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is bool b && b; }
-		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
-		public int GetInteger(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
-		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-		public float GetFloat(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-		public void Rebind() { m_Parameters.Clear(); }
+		public void StopRecording() { }
 	}
 
 	public class AudioClip : Object
 	{
 		public float length = 1f;
 		public int frequency = 44100;
-		public int channels = 1;
 
 		public AudioClip() { }
 		public AudioClip(string name, float length = 1f) { this.name = name; this.length = length; }
-
-		public int samples { get { return (int)(length * frequency); } }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -192,16 +135,12 @@ namespace UnityEngine
 		public string text = "";
 		public int fontSize;
 		public Color color = Color.white;
-		public TextAnchor anchor;
 
 		public override string DumpText() { return text; }
 	}
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic;
-		public float orthographicSize = 5f, depth;
-
 		public static Camera main
 		{
 			get
@@ -211,7 +150,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
 	}
 
 	public class GUIStyleState
@@ -225,8 +163,6 @@ namespace UnityEngine
 		public GUIStyleState normal = new GUIStyleState();
 		public TextAnchor alignment;
 		public int fontSize;
-		public FontStyle fontStyle;
-		public bool wordWrap;
 	}
 
 	// Immediate-mode GUI: a label drawn in OnGUI shows in Host.Dump on the line of the object that drew it.
@@ -237,7 +173,6 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Host.AddGuiText(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Host.AddGuiText(text); }
-		public static void Box(Rect position, string text) { Host.AddGuiText(text); }
 		public static bool Button(Rect position, string text) { Host.AddGuiText(text); return false; }
 	}
 }

@@ -46,8 +46,6 @@ namespace UnityEngine
 
 		public string tag { get { return m_Tag; } set { m_Tag = value; } }
 
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
 		public bool activeInHierarchy
@@ -125,19 +123,6 @@ namespace UnityEngine
 				CollectInChildren(child.m_GameObject, includeInactive, list);
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			foreach (Component c in GetComponentsInChildren<Component>(false))
-				if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-
 		// Unity 4 shortcuts
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
@@ -171,6 +156,5 @@ namespace UnityEngine
 				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-
 	}
 }

@@ -47,18 +47,15 @@ namespace UnityEngine
 		static string s_PersistentDataPath, s_DataPath;
 
 		// the clock, read by Time
-		internal static double s_Time, s_RealTime, s_LevelLoadTime;
-		internal static float s_DeltaTime, s_TimeScale = 1f;
+		internal static double s_Time, s_LevelLoadTime;
+		internal static float s_DeltaTime;
 		internal static int s_FrameCount;
 		internal static string s_LoadedLevelName = "";
-		internal static int s_LoadedLevel = -1;
 
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
 		// Exceptions thrown by game code (caught as Unity does) and engine errors, oldest first (at most 1000).
 		public static readonly List<string> Errors = new List<string>();
-
-		public static bool Building { get { return s_Building > 0; } }
 
 		internal static bool MakingAssets { get { return s_MakingAssets > 0; } }
 
@@ -121,10 +118,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static string SceneName(int index) { return index >= 0 && index < s_SceneNames.Count ? s_SceneNames[index] : null; }
-
-		internal static int SceneCount { get { return s_SceneNames.Count; } }
-
 		internal static void Register(GameObject go) { if (!go.m_IsAsset) s_Objects.Add(go); }
 
 		internal static void Register(Component c) { s_Components.Add(c); }
@@ -165,7 +158,6 @@ namespace UnityEngine
 			s_Loads.Clear();
 			s_PendingLevel = null;
 			s_LoadedLevelName = name;
-			s_LoadedLevel = s_SceneNames.IndexOf(name);
 			s_LevelLoadTime = s_Time;
 			s_Building++;
 			try { build(); }
@@ -188,8 +180,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		internal static bool IsLoadingLevel { get { return s_Loads.Count > 0 || s_PendingLevel != null; } }
-
 		static void AwakeAll()
 		{
 			Component[] all = s_Components.ToArray();
@@ -207,9 +197,8 @@ namespace UnityEngine
 			try
 			{
 				s_FrameCount++;
-				s_RealTime += dt;
-				s_DeltaTime = dt * s_TimeScale;
-				s_Time += s_DeltaTime;
+				s_DeltaTime = dt;
+				s_Time += dt;
 				if (s_LevelJustLoaded) { s_LevelLoadTime = s_Time; s_LevelJustLoaded = false; }
 				s_KeysDown = new HashSet<KeyCode>(s_PressedKeys);
 				s_PressedKeys.Clear();
@@ -376,12 +365,10 @@ namespace UnityEngine
 			s_PendingLevel = null;
 			s_Building = s_MakingAssets = 0;
 			s_LevelJustLoaded = false;
-			s_Time = s_RealTime = s_LevelLoadTime = 0;
+			s_Time = s_LevelLoadTime = 0;
 			s_DeltaTime = 0;
-			s_TimeScale = 1f;
 			s_FrameCount = 0;
 			s_LoadedLevelName = "";
-			s_LoadedLevel = -1;
 			OpenedUrls.Clear();
 			QuitRequested = false;
 			Errors.Clear();
@@ -412,7 +399,6 @@ namespace UnityEngine
 		static void Wake(Component c)
 		{
 			c.m_Awoken = true;
-			c.EngineAwake();
 			Message(c, "Awake");
 		}
 
@@ -613,11 +599,6 @@ namespace UnityEngine
 		{
 			foreach (InvokeCall call in s_Invokes)
 				if (call.owner == (object)owner && (methodName == null || call.method == methodName)) call.cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			return s_Invokes.Any(call => !call.cancelled && call.owner == (object)owner && (methodName == null || call.method == methodName));
 		}
 
 		static void RunInvokes()

@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && m_Dead); }
@@ -54,10 +52,6 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj) { Host.Destroy(obj, 0f); }
 
 		public static void DestroyObject(Object obj, float t) { Host.Destroy(obj, t); }
-
-		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Host.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -13,9 +13,7 @@ namespace UnityEngine
 		internal Vector3 m_LocalScale = Vector3.one;
 
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -73,12 +71,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return m_Children[index]; }
 
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-			return false;
-		}
 
 		internal Transform FindDirect(string name)
 		{

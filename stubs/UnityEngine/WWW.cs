@@ -84,10 +84,8 @@ namespace UnityEngine
 
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public float uploadProgress { get { return 1f; } }
 		public string error { get { return m_Error; } }
 		public byte[] bytes { get { return m_Bytes; } }
-		public int bytesDownloaded { get { return m_Bytes.Length; } }
 
 		public string text
 		{
@@ -109,13 +107,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(m_Bytes); }
-
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
 
 	// Fields go out url-encoded (application/x-www-form-urlencoded).
