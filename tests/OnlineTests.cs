@@ -96,6 +96,47 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void A_stage_won_online_is_kept_by_the_server_and_comes_back_at_the_next_login_and_in_the_ranking()
+	{
+		string dir;
+		User me;
+		using (var first = Title(server)) {
+			me = Account(first);
+			Menu(first);
+			dir = first.DataDir;
+			first.EnterStage(1, seed: 7);
+			// Past stage 1's tutorial, the last move (3_6 onto 3_7 clears row 7) ends the goals with 5000 points made.
+			for (int i = 0; i < 3; i++) first.Do("tap bg_pattern");
+			first.Do("wait 1");
+			int[,] target = first.Var.Stage_Info.Target;
+			target[0, 1] = target[1, 1] = 0;
+			first.Var.Stage_Info.move_or_time_max = 1;
+			first.Var.Stage_Info.score = 5000;
+			first.Do("drag 3_6 3_7");
+			for (int i = 0; i < 20 && first.Popup != "stage_clear"; i++) first.Do("wait 0.5");
+			Assert.Equal("stage_clear", first.Popup);
+			Assert.Equal(1, Sent("game/game200"));
+			Assert.Equal(first.Var.Stage_Info.score, me.stages[1].score);
+			Assert.Equal(2, me.stages[1].star);
+			Assert.Equal(1, me.LastStage);
+		}
+
+		using var game = Title(server, dir);
+		game.Do("tap facebook");
+		game.Do("wait 1");
+		Menu(game);
+		Assert.Equal(2, game.Get<int[,]>("User_Info", "Clear_stage_Ranking")[0, 1]);
+		Assert.Equal(2, game.Get<int>("User_Info", "lastStage"));
+		game.Do("tap page0/0");
+		game.Do("wait 2");
+		game.Do("tap stage000");
+		game.Do("wait 1");
+		// The stage_start ranking (game000) shows the kept score.
+		Assert.Contains($"user_score_text [{me.stages[1].score}]", game.Part("ranking"));
+		Assert.Empty(game.Errors);
+	}
+
+	[Fact]
 	public void Mail_lists_accepts_one_and_accepts_all()
 	{
 		using var game = Title(server);
