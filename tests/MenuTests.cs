@@ -208,58 +208,54 @@ public class MenuTests
 	[Fact]
 	public void Shops_sell_items_and_lives_for_diamonds_and_diamonds_only_when_paid()
 	{
-		var server = GameServer.Start(0);
-		try {
-			using var game = Online(server);
-			CloseQueue(game);
-			Assert.Contains("dia [30]", game.Screen);
-			User user = Player(server);
-			user.life = 2;
-			user.life_time = server.State.Now;
+		using var server = GameServer.Start(0);
+		using var game = Online(server);
+		CloseQueue(game);
+		Assert.Contains("dia [30]", game.Screen);
+		User user = Player(server);
+		user.life = 2;
+		user.life_time = server.State.Now;
 
-			// The item shop from the stage popup: a hammer for 5 diamonds.
-			game.Get<bool[]>("User_Info", "item_open_pop")[0] = true;
-			game.Do("tap 0");
-			game.Do("tap stage000");
-			game.Do("tap start_item1/bt_buy");
-			Assert.Contains("price [5]", game.Part("item_shop"));
-			game.Do("tap bt_buy_item");
-			string screen = game.Screen;
-			Assert.Contains("dia [25]", screen);
-			Assert.Contains("life [2]", screen);
-			Assert.Contains("text [1]", GameRun.Part(screen, "start_item1"));
-			Assert.Equal(1, user.items[0]);
-			game.Do("tap stage_start/close");
+		// The item shop from the stage popup: a hammer for 5 diamonds.
+		game.Get<bool[]>("User_Info", "item_open_pop")[0] = true;
+		game.Do("tap 0");
+		game.Do("tap stage000");
+		game.Do("tap start_item1/bt_buy");
+		Assert.Contains("price [5]", game.Part("item_shop"));
+		game.Do("tap bt_buy_item");
+		string screen = game.Screen;
+		Assert.Contains("dia [25]", screen);
+		Assert.Contains("life [2]", screen);
+		Assert.Contains("text [1]", GameRun.Part(screen, "start_item1"));
+		Assert.Equal(1, user.items[0]);
+		game.Do("tap stage_start/close");
 
-			// The life shop refills to five for 3 x 2 diamonds.
-			game.Do("tap top_lightning/buy");
-			Assert.Contains("text_ui [6]", game.Part("shop_energy"));
-			game.Do("tap bt_life_buy");
-			screen = game.Screen;
-			Assert.Contains("life [5]", screen);
-			Assert.Contains("dia [19]", screen);
-			Assert.Equal(5, user.life);
+		// The life shop refills to five for 3 x 2 diamonds.
+		game.Do("tap top_lightning/buy");
+		Assert.Contains("text_ui [6]", game.Part("shop_energy"));
+		game.Do("tap bt_life_buy");
+		screen = game.Screen;
+		Assert.Contains("life [5]", screen);
+		Assert.Contains("dia [19]", screen);
+		Assert.Equal(5, user.life);
 
-			// The store answers unpaid: no diamonds, the shop stays open.
-			game.Do("tap top_dia/buy_dia");
-			Assert.Contains("1_dia_text [10]", game.Screen);
-			game.Do("tap Buy_Dia/2");
-			Assert.Contains("Buy_Dia", game.Screen);
-			Assert.Equal(19, user.diamond);
-			Assert.True(game.Get<bool>("User_Info", "inapp_check"));
+		// The store answers unpaid: no diamonds, the shop stays open.
+		game.Do("tap top_dia/buy_dia");
+		Assert.Contains("1_dia_text [10]", game.Screen);
+		game.Do("tap Buy_Dia/2");
+		Assert.Contains("Buy_Dia", game.Screen);
+		Assert.Equal(19, user.diamond);
+		Assert.True(game.Get<bool>("User_Info", "inapp_check"));
 
-			// Paid: the receipt reaches the server, which adds the 32 diamonds, and the shop closes.
-			game.Set("Billing", "Paid", true);
-			game.Do("tap Buy_Dia/2");
-			screen = game.Screen;
-			Assert.Contains("dia [51]", screen);
-			Assert.DoesNotContain("Buy_Dia", screen);
-			Assert.False(game.Get<bool>("User_Info", "inapp_check"));
-			Assert.Equal(51, user.diamond);
-			Assert.Empty(game.Errors);
-		} finally {
-			server.Stop();
-		}
+		// Paid: the receipt reaches the server, which adds the 32 diamonds, and the shop closes.
+		game.Set("Billing", "Paid", true);
+		game.Do("tap Buy_Dia/2");
+		screen = game.Screen;
+		Assert.Contains("dia [51]", screen);
+		Assert.DoesNotContain("Buy_Dia", screen);
+		Assert.False(game.Get<bool>("User_Info", "inapp_check"));
+		Assert.Equal(51, user.diamond);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -315,276 +311,256 @@ public class MenuTests
 	[Fact]
 	public void Facebook_and_Google_sign_in_and_out_from_the_settings()
 	{
-		var server = GameServer.Start(0);
-		try {
-			using var game = Online(server);
-			CloseQueue(game);
-			// The logo scene signed in to Google; Facebook waits for its button.
-			game.Do("tap bt_setting");
-			string setting = game.Part("setting");
-			Assert.Contains("facebook_login", setting);
-			Assert.Contains("google_logout", setting);
-			game.Do("tap google_logout");
-			game.Do("wait 0.5");
-			Assert.Contains("google_login", game.Part("setting"));
+		using var server = GameServer.Start(0);
+		using var game = Online(server);
+		CloseQueue(game);
+		// The logo scene signed in to Google; Facebook waits for its button.
+		game.Do("tap bt_setting");
+		string setting = game.Part("setting");
+		Assert.Contains("facebook_login", setting);
+		Assert.Contains("google_logout", setting);
+		game.Do("tap google_logout");
+		game.Do("wait 0.5");
+		Assert.Contains("google_login", game.Part("setting"));
 
-			game.Do("tap facebook_login");
-			game.Do("tap google_login");
-			game.Do("wait 0.5");
-			setting = game.Part("setting");
-			Assert.Contains("facebook_logout", setting);
-			Assert.Contains("google_logout", setting);
-			Assert.DoesNotContain("google_login", setting);
-			Assert.Equal("g0000001", game.Get<string>("User_Info", "user_GOOGLE"));
-			object picture = game.Get("User_Info", "facebook_pic");
-			Assert.NotNull(picture);
+		game.Do("tap facebook_login");
+		game.Do("tap google_login");
+		game.Do("wait 0.5");
+		setting = game.Part("setting");
+		Assert.Contains("facebook_logout", setting);
+		Assert.Contains("google_logout", setting);
+		Assert.DoesNotContain("google_login", setting);
+		Assert.Equal("g0000001", game.Get<string>("User_Info", "user_GOOGLE"));
+		object picture = game.Get("User_Info", "facebook_pic");
+		Assert.NotNull(picture);
 
-			// The avatar wears the Facebook picture; the stage ranking names the player.
-			game.Do("tap setting/close");
-			game.Do("tap 0");
-			Assert.Same(picture, Photo(game));
-			game.Do("tap stage000");
-			Assert.Contains("user_id_text [fb_user]", game.Part("ranking"));
-			game.Do("tap stage_start/close");
+		// The avatar wears the Facebook picture; the stage ranking names the player.
+		game.Do("tap setting/close");
+		game.Do("tap 0");
+		Assert.Same(picture, Photo(game));
+		game.Do("tap stage000");
+		Assert.Contains("user_id_text [fb_user]", game.Part("ranking"));
+		game.Do("tap stage_start/close");
 
-			game.Do("tap bt_setting");
-			game.Do("tap facebook_logout");
-			game.Do("tap google_logout");
-			game.Do("wait 0.5");
-			setting = game.Part("setting");
-			Assert.Contains("facebook_login", setting);
-			Assert.Contains("google_login", setting);
-			Assert.False(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
-			Assert.Equal("ranking_photo0", ((dynamic)Photo(game)).name);
-			Assert.Empty(game.Errors);
-		} finally {
-			server.Stop();
-		}
+		game.Do("tap bt_setting");
+		game.Do("tap facebook_logout");
+		game.Do("tap google_logout");
+		game.Do("wait 0.5");
+		setting = game.Part("setting");
+		Assert.Contains("facebook_login", setting);
+		Assert.Contains("google_login", setting);
+		Assert.False(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
+		Assert.Equal("ranking_photo0", ((dynamic)Photo(game)).name);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
 	public void Achievements_show_the_local_panel_or_Google_and_reached_counters_are_reported_and_kept()
 	{
-		var server = GameServer.Start(0);
-		try {
-			string dir;
-			using (var game = Online(server)) {
-				dir = game.DataDir;
-				CloseQueue(game);
-				dynamic google = game.Get("GooglePlayGames.PlayGamesPlatform", "Instance");
-				game.Do("tap bt_challenge");
-				Assert.Equal(1, (int)google.AchievementsUIShown);
-				Assert.Equal("", game.Part("challenges"));
+		using var server = GameServer.Start(0);
+		string dir;
+		using (var game = Online(server)) {
+			dir = game.DataDir;
+			CloseQueue(game);
+			dynamic google = game.Get("GooglePlayGames.PlayGamesPlatform", "Instance");
+			game.Do("tap bt_challenge");
+			Assert.Equal(1, (int)google.AchievementsUIShown);
+			Assert.Equal("", game.Part("challenges"));
 
-				// Signed out: the local panel, whose Google button signs in again.
-				game.Do("tap bt_setting");
-				game.Do("tap google_logout");
-				game.Do("tap setting/close");
-				game.Do("tap bt_challenge");
-				Assert.Contains("noData [No data]", game.Part("challenges"));
-				game.Do("tap challenges/Google");
-				Assert.DoesNotContain("Google", game.Part("challenges"));
-				Assert.True(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
-				// Closing the panel signed in hands over to Google's.
-				game.Do("tap challenges/close");
-				Assert.Equal("", game.Part("challenges"));
-				Assert.Equal(2, (int)google.AchievementsUIShown);
+			// Signed out: the local panel, whose Google button signs in again.
+			game.Do("tap bt_setting");
+			game.Do("tap google_logout");
+			game.Do("tap setting/close");
+			game.Do("tap bt_challenge");
+			Assert.Contains("noData [No data]", game.Part("challenges"));
+			game.Do("tap challenges/Google");
+			Assert.DoesNotContain("Google", game.Part("challenges"));
+			Assert.True(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
+			// Closing the panel signed in hands over to Google's.
+			game.Do("tap challenges/close");
+			Assert.Equal("", game.Part("challenges"));
+			Assert.Equal(2, (int)google.AchievementsUIShown);
 
-				// A counter that play raised to its target (First Steps: one) is reported once, at the end of a stage.
-				int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
-				game.Get<int[]>("User_Info", "achieve_val")[first] = 1;
-				game.Load("Assembly-CSharp").GetType("User_Info").GetMethod("Achievement").Invoke(null, null);
-				Assert.Contains("achievement_08", ((IEnumerable<KeyValuePair<string, double>>)google.AchievementReports).Select(r => r.Key));
-				Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
-				Assert.Empty(game.Errors);
-			}
-			using (var game = Online(server, dir)) {
-				int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
-				Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
-			}
-		} finally {
-			server.Stop();
+			// A counter that play raised to its target (First Steps: one) is reported once, at the end of a stage.
+			int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
+			game.Get<int[]>("User_Info", "achieve_val")[first] = 1;
+			game.Load("Assembly-CSharp").GetType("User_Info").GetMethod("Achievement").Invoke(null, null);
+			Assert.Contains("achievement_08", ((IEnumerable<KeyValuePair<string, double>>)google.AchievementReports).Select(r => r.Key));
+			Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
+			Assert.Empty(game.Errors);
+		}
+		using (var game = Online(server, dir)) {
+			int first = game.Get<List<string[]>>("User_Info", "achieve_Data").FindIndex(a => a[0] == "First Steps");
+			Assert.Equal(-1, game.Get<int[]>("User_Info", "achieve_val")[first]);
 		}
 	}
 
 	[Fact]
 	public void Mail_gifts_friends_lives_and_invites()
 	{
-		var server = GameServer.Start(0);
-		try {
-			User ann = server.State.AddUser("ann");
-			using var game = Online(server);
-			CloseQueue(game);
-			User me = server.State.Users.Values.Single(u => u != ann);
-			server.State.AddPost(me, ann, "life_SEND", "bolt1");
-			server.State.AddPost(me, null, "COUPON", "dia5");
+		using var server = GameServer.Start(0);
+		User ann = server.State.AddUser("ann");
+		using var game = Online(server);
+		CloseQueue(game);
+		User me = server.State.Users.Values.Single(u => u != ann);
+		server.State.AddPost(me, ann, "life_SEND", "bolt1");
+		server.State.AddPost(me, null, "COUPON", "dia5");
 
-			// Mail: the day's bonus, a life from Ann and 5 diamonds; one accepted, then the rest.
-			game.Do("tap bt_mail");
-			string mail = game.Part("messages");
-			Assert.Contains("text_item [diamond  +1]", GameRun.Part(mail, "row1"));
-			Assert.Contains("text_item [life  +1]", GameRun.Part(mail, "row2"));
-			Assert.Contains("text_item [diamond  +5]", GameRun.Part(mail, "row3"));
-			Assert.Contains("text [3]", game.Part("bt_mail"));
-			game.Do("tap row1/1");
-			Assert.Contains("dia [31]", game.Screen);
-			Assert.Contains("text_item [life  +1]", GameRun.Part(game.Part("messages"), "row1"));
-			Assert.Contains("text [2]", game.Part("bt_mail"));
-			game.Do("tap acceptall");
-			string screen = game.Screen;
-			Assert.Contains("dia [36]", screen);
-			Assert.Contains("noData", GameRun.Part(screen, "messages"));
-			Assert.DoesNotContain("text_bg", GameRun.Part(screen, "bt_mail"));
-			Assert.Empty(me.posts);
-			game.Do("tap messages/close");
+		// Mail: the day's bonus, a life from Ann and 5 diamonds; one accepted, then the rest.
+		game.Do("tap bt_mail");
+		string mail = game.Part("messages");
+		Assert.Contains("text_item [diamond  +1]", GameRun.Part(mail, "row1"));
+		Assert.Contains("text_item [life  +1]", GameRun.Part(mail, "row2"));
+		Assert.Contains("text_item [diamond  +5]", GameRun.Part(mail, "row3"));
+		Assert.Contains("text [3]", game.Part("bt_mail"));
+		game.Do("tap row1/1");
+		Assert.Contains("dia [31]", game.Screen);
+		Assert.Contains("text_item [life  +1]", GameRun.Part(game.Part("messages"), "row1"));
+		Assert.Contains("text [2]", game.Part("bt_mail"));
+		game.Do("tap acceptall");
+		string screen = game.Screen;
+		Assert.Contains("dia [36]", screen);
+		Assert.Contains("noData", GameRun.Part(screen, "messages"));
+		Assert.DoesNotContain("text_bg", GameRun.Part(screen, "bt_mail"));
+		Assert.Empty(me.posts);
+		game.Do("tap messages/close");
 
-			// Facebook friends: Ann plays (send her a life), Bob can be invited.
-			dynamic friends = game.Get("FB", "Friends");
-			dynamic invitable = game.Get("FB", "InvitableFriends");
-			System.Type friend = game.Load("UnityEngine").GetType("FBFriend", true);
-			friends.Add((dynamic)System.Activator.CreateInstance(friend, "ann", "Ann", null));
-			invitable.Add((dynamic)System.Activator.CreateInstance(friend, "bob", "Bob", null));
-			game.Do("tap bt_setting");
-			game.Do("tap facebook_login");
-			game.Do("tap setting/close");
-			game.Do("wait 0.5");
+		// Facebook friends: Ann plays (send her a life), Bob can be invited.
+		dynamic friends = game.Get("FB", "Friends");
+		dynamic invitable = game.Get("FB", "InvitableFriends");
+		System.Type friend = game.Load("UnityEngine").GetType("FBFriend", true);
+		friends.Add((dynamic)System.Activator.CreateInstance(friend, "ann", "Ann", null));
+		invitable.Add((dynamic)System.Activator.CreateInstance(friend, "bob", "Bob", null));
+		game.Do("tap bt_setting");
+		game.Do("tap facebook_login");
+		game.Do("tap setting/close");
+		game.Do("wait 0.5");
 
-			game.Do("tap bt_friend");
-			Assert.Contains("bt_on", game.Part("row1"));
-			game.Do("tap row1/bt_on/1");
-			Assert.Equal("", GameRun.Part(game.Part("friends"), "row1"));
-			Assert.Single(ann.posts);
-			Assert.Equal("life_SEND", ann.posts[0].post_type);
-			game.Do("tap friends/close");
+		game.Do("tap bt_friend");
+		Assert.Contains("bt_on", game.Part("row1"));
+		game.Do("tap row1/bt_on/1");
+		Assert.Equal("", GameRun.Part(game.Part("friends"), "row1"));
+		Assert.Single(ann.posts);
+		Assert.Equal("life_SEND", ann.posts[0].post_type);
+		game.Do("tap friends/close");
 
-			game.Do("tap bt_invite");
-			Assert.Contains("bt", GameRun.Part(game.Part("invite"), "row1"));
-			game.Do("tap row1/bt/1");
-			Assert.Contains("bob", string.Join(";", ((IEnumerable<string[]>)game.Get("FB", "SentRequests")).Select(r => r[2])));
-			Assert.True(me.invited.ContainsKey("bob"));
-			Assert.Contains("noData", game.Part("invite"));
-			Assert.Empty(game.Errors);
-		} finally {
-			server.Stop();
-		}
+		game.Do("tap bt_invite");
+		Assert.Contains("bt", GameRun.Part(game.Part("invite"), "row1"));
+		game.Do("tap row1/bt/1");
+		Assert.Contains("bob", string.Join(";", ((IEnumerable<string[]>)game.Get("FB", "SentRequests")).Select(r => r[2])));
+		Assert.True(me.invited.ContainsKey("bob"));
+		Assert.Contains("noData", game.Part("invite"));
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
 	public void Login_popups_queue_up_and_a_muted_notice_stays_away()
 	{
-		var server = GameServer.Start(0);
-		try {
-			string dir;
-			using (var game = Online(server)) {
-				dir = game.DataDir;
-				game.Get<List<string>>("User_Info", "Login_POP_LIST").AddRange(new[] { "mail", "invite", "timebonus" });
-				// The notice with its picture; closed with "don't show again" left on.
-				Assert.Equal("notice", game.Popup);
-				Assert.Contains("notice_img [texture]", game.Screen);
-				game.Do("tap notice/close");
-				Assert.Equal("signup", game.Popup);
-				game.Do("back");
-				Assert.Equal("dailyreward", game.Popup);
-				game.Do("back");
-				Assert.False(game.Get<bool>("User_Info", "Day_Bonus"));
-				// Today's free fortune cookie: the back key closes it and the queue goes on.
-				Assert.Equal("fortunecookie", game.Popup);
-				Assert.Contains("free", game.Part("fortune_scene_1"));
-				game.Do("back");
-				Assert.Equal("", game.Part("fortunecookie"));
-				Assert.Equal("mail", game.Popup);
-				Assert.Contains("messages", game.Screen);
-				game.Do("back");
-				Assert.Equal("invite", game.Popup);
-				game.Do("back");
-				Assert.Equal("timebonus", game.Popup);
-				game.Do("tap timebonus/no");
-				Assert.Equal("timebonus_close", game.Popup);
-				game.Do("back");
-				Assert.Equal("", game.Popup);
-				Assert.Empty(game.Errors);
-			}
-			// The next start (a new day's login would bring the fortune cookie again) skips the muted notice.
-			using (var game = Online(server, dir)) {
-				Assert.NotEqual("notice", game.Popup);
-				Assert.Equal("", game.Part("notice"));
-			}
-		} finally {
-			server.Stop();
+		using var server = GameServer.Start(0);
+		string dir;
+		using (var game = Online(server)) {
+			dir = game.DataDir;
+			game.Get<List<string>>("User_Info", "Login_POP_LIST").AddRange(new[] { "mail", "invite", "timebonus" });
+			// The notice with its picture; closed with "don't show again" left on.
+			Assert.Equal("notice", game.Popup);
+			Assert.Contains("notice_img [texture]", game.Screen);
+			game.Do("tap notice/close");
+			Assert.Equal("signup", game.Popup);
+			game.Do("back");
+			Assert.Equal("dailyreward", game.Popup);
+			game.Do("back");
+			Assert.False(game.Get<bool>("User_Info", "Day_Bonus"));
+			// Today's free fortune cookie: the back key closes it and the queue goes on.
+			Assert.Equal("fortunecookie", game.Popup);
+			Assert.Contains("free", game.Part("fortune_scene_1"));
+			game.Do("back");
+			Assert.Equal("", game.Part("fortunecookie"));
+			Assert.Equal("mail", game.Popup);
+			Assert.Contains("messages", game.Screen);
+			game.Do("back");
+			Assert.Equal("invite", game.Popup);
+			game.Do("back");
+			Assert.Equal("timebonus", game.Popup);
+			game.Do("tap timebonus/no");
+			Assert.Equal("timebonus_close", game.Popup);
+			game.Do("back");
+			Assert.Equal("", game.Popup);
+			Assert.Empty(game.Errors);
+		}
+		// The next start (a new day's login would bring the fortune cookie again) skips the muted notice.
+		using (var game = Online(server, dir)) {
+			Assert.NotEqual("notice", game.Popup);
+			Assert.Equal("", game.Part("notice"));
 		}
 	}
 
 	[Fact]
 	public void Fortune_cookie_coupon_and_ad_rewards()
 	{
-		var server = GameServer.Start(0);
-		try {
-			server.State.Coupons["HELLO"] = "dia3";
-			using var game = Online(server);
-			CloseQueue(game);
-			User me = Player(server);
-			me.gacha_day_count = 0;
-			game.Set("User_Info", "Fortune_count", 0);
+		using var server = GameServer.Start(0);
+		server.State.Coupons["HELLO"] = "dia3";
+		using var game = Online(server);
+		CloseQueue(game);
+		User me = Player(server);
+		me.gacha_day_count = 0;
+		game.Set("User_Info", "Fortune_count", 0);
 
-			// Free today: pick a cookie, it opens and shows the server's prize.
-			game.Do("tap top_fortune");
-			game.Do("tap fortune_scene_1/free");
-			Assert.Contains("cookie_choice", game.Part("fortunecookie"));
-			game.Do("wait 1.1");
-			game.Do("tap cookie1");
-			Assert.Contains("choose_cookie01", game.Part("fortunecookie"));
-			game.Do("wait 2");
-			int prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
-			Assert.InRange(prize, 0, 13);
-			string reward = game.Part("get_item" + prize);
-			Assert.Contains("second", reward);
-			Assert.Equal(1, me.gacha_day_count);
-			int Won(int index) => index >= 10 ? new[] { 10, 20, 50, 100 }[index - 10] : 0;
-			Assert.Equal(30 + Won(prize), me.diamond);
+		// Free today: pick a cookie, it opens and shows the server's prize.
+		game.Do("tap top_fortune");
+		game.Do("tap fortune_scene_1/free");
+		Assert.Contains("cookie_choice", game.Part("fortunecookie"));
+		game.Do("wait 1.1");
+		game.Do("tap cookie1");
+		Assert.Contains("choose_cookie01", game.Part("fortunecookie"));
+		game.Do("wait 2");
+		int prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
+		Assert.InRange(prize, 0, 13);
+		string reward = game.Part("get_item" + prize);
+		Assert.Contains("second", reward);
+		Assert.Equal(1, me.gacha_day_count);
+		int Won(int index) => index >= 10 ? new[] { 10, 20, 50, 100 }[index - 10] : 0;
+		Assert.Equal(30 + Won(prize), me.diamond);
 
-			// Again: now 7 diamonds.
-			int diamonds = me.diamond;
-			game.Do("tap again");
-			Assert.Contains("buy", game.Part("fortune_scene_4"));
-			game.Do("tap fortune_scene_4/buy");
-			game.Do("wait 1.1");
-			game.Do("tap cookie0");
-			game.Do("wait 2");
-			Assert.Equal(2, me.gacha_day_count);
-			prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
-			Assert.Equal(diamonds - 7 + Won(prize), me.diamond);
-			Assert.Contains("dia [" + me.diamond + "]", game.Screen);
-			game.Do("tap again");
+		// Again: now 7 diamonds.
+		int diamonds = me.diamond;
+		game.Do("tap again");
+		Assert.Contains("buy", game.Part("fortune_scene_4"));
+		game.Do("tap fortune_scene_4/buy");
+		game.Do("wait 1.1");
+		game.Do("tap cookie0");
+		game.Do("wait 2");
+		Assert.Equal(2, me.gacha_day_count);
+		prize = (int)((dynamic)game.Get("P_Control", "Instance")).fortune_reward;
+		Assert.Equal(diamonds - 7 + Won(prize), me.diamond);
+		Assert.Contains("dia [" + me.diamond + "]", game.Screen);
+		game.Do("tap again");
+		game.Do("back");
+		Assert.Equal("", game.Popup);
+
+		// A coupon: its prize comes by mail; used twice, the second is refused.
+		foreach (string answer in new[] { "text_0000", "text_7010" }) {
+			game.Do("tap bt_coupon");
+			((dynamic)game.Get("P_Control", "Instance")).inputBox.GetComponent(game.Load("UnityEngine").GetType("UIInput", true)).value = "hello";
+			game.Do("wait 0.1");
+			game.Do("tap coupon/ok");
+			Assert.Contains(answer, game.Part("coupon_success"));
 			game.Do("back");
-			Assert.Equal("", game.Popup);
-
-			// A coupon: its prize comes by mail; used twice, the second is refused.
-			foreach (string answer in new[] { "text_0000", "text_7010" }) {
-				game.Do("tap bt_coupon");
-				((dynamic)game.Get("P_Control", "Instance")).inputBox.GetComponent(game.Load("UnityEngine").GetType("UIInput", true)).value = "hello";
-				game.Do("wait 0.1");
-				game.Do("tap coupon/ok");
-				Assert.Contains(answer, game.Part("coupon_success"));
-				game.Do("back");
-			}
-			Assert.Single(me.posts, x => x.post_type == "COUPON" && x.item_count == 3);
-
-			// Ads: Vungle's popup plays one and the reward comes by mail; Unity Ads through the ads button.
-			int mails = me.posts.Count;
-			game.Do("tap bt_vungle");
-			game.Do("tap vungle_mine/ok");
-			game.Do("wait 1.1");
-			Assert.Equal(1, (int)game.Get("Vungle", "PlayCount"));
-			Assert.Contains("vungle_reward", game.Screen);
-			game.Do("back");
-			game.Do("tap bt_vungle");
-			game.Do("tap vungle_mine/ads");
-			Assert.Equal(mails + 2, me.posts.Count);
-			Assert.Equal(2, me.vungle_count);
-			Assert.Empty(game.Errors);
-		} finally {
-			server.Stop();
 		}
+		Assert.Single(me.posts, x => x.post_type == "COUPON" && x.item_count == 3);
+
+		// Ads: Vungle's popup plays one and the reward comes by mail; Unity Ads through the ads button.
+		int mails = me.posts.Count;
+		game.Do("tap bt_vungle");
+		game.Do("tap vungle_mine/ok");
+		game.Do("wait 1.1");
+		Assert.Equal(1, (int)game.Get("Vungle", "PlayCount"));
+		Assert.Contains("vungle_reward", game.Screen);
+		game.Do("back");
+		game.Do("tap bt_vungle");
+		game.Do("tap vungle_mine/ads");
+		Assert.Equal(mails + 2, me.posts.Count);
+		Assert.Equal(2, me.vungle_count);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]
@@ -609,28 +585,24 @@ public class MenuTests
 	[Fact]
 	public void TV_buttons_follow_the_language_and_call_Android()
 	{
-		var server = GameServer.Start(0);
-		try {
-			string dir;
-			using (var game = Online(server)) {
-				dir = game.DataDir;
-				CloseQueue(game);
-				Assert.DoesNotContain("tv_tayo", game.Screen);
-				game.Do("tap tv_pororo");
-				Assert.Contains("click_pororotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
-				game.Do("tap bt_setting");
-				game.Do("tap language");
-				game.Do("tap bt_usa");
-			}
-			using (var game = Online(server, dir)) {
-				CloseQueue(game);
-				Assert.DoesNotContain("tv_pororo", game.Screen);
-				game.Do("tap tv_tayo");
-				Assert.Contains("click_tayotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
-				Assert.Empty(game.Errors);
-			}
-		} finally {
-			server.Stop();
+		using var server = GameServer.Start(0);
+		string dir;
+		using (var game = Online(server)) {
+			dir = game.DataDir;
+			CloseQueue(game);
+			Assert.DoesNotContain("tv_tayo", game.Screen);
+			game.Do("tap tv_pororo");
+			Assert.Contains("click_pororotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
+			game.Do("tap bt_setting");
+			game.Do("tap language");
+			game.Do("tap bt_usa");
+		}
+		using (var game = Online(server, dir)) {
+			CloseQueue(game);
+			Assert.DoesNotContain("tv_pororo", game.Screen);
+			game.Do("tap tv_tayo");
+			Assert.Contains("click_tayotv()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
+			Assert.Empty(game.Errors);
 		}
 	}
 }

@@ -190,7 +190,7 @@ namespace Server
 		}
 	}
 
-	public class GameServer
+	public class GameServer : IDisposable
 	{
 		public const int LIFE_MAX = 5;
 		public const int LIFE_SECONDS = 600;
@@ -246,6 +246,8 @@ namespace Server
 			listener.Close();
 			thread.Join(2000);
 		}
+
+		public void Dispose() => Stop();
 
 		void Loop()
 		{
