@@ -124,8 +124,18 @@ public class GameEndTests
 			Assert.True(game.WaitFor("MenuScene"));
 			Assert.Empty(game.Errors);
 		}
-		// Stage 4 is against the clock: its last second runs out below the score goal.
-		using (var game = Stage(4)) {
+		// Stage 4 is against the clock: the clock item adds 60 s, saved offline; its last second runs out below the score goal.
+		using (var game = Stage(4, g => {
+			g.Set("User_Info", "item", new[] { 0, 0, 0, 0, 0, 1 });
+			g.Get<bool[]>("User_Info", "item_open_pop")[5] = true;	// unlocked earlier
+		})) {
+			Assert.DoesNotContain("lock", game.Part("item6"));
+			int time = game.Var.Stage_Info.move_or_time_max;
+			game.Do("tap item6");
+			game.Do("wait 0.5");
+			Assert.Equal(time + 60, (int)game.Var.Stage_Info.move_or_time_max);
+			Assert.Equal(new long[] { 0, 0, 0, 0, 0, 0 }, game.Query("USER_Item.db", "SELECT * FROM user_item"));
+			Assert.Equal(new long[] { 5 }, game.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
 			game.Var.Stage_Info.move_or_time_max = 1;
 			game.Do("wait 4");
 			Assert.Equal("noTimes", game.Popup);

@@ -253,6 +253,18 @@ public class GameTests
 			Assert.Equal(703, Type(game, 6, 2));
 			Assert.Empty(game.Errors);
 		}
+		using (var game = Stage(16)) {
+			// The row bomb 701 at 1_3 blows row 3 (the other 701 at 5_3 with it): 4 + 7 - 1 blocks; 10 to 13 give a 3x3 bomb.
+			Match(game, 6, "2_6", "1_6", (1, 3), (1, 4), (1, 5));
+			Assert.Equal(10, Cleared(game));
+			game.Do("wait 0.5");
+			Assert.Equal(704, Type(game, 1, 6));
+			// The 3x3 bomb 704 at 6_6 blows 5_5..6_7 (off the board skipped): 4 + 6 - 3 blocks.
+			game.Do("wait 3");
+			Match(game, 6, "5_7", "6_7", (6, 4), (6, 5), (6, 6));
+			Assert.Equal(7, Cleared(game));
+			Assert.Empty(game.Errors);
+		}
 		using (var game = Stage(11)) {
 			// The mole 301 at 1_2 takes a hit of its two, drops into the cleared cell and then swaps with a tile of its colour.
 			Match(game, 6, "3_4", "3_3", (0, 3), (1, 3), (2, 3));
