@@ -166,15 +166,21 @@ namespace UnityEngine
 			s_LevelJustLoaded = true;
 		}
 
+		static bool InBuild(string name)
+		{
+			if (name != null && s_Scenes.ContainsKey(name)) return true;
+			EngineError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+			return false;
+		}
+
 		internal static void RequestLevel(string name)
 		{
-			if (name == null || !s_Scenes.ContainsKey(name)) { EngineError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return; }
-			s_PendingLevel = name;
+			if (InBuild(name)) s_PendingLevel = name;
 		}
 
 		internal static AsyncOperation RequestLevelAsync(string name)
 		{
-			if (name == null || !s_Scenes.ContainsKey(name)) { EngineError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return null; }
+			if (!InBuild(name)) return null;
 			AsyncOperation op = new AsyncOperation { m_Scene = name };
 			s_Loads.Add(op);
 			return op;
@@ -495,15 +501,14 @@ namespace UnityEngine
 
 		static void Report(Exception e, string where)
 		{
-			string line = where + ": " + e.GetType().Name + ": " + e.Message;
-			if (Errors.Count < 1000) Errors.Add(line);
-			if (s_Reported.Add(line)) Console.Error.WriteLine("[engine] " + line + Environment.NewLine + e.StackTrace);
+			EngineError(where + ": " + e.GetType().Name + ": " + e.Message, Environment.NewLine + e.StackTrace);
 		}
 
-		internal static void EngineError(string message)
+		// Keeps the error (at most 1000) and prints each distinct one once.
+		internal static void EngineError(string message, string detail = "")
 		{
 			if (Errors.Count < 1000) Errors.Add(message);
-			if (s_Reported.Add(message)) Console.Error.WriteLine("[engine] " + message);
+			if (s_Reported.Add(message)) Console.Error.WriteLine("[engine] " + message + detail);
 		}
 
 		// ---- coroutines ----
