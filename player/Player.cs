@@ -1,5 +1,5 @@
 // The game in one process: registers the scenes and resources, boots at the logo scene and runs
-// typed commands (the finger, the back key, the clock and the screen dump).
+// typed commands (the finger, the keyboard, the back key, the clock and the screen dump).
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -35,6 +35,14 @@ public static class Player
 					Host.Tap(button);
 					Host.Frame();
 					return "ok";
+				case "type":
+					if (words.Length < 2) return "usage: type NAME TEXT";
+					GameObject box = Host.FindActive(words[1]);
+					UIInput input = box != null ? box.GetComponent<UIInput>() : null;
+					if (input == null) return "no active input " + words[1];
+					input.value = string.Join(" ", words, 2, words.Length - 2);
+					Host.Frame();
+					return "ok";
 				case "drag":
 					if (words.Length != 3) return "usage: drag X_Y X_Y";
 					return Drag(words[1], words[2]);
@@ -54,7 +62,7 @@ public static class Player
 				case "scene":
 					return Application.loadedLevelName;
 				default:
-					return "unknown command " + words[0] + " (tap, drag, back, wait, dump, scene, quit)";
+					return "unknown command " + words[0] + " (tap, type, drag, back, wait, dump, scene, quit)";
 			}
 		} catch (Exception e) {
 			return "error: " + e.GetType().Name + ": " + e.Message;
