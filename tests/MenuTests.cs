@@ -540,8 +540,7 @@ public class MenuTests
 		// A coupon: its prize comes by mail; used twice, the second is refused.
 		foreach (string answer in new[] { "text_0000", "text_7010" }) {
 			game.Do("tap bt_coupon");
-			((dynamic)game.Get("P_Control", "Instance")).inputBox.GetComponent(game.Load("UnityEngine").GetType("UIInput", true)).value = "hello";
-			game.Do("wait 0.1");
+			Assert.Equal("ok", game.Do("type coupon/input hello"));
 			game.Do("tap coupon/ok");
 			Assert.Contains(answer, game.Part("coupon_success"));
 			game.Do("back");

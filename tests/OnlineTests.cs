@@ -208,7 +208,7 @@ public class OnlineTests : IDisposable
 
 		foreach (var (code, text) in new[] { ("gift", "text_0000"), ("gift", "text_7010"), ("nope", "text_7000") }) {
 			game.Do("tap bt_coupon");
-			game.Set("User_Info", "coupon_str", code);
+			Assert.Equal("ok", game.Do("type coupon/input " + code));
 			game.Do("tap coupon/ok");
 			Assert.Contains(text, game.Screen);
 			game.Do("tap coupon_success/close");
