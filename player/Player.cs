@@ -61,6 +61,10 @@ public static class Player
 					return Host.Dump();
 				case "scene":
 					return Application.loadedLevelName;
+				case "quit":
+					// Sends OnApplicationQuit to every live component.
+					Host.Reset();
+					return string.Empty;
 				default:
 					return "unknown command " + words[0] + " (tap, type, drag, back, wait, dump, scene, quit)";
 			}

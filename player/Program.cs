@@ -27,8 +27,7 @@ public static class Program
 			string answer = Player.Do(line);
 			if (answer.Length > 0) Console.WriteLine(answer);
 		}
-		// Sends OnApplicationQuit to every live component.
-		Host.Reset();
+		Player.Do("quit");
 		return 0;
 	}
 }
