@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the players' state in memory and the .nzin endpoints the client posts to (notes/protocol.md §5).
+// Stand-in for the game's server: the players' state in memory and the .nzin endpoints the client posts to.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

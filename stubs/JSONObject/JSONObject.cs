@@ -1,4 +1,4 @@
-// Stand-in for JSONObject (Matt Schoen's old float version): builds request packets and prints them compact, keys in AddField order, strings unescaped, numbers as float.ToString().
+// Stand-in for JSONObject: builds request packets and prints them compact, keys in AddField order, strings unescaped, numbers as float.ToString().
 using System.Collections.Generic;
 using System.Text;
 
