@@ -16,11 +16,6 @@ public static class Util {
 	public static AndroidJavaObject AndroidPlugin = null;
 	public static ConsoleBase consolbase = new ConsoleBase();
 
-	// Sound state: the last effect played and the background music (clip and whether it runs).
-	public static AudioClip sound_clip = null;
-	public static AudioClip music_clip = null;
-	public static bool music_playing = false;
-
 	// Key and IV of the achievement file (Achieve_txt.txt).
 	private static readonly byte[] aes_key = Encoding.UTF8.GetBytes("Pz3_Match3_Achieve_Key_256bit_!!");
 	private static readonly byte[] aes_iv = Encoding.UTF8.GetBytes("Pz3_Achieve_IV16");
@@ -73,32 +68,17 @@ public static class Util {
 		Debug.Log(str);
 	}
 
-	/// <summary>
-	/// Plays an effect when sound is on (Setting[0]).
-	/// </summary>
+	// Effects and music: there is no audio device here, so they play nowhere.
 	public static void PlaySound(AudioClip clip)
 	{
-		if (!User_Info.Setting[0] || clip == null) {
-			return;
-		}
-		sound_clip = clip;
 	}
 
-	/// <summary>
-	/// Switches the background music to clip; it runs only while music is on (Setting[1]).
-	/// </summary>
 	public static void PlayMusic(AudioClip clip)
 	{
-		music_clip = clip;
-		music_playing = User_Info.Setting[1] && clip != null;
 	}
 
-	/// <summary>
-	/// Called with the new music setting: false stops the music, true resumes the current clip.
-	/// </summary>
 	public static void StopMusic(bool on)
 	{
-		music_playing = on && music_clip != null;
 	}
 
 	public static void PlayVib(int ms)

@@ -73,7 +73,7 @@ public class BootTests
 			Assert.False(game.Get<bool[]>("User_Info", "Setting")[1]);
 			Assert.Equal("guest42", game.Get<string>("User_Info", "user_ID"));
 			Assert.Equal("3", Assert.Single(game.Get<List<string[]>>("User_Info", "dontShow"))[0]);
-			Assert.Equal(31, ((dynamic)game.Get("User_Info", "Sound")).sound.Length);
+			Assert.Equal("Sound_Var", game.Get("User_Info", "Sound").GetType().Name);
 			Assert.True(game.Get<bool>("FB", "IsInitialized"));
 			Assert.True(game.Get<bool>("User_Info", "Connect_Network"));
 			Assert.Contains("show_banner()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));

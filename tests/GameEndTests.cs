@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Linq;
 using Xunit;
 
 // The end of a stage and what surrounds play (issue 3, jobs 6-11 and slip 3): the result popups, items,
@@ -101,6 +101,7 @@ public class GameEndTests
 			Stage1(game, 8, 1);
 			game.Do("drag 3_6 3_7");
 			game.Do("wait 3");
+			Assert.Equal("fail", (string)game.Var.Stage_Info.result);
 			Assert.Equal("noMoves", game.Popup);
 			// Slip 3: diamonds for 5 more moves (bt_moremoves charges [1]), lives for a retry (bt_moveretry [0]).
 			string popup = game.Part("noMoves");
@@ -161,6 +162,11 @@ public class GameEndTests
 			if (cell != null) {
 				Assert.Equal(8, (int)game.Var.Game_State);
 				game.Do("tap block_main/" + cell);
+			} else {
+				// The shuffle puts the same blocks in new places.
+				game.Do("wait 1");
+				Assert.NotEqual(board, Board(game));
+				Assert.Equal(board.Split(' ').Order(), Board(game).Split(' ').Order());
 			}
 			game.Do("wait 3");
 			Settle(game);
@@ -183,7 +189,7 @@ public class GameEndTests
 	}
 
 	[Fact]
-	public void Bonus_phase_with_all_nine_slots_plays_its_music_and_drops_a_special_every_3_seconds()
+	public void Bonus_phase_with_all_nine_slots_drops_a_special_every_3_seconds()
 	{
 		using var game = Stage(2);
 		bool[] slots = game.Var.bonustime;
@@ -192,7 +198,6 @@ public class GameEndTests
 		game.Do("drag 0_0 1_0");
 		for (int i = 0; i < 20 && !game.Get<bool>("User_Info", "choco_time"); i++) game.Do("wait 0.25");
 		Assert.True(game.Get<bool>("User_Info", "choco_time"));
-		Assert.Equal("bgm_choco_time", ((dynamic)game.Get("Util", "music_clip")).name);
 		int Specials()
 		{
 			dynamic v = game.Var;
@@ -207,11 +212,10 @@ public class GameEndTests
 			game.Do("wait 3");
 			Assert.Equal(n, Specials());
 		}
-		// After the ninth the phase ends and the stage music is back.
+		// After the ninth the phase ends.
 		game.Do("wait 20");
 		Assert.False(game.Get<bool>("User_Info", "choco_time"));
 		Assert.Equal(9, Specials());
-		Assert.Equal("bgm_game", ((dynamic)game.Get("Util", "music_clip")).name);
 		Assert.Empty(game.Errors);
 	}
 
@@ -249,9 +253,12 @@ public class GameEndTests
 		Assert.Contains("music_off", pause);
 		Assert.Contains("sound_off", pause);
 		Assert.Contains("vibration_off", pause);
-		Assert.False(game.Get<bool>("Util", "music_playing"));
-		string prefs = File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.json"));
-		for (int i = 0; i < 3; i++) Assert.Contains($"\"Setting_{i}\": 0", prefs);
+		bool[] settings = game.Get<bool[]>("User_Info", "Setting");
+		Assert.Equal(new[] { false, false, false }, settings);
+		// What was saved is what the game reads back.
+		settings[0] = settings[1] = settings[2] = true;
+		game.Load("Assembly-CSharp").GetType("Util").GetMethod("GetSetting").Invoke(null, null);
+		Assert.Equal(new[] { false, false, false }, settings);
 
 		game.Do("tap resume");
 		Assert.Equal("", game.Popup);

@@ -175,16 +175,8 @@ public class GameTests
 	}
 
 	[Fact]
-	public void Goals_count_down_and_the_moves_or_the_clock_end_the_stage()
+	public void Goals_count_down_and_the_clock_ends_a_time_stage()
 	{
-		using (var game = Stage(1)) {
-			// The last move without the goals: fails to the out-of-moves popup.
-			game.Var.Stage_Info.move_or_time_max = 1;
-			game.Do("drag 2_0 3_0");
-			game.Do("wait 3");
-			Assert.Equal("fail", (string)game.Var.Stage_Info.result);
-			Assert.Equal("noMoves", game.Popup);
-		}
 		using (var game = Stage(4)) {
 			// Stage 4 is time mode: 60 s and the score goal 3200.
 			Assert.Equal("time_icon [sprite:time]", Line(game, "time_icon"));

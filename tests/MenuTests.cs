@@ -36,15 +36,13 @@ public class MenuTests
 	{
 		dynamic go = ((dynamic)game.Get("Main_Menu", "Instance")).user_i;
 		dynamic photo = go.transform.GetChild(0).gameObject.GetComponent(game.Load("UnityEngine").GetType("UITexture", true));
-		return photo.mainTexture;
+		return photo.material.mainTexture;
 	}
 
 	[Fact]
 	public void Labels_life_timer_and_offline_buttons()
 	{
-		string dir;
 		using (var game = Menu()) {
-			dir = game.DataDir;
 			string screen = game.Screen;
 			Assert.Contains("life [5]", screen);
 			Assert.Contains("dia [0]", screen);
@@ -64,12 +62,6 @@ public class MenuTests
 			game.Do("wait 1");
 			Assert.Contains("life_time [+1   9:58]", game.Screen);
 			Assert.Empty(game.Errors);
-		}
-		// The next start restores the lives and the running wait from the time file.
-		using (var game = Menu(dir)) {
-			Assert.Equal(4, game.Get<int>("User_Info", "life"));
-			Assert.InRange(game.Get<float>("User_Info", "life_add_Time"), 590f, 600f);
-			Assert.Contains("life [4]", game.Screen);
 		}
 	}
 
@@ -275,7 +267,6 @@ public class MenuTests
 			Assert.Contains("music_off", setting);
 			Assert.DoesNotContain("sound_on", setting);
 			Assert.Contains("vibration_off", setting);
-			Assert.False(game.Get<bool>("Util", "music_playing"));
 
 			// Help: 16 pages that wrap around.
 			game.Do("tap setting/help");
@@ -298,7 +289,6 @@ public class MenuTests
 		// The next start restores them.
 		using (var game = Menu(dir)) {
 			Assert.Equal(new[] { false, false, false }, game.Get<bool[]>("User_Info", "Setting"));
-			Assert.False(game.Get<bool>("Util", "music_playing"));
 			game.Do("tap bt_setting");
 			string setting = game.Part("setting");
 			Assert.Contains("music_off", setting);

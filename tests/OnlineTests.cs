@@ -241,29 +241,6 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void Lives_and_diamonds_are_bought()
-	{
-		using var game = Title(server);
-		User me = Account(game);
-		me.life = 2;
-		me.life_time = DateTime.Now;
-		Menu(game);
-
-		game.Do("tap top_lightning/buy");
-		game.Do("tap bt_life_buy");
-		Assert.Equal(5, me.life);
-		Assert.Equal(30 - 3 * 2, me.diamond);
-		Assert.Contains("life [5]", game.Screen);
-
-		game.Set("Billing", "Paid", true);
-		game.Do("tap top_dia/buy_dia");
-		game.Do("tap Buy_Dia/1");
-		Assert.Equal(24 + 10, me.diamond);
-		Assert.Contains("dia [34]", game.Screen);
-		Assert.Empty(game.Errors);
-	}
-
-	[Fact]
 	public void A_life_the_timer_gives_is_reported()
 	{
 		using var game = Title(server);

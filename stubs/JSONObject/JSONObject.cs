@@ -4,18 +4,16 @@ using System.Text;
 
 public class JSONObject
 {
-	public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
+	public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY }
 
 	public Type type = Type.NULL;
 	public List<JSONObject> list;
 	public List<string> keys;
 	public string str;
 	public float n;
-	public bool b;
 
 	public JSONObject() { }
 	public JSONObject(float f) { type = Type.NUMBER; n = f; }
-	public JSONObject(bool v) { type = Type.BOOL; b = v; }
 
 	public static JSONObject CreateStringObject(string val)
 	{
@@ -39,7 +37,6 @@ public class JSONObject
 		list.Add(obj);
 	}
 
-	public void AddField(string name, bool val) { AddField(name, new JSONObject(val)); }
 	public void AddField(string name, float val) { AddField(name, new JSONObject(val)); }
 	public void AddField(string name, int val) { AddField(name, new JSONObject(val)); }
 	public void AddField(string name, string val) { AddField(name, CreateStringObject(val)); }
@@ -81,9 +78,6 @@ public class JSONObject
 			case Type.NUMBER:
 				// Mono's float.ToString(): 7 significant digits, current culture (12345678 -> 1.234568E+07)
 				sb.Append(n.ToString("G7"));
-				break;
-			case Type.BOOL:
-				sb.Append(b ? "true" : "false");
 				break;
 			case Type.NULL:
 				sb.Append("null");

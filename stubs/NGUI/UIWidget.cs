@@ -5,12 +5,6 @@ public class UIWidget : MonoBehaviour
 {
 	public int depth;
 	public Color color = Color.white;
-
-	public float alpha
-	{
-		get { return color.a; }
-		set { Color c = color; c.a = value; color = c; }
-	}
 }
 
 public class UILabel : UIWidget
@@ -36,20 +30,6 @@ public class UISprite : UIWidget
 public class UITexture : UIWidget
 {
 	public Material material;
-	Texture mTexture;
-
-	// As NGUI: the material's texture when there is a material.
-	public Texture mainTexture
-	{
-		get { return material != null ? material.mainTexture : mTexture; }
-		set
-		{
-			if (material != null)
-				material.mainTexture = value;
-			else
-				mTexture = value;
-		}
-	}
 
 	public override string DumpText() { return "texture"; }
 }

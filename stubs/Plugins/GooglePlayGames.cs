@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plug-in: a social platform whose sign-in succeeds (unless AuthenticateFails) and which records achievement reports.
+// Stand-in for the Google Play Games plug-in: a social platform whose sign-in succeeds and which records achievement reports.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,9 +9,7 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform : ISocialPlatform
 	{
 		public static bool DebugLogEnabled;
-		public static bool AuthenticateFails;
 		public static string UserId = "g0000001";
-		public static string UserName = "Player";
 
 		static PlayGamesPlatform sInstance;
 
@@ -36,23 +34,18 @@ namespace GooglePlayGames
 
 		public ILocalUser localUser { get { return mLocalUser; } }
 
-		public bool IsAuthenticated() { return mAuthenticated; }
-
 		public void Authenticate(Action<bool> callback)
 		{
-			mAuthenticated = !AuthenticateFails;
+			mAuthenticated = true;
 			if (DebugLogEnabled)
-				Debug.Log("[Play Games] sign-in " + (mAuthenticated ? "succeeded" : "failed"));
+				Debug.Log("[Play Games] sign-in succeeded");
 			if (callback != null)
 				callback(mAuthenticated);
 		}
 
-		public void Authenticate(ILocalUser user, Action<bool> callback) { Authenticate(callback); }
-
 		public void SignOut() { mAuthenticated = false; }
 
 		public string GetUserId() { return mAuthenticated ? UserId : "0"; }
-		public string GetUserDisplayName() { return mAuthenticated ? UserName : ""; }
 
 		// Reports go through only while signed in.
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
@@ -63,14 +56,7 @@ namespace GooglePlayGames
 				callback(mAuthenticated);
 		}
 
-		public void ReportScore(long score, string board, Action<bool> callback)
-		{
-			if (callback != null)
-				callback(mAuthenticated);
-		}
-
 		public void ShowAchievementsUI() { if (mAuthenticated) AchievementsUIShown++; }
-		public void ShowLeaderboardUI() { }
 	}
 
 	public class PlayGamesLocalUser : ILocalUser
@@ -79,9 +65,7 @@ namespace GooglePlayGames
 
 		internal PlayGamesLocalUser(PlayGamesPlatform platform) { mPlatform = platform; }
 
-		public string userName { get { return mPlatform.GetUserDisplayName(); } }
 		public string id { get { return mPlatform.GetUserId(); } }
-		public bool authenticated { get { return mPlatform.IsAuthenticated(); } }
 		public void Authenticate(Action<bool> callback) { mPlatform.Authenticate(callback); }
 	}
 }

@@ -13,7 +13,6 @@ namespace SimpleJSON
 		public virtual string Value { get { return ""; } set { } }
 		public virtual int Count { get { return 0; } }
 		public virtual void Add(string aKey, JSONNode aItem) { }
-		public virtual IEnumerable<JSONNode> Childs { get { yield break; } }
 
 		public override string ToString() { return "JSONNode"; }
 
@@ -67,7 +66,6 @@ namespace SimpleJSON
 		}
 		public override int Count { get { return m_List.Count; } }
 		public override void Add(string aKey, JSONNode aItem) { m_List.Add(aItem); }
-		public override IEnumerable<JSONNode> Childs { get { return m_List; } }
 
 		public override string ToString()
 		{
@@ -107,7 +105,6 @@ namespace SimpleJSON
 		}
 		public override int Count { get { return m_Dict.Count; } }
 		public override void Add(string aKey, JSONNode aItem) { m_Dict[aKey] = aItem; }
-		public override IEnumerable<JSONNode> Childs { get { return m_Dict.Values; } }
 
 		public override string ToString()
 		{

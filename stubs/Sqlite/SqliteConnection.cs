@@ -5,7 +5,6 @@ namespace Mono.Data.Sqlite
 {
 	public class SqliteConnection : Microsoft.Data.Sqlite.SqliteConnection
 	{
-		public SqliteConnection() { }
 		public SqliteConnection(string connectionString) : base(Convert(connectionString)) { }
 
 		// "URI=file:<path>" -> "Data Source=<path>"; no pooling, so Close releases the file as Mono's does.

@@ -9,9 +9,7 @@ namespace UnityEngine
 		// Every Call/CallStatic made on any Java object, oldest first.
 		public static readonly List<string> Calls = new List<string>();
 
-		public string className { get; private set; }
-
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaObject(string className, params object[] args) { }
 
 		static void Record(string methodName, object[] args)
 		{
@@ -19,22 +17,7 @@ namespace UnityEngine
 			if (methodName == "Back_KEY") Host.QuitRequested = true;
 		}
 
-		static T Result<T>()
-		{
-			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
-			if (typeof(T) == typeof(AndroidJavaClass)) return (T)(object)new AndroidJavaClass("java.lang.Class");
-			return default(T);
-		}
-
 		public void Call(string methodName, params object[] args) { Record(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(); }
-		public T Get<T>(string fieldName) { return Result<T>(); }
-		public void Set<T>(string fieldName, T value) { }
 		public void Dispose() { }
-	}
-
-	public class AndroidJavaClass : AndroidJavaObject
-	{
-		public AndroidJavaClass(string className) : base(className) { }
 	}
 }

@@ -9,8 +9,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
 	public static class Application
 	{
 		public static void LoadLevel(string name) { Host.RequestLevel(name); }
@@ -21,30 +19,18 @@ namespace UnityEngine
 		public static string dataPath { get { return Host.DataPath; } }
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
 	}
 
 	public static class Time
 	{
-		public static float time { get { return (float)Host.s_Time; } }
 		public static float deltaTime { get { return Host.s_DeltaTime; } }
 		public static int frameCount { get { return Host.s_FrameCount; } }
 		public static float realtimeSinceStartup { get { return (float)Host.s_Time; } }
 		public static float timeSinceLevelLoad { get { return (float)(Host.s_Time - Host.s_LevelLoadTime); } }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Menu = 319, Mouse0 = 323, Mouse1, Mouse2
-	}
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
@@ -64,14 +50,12 @@ namespace UnityEngine
 		static void Write(string kind, object message) { if (s_On) Console.Error.WriteLine(kind + message); }
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 	}
 
 	public static class Resources
 	{
 		public static Object Load(string path) { return Host.LoadResource(path, null); }
 		public static Object Load(string path, Type systemTypeInstance) { return Host.LoadResource(path, systemTypeInstance); }
-		public static T Load<T>(string path) where T : Object { return Host.LoadResource(path, typeof(T)) as T; }
 	}
 
 	// Keys live in PersistentDataPath/PlayerPrefs.json; every change is written at once.
@@ -137,9 +121,6 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		// How often Vibrate was called.
-		public static int VibrateCount;
-
-		public static void Vibrate() { VibrateCount++; }
+		public static void Vibrate() { }
 	}
 }

@@ -26,23 +26,11 @@ namespace UnityEngine
 		// What this component shows on the screen, for Host.Dump (null: nothing).
 		public virtual string DumpText() { return null; }
 
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
 
 		// Unity 4 shortcuts
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Behaviour : Component
@@ -66,18 +54,12 @@ namespace UnityEngine
 
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, co => co.m_MethodName == methodName); }
 
-		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, co => co.m_Routine == routine); }
-
-		public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, co => co == routine); }
-
 		public void StopAllCoroutines() { Host.StopCoroutines(this, co => true); }
 
 		public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1f); }
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
 
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
-
-		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
+		public void CancelInvoke() { Host.CancelInvoke(this); }
 	}
 }

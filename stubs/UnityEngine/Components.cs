@@ -41,8 +41,6 @@ namespace UnityEngine
 			}
 			return false;
 		}
-
-		public void Apply() { }
 	}
 
 	public class Shader : Object
@@ -90,8 +88,6 @@ namespace UnityEngine
 	{
 		Material[] m_Materials = new Material[0];
 
-		public bool enabled = true;
-
 		public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
 		public Material material { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length > 0) m_Materials[0] = value; else m_Materials = new[] { value }; } }
 	}
@@ -120,42 +116,26 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length = 1f;
-		public int frequency = 44100;
 
-		public AudioClip() { }
 		public AudioClip(string name, float length = 1f) { this.name = name; this.length = length; }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum TextAnchor { UpperLeft }
 
 	public class GUIText : Behaviour
 	{
 		public string text = "";
-		public int fontSize;
-		public Color color = Color.white;
 
 		public override string DumpText() { return text; }
 	}
 
 	public class Camera : Behaviour
 	{
-		public static Camera main
-		{
-			get
-			{
-				foreach (Object o in Object.FindObjectsOfType(typeof(Camera)))
-					if (((Camera)o).tag == "MainCamera") return (Camera)o;
-				return null;
-			}
-		}
 	}
 
 	public class GUIStyleState
 	{
 		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 
 	public class GUIStyle
@@ -168,11 +148,6 @@ namespace UnityEngine
 	// Immediate-mode GUI: a label drawn in OnGUI shows in Host.Dump on the line of the object that drew it.
 	public static class GUI
 	{
-		public static Color color = Color.white;
-		public static int depth;
-
-		public static void Label(Rect position, string text) { Host.AddGuiText(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Host.AddGuiText(text); }
-		public static bool Button(Rect position, string text) { Host.AddGuiText(text); return false; }
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -26,11 +24,6 @@ namespace UnityEngine
 			Host.Register(this);
 			m_Transform = new Transform();
 			Attach(m_Transform);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		internal void Attach(Component c)
@@ -70,8 +63,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Attach(c);
 			Host.Refresh(c);
@@ -92,11 +84,6 @@ namespace UnityEngine
 			foreach (Component c in m_Components)
 				if (!c.m_Dead && c is T t) return t;
 			return default(T);
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_Components.FindAll(c => !c.m_Dead && type.IsInstanceOfType(c)).ToArray();
 		}
 
 		public T[] GetComponents<T>()
@@ -124,11 +111,7 @@ namespace UnityEngine
 		}
 
 		// Unity 4 shortcuts
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public void SendMessage(string methodName) { Host.SendMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Host.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver); }

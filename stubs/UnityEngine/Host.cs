@@ -282,13 +282,6 @@ namespace UnityEngine
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		}
 
-		// Sends OnApplicationPause(paused) to every awake component of the active objects.
-		public static void Pause(bool paused)
-		{
-			foreach (Component c in s_Components.ToArray())
-				if (c.m_Awoken && !c.m_Dead && c.m_GameObject.activeInHierarchy) Message(c, "OnApplicationPause", paused);
-		}
-
 		// The first active scene object with that name, or for "a/b/c" an active b below an active a, and so on.
 		public static GameObject FindActive(string nameOrPath)
 		{
@@ -380,7 +373,6 @@ namespace UnityEngine
 			Errors.Clear();
 			s_Reported.Clear();
 			AndroidJavaObject.Calls.Clear();
-			Handheld.VibrateCount = 0;
 			PlayerPrefs.Unload();
 		}
 
@@ -600,10 +592,10 @@ namespace UnityEngine
 			s_Invokes.Add(new InvokeCall { owner = owner, method = methodName, time = s_Time + time, repeat = repeatRate });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
+		internal static void CancelInvoke(MonoBehaviour owner)
 		{
 			foreach (InvokeCall call in s_Invokes)
-				if (call.owner == (object)owner && (methodName == null || call.method == methodName)) call.cancelled = true;
+				if (call.owner == (object)owner) call.cancelled = true;
 		}
 
 		static void RunInvokes()
@@ -624,7 +616,7 @@ namespace UnityEngine
 
 		// ---- instantiate ----
 
-		internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
@@ -638,8 +630,8 @@ namespace UnityEngine
 			List<Component> made = new List<Component>();
 			GameObject root = CopyTree(source, null, map, made);
 			root.name = source.name + "(Clone)";
-			root.m_Transform.m_LocalPosition = position ?? source.m_Transform.position;
-			root.m_Transform.m_LocalRotation = rotation ?? source.m_Transform.rotation;
+			root.m_Transform.m_LocalPosition = position;
+			root.m_Transform.m_LocalRotation = rotation;
 			foreach (Component c in made) Remap(c, map);
 			foreach (Component c in made) Refresh(c);
 			return map[original];
@@ -748,7 +740,7 @@ namespace UnityEngine
 			if (c.m_Live) { c.m_Live = false; Message(c, "OnDisable"); }
 			if (c.m_Awoken) Message(c, "OnDestroy");
 			c.m_Dead = true;
-			if (c is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb, null); }
+			if (c is MonoBehaviour mb) { StopCoroutines(mb, co => true); CancelInvoke(mb); }
 		}
 
 		static void Sweep()

@@ -28,8 +28,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public static implicit operator bool(Object o) { return Alive(o); }
-
 		public static bool operator ==(Object a, Object b)
 		{
 			bool la = Alive(a), lb = Alive(b);
@@ -39,19 +37,11 @@ namespace UnityEngine
 
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-		public static Object Instantiate(Object original) { return Host.Instantiate(original, null, null); }
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate(original, position, rotation); }
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Host.Instantiate(original, null, null); }
 
 		public static void Destroy(Object obj) { Host.Destroy(obj, 0f); }
 
-		public static void Destroy(Object obj, float t) { Host.Destroy(obj, t); }
-
 		public static void DestroyObject(Object obj) { Host.Destroy(obj, 0f); }
-
-		public static void DestroyObject(Object obj, float t) { Host.Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -65,11 +55,7 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
 		public static Object[] FindObjectsOfType(Type type) { return Host.FindObjectsOfType(type, false); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
@@ -78,19 +64,10 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName) { }
-		public AddComponentMenu(string menuName, int order) { }
-	}
-
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }

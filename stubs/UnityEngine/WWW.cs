@@ -17,11 +17,9 @@ namespace UnityEngine
 		string m_Error;
 
 		public string url { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -75,15 +73,11 @@ namespace UnityEngine
 					response.Content.ReadAsStream().CopyTo(ms);
 					m_Bytes = ms.ToArray();
 				}
-				responseHeaders["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-				foreach (var h in response.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-				foreach (var h in response.Content.Headers) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 				if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 		}
 
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string error { get { return m_Error; } }
 		public byte[] bytes { get { return m_Bytes; } }
 
@@ -118,8 +112,6 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		public byte[] data
 		{
