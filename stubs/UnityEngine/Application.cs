@@ -79,11 +79,7 @@ namespace UnityEngine
 						foreach (JsonProperty p in doc.RootElement.EnumerateObject())
 						{
 							if (p.Value.ValueKind == JsonValueKind.String) s_Prefs[p.Name] = p.Value.GetString();
-							else if (p.Value.ValueKind == JsonValueKind.Number)
-							{
-								string raw = p.Value.GetRawText();
-								s_Prefs[p.Name] = raw.Contains('.') || raw.Contains('e') || raw.Contains('E') ? (object)p.Value.GetSingle() : p.Value.GetInt32();
-							}
+							else if (p.Value.ValueKind == JsonValueKind.Number) s_Prefs[p.Name] = p.Value.GetInt32();
 						}
 				return s_Prefs;
 			}
@@ -99,11 +95,6 @@ namespace UnityEngine
 				if (sb.Length > 1) sb.Append(",");
 				sb.Append("\n  ").Append(JsonSerializer.Serialize(p.Key, s_Json)).Append(": ");
 				if (p.Value is string s) sb.Append(JsonSerializer.Serialize(s, s_Json));
-				else if (p.Value is float f)
-				{
-					string n = f.ToString("R", CultureInfo.InvariantCulture);
-					sb.Append(n.Contains('.') || n.Contains('E') ? n : n + ".0");
-				}
 				else sb.Append(((int)p.Value).ToString(CultureInfo.InvariantCulture));
 			}
 			sb.Append("\n}\n");
