@@ -298,6 +298,7 @@ public class Main_Menu : MonoBehaviour
 				Util.Debug_SELMEDEX("   main    ");
 				Net_Control.Instance.Postlife_charge();
 				User_Info.life++; 
+				Set_dia_life_Text();
 				// Each new life restarts a 600 s wait. At the cap the timer is left at zero, so
 				// the countdown stops.
 				if(User_Info.life < 5) {

@@ -61,6 +61,7 @@ public class MenuTests
 			Assert.Contains("life_time [+1   0:01]", game.Screen);
 			game.Do("wait 2");
 			Assert.Equal(4, game.Get<int>("User_Info", "life"));
+			Assert.Contains("life [4]", game.Screen);
 			game.Do("wait 1");
 			Assert.Contains("life_time [+1   9:58]", game.Screen);
 			Assert.Empty(game.Errors);
