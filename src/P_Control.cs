@@ -478,10 +478,6 @@ public class P_Control : MonoBehaviour
 			Util.inttostring[0] = User_Info.item[I_Control.Instance.item_index];
 			
 			G_Main.Instance.item_text[I_Control.Instance.item_index].text = Util.string_connect(1);
-			// In the game scene the price is taken from the local diamond count here. The menu
-			// branch only refreshes the labels.
-			User_Info.diamond -= User_Info.item_buy_val[I_Control.Instance.item_index];
-			
 			G_Main.Instance.Exit();
 		}
 	}

@@ -398,6 +398,13 @@ public class OnlineTests : IDisposable
 		Assert.Equal(0, me.items[1]);
 		Assert.Equal("Y", Server(game));
 		Assert.Equal(0, game.Get<int[]>("User_Info", "item")[1]);
+		Assert.Equal(25, game.Get<int>("User_Info", "diamond"));
+		// None left: the stage's item shop sells one, its price taken once.
+		game.Do("wait 5");
+		game.Do("tap item2");
+		game.Do("tap bt_buy_item");
+		Assert.Equal(20, me.diamond);
+		Assert.Equal(20, game.Get<int>("User_Info", "diamond"));
 		Assert.Empty(game.Errors);
 	}
 
