@@ -525,6 +525,7 @@ public class MenuTests
 		// Again: now 7 diamonds.
 		int diamonds = me.diamond;
 		game.Do("tap again");
+		Assert.Equal("", game.Part("get_item" + prize));
 		Assert.Contains("buy", game.Part("fortune_scene_4"));
 		game.Do("tap fortune_scene_4/buy");
 		game.Do("wait 1.1");
