@@ -302,6 +302,7 @@ public class GameTests
 			Assert.Empty(game.Errors);
 		}
 		using (var game = Stage(13)) {
+			Assert.NotNull(Line(game, "item6"));	// the clock unlocks here, in a time stage
 			// The random block (1000) at 1_1 turns into a bomb, a layer or a cover and drops into the cleared 1_2.
 			Match(game, 6, "3_3", "3_2", (0, 2), (1, 2), (2, 2));
 			Cleared(game);
