@@ -194,6 +194,7 @@ public class BootTests
 		string screen = game.Screen;
 		Assert.Matches(@"Main Camera \[\d+\.\d ms \(\d+ fps\)\]", screen);
 		Assert.Matches(@"fps \[\d+ fps\]", screen);
+		Assert.DoesNotContain("skip", screen);
 		dynamic background = Find(game, "background");
 		Type renderer = game.Load("UnityEngine").GetType("UnityEngine.MeshRenderer");
 		Assert.Equal(3100, (int)background.GetComponent(renderer).material.renderQueue);

@@ -12,7 +12,7 @@ public static class LogoScene
 		logo.title_sound = UI.Clip("title_sound");
 		logo.Logoobj = UI.Sprite(root, "logo", "logo").gameObject;
 		logo.Introobj = UI.Sprite(root, "intro", "intro", false).gameObject;
-		UI.Button(root, "skip", root, "skip_button");
+		UI.Button(logo.Introobj, "skip", root, "skip_button");
 
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
