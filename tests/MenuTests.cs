@@ -59,6 +59,7 @@ public class MenuTests
 			Assert.Contains("life_time [+1   0:01]", game.Screen);
 			game.Do("wait 2");
 			Assert.Equal(4, game.Get<int>("User_Info", "life"));
+			Assert.Contains("life [4]", game.Screen);
 			game.Do("wait 1");
 			Assert.Contains("life_time [+1   9:58]", game.Screen);
 			Assert.Empty(game.Errors);
@@ -514,6 +515,7 @@ public class MenuTests
 		// Again: now 7 diamonds.
 		int diamonds = me.diamond;
 		game.Do("tap again");
+		Assert.Equal("", game.Part("get_item" + prize));
 		Assert.Contains("buy", game.Part("fortune_scene_4"));
 		game.Do("tap fortune_scene_4/buy");
 		game.Do("wait 1.1");
