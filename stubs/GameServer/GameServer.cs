@@ -74,12 +74,13 @@ namespace Server
 		public readonly Dictionary<string, User> Users = new Dictionary<string, User>();		// by user_id
 		public readonly Dictionary<string, string> Coupons = new Dictionary<string, string>();	// CODE (upper case) -> prize
 		public readonly List<Notice> Notices = new List<Notice>();
+		public readonly List<string> Events = new List<string>();		// event_info rows (names); the client reads only their count
 		public int StartDiamonds = 30;
 		public int StartItems = 0;
 		public int ContinuePrice = 9;
 		public int LifeBuyVal = 2;
 		public int FortunePrice = 7;
-		public int AdLimit = 3;
+		public int AdLimit = 3;			// the client's: it hides the ad button at 3 (Main_Menu.cs:255)
 		public string AdReward = "bolt1";
 		public string DayBonus = "dia1";
 		public Random Rng = new Random();
@@ -212,6 +213,9 @@ namespace Server
 		public string Url { get; private set; }
 		public TextWriter Log;
 
+		// The blank placeholder picture (src/assets/fb_picture.png) served at each notice's image_url.
+		static readonly byte[] Picture = new BinaryReader(typeof(GameServer).Assembly.GetManifestResourceStream("fb_picture.png")).ReadBytes(1 << 16);
+
 		HttpListener listener;
 		Thread thread;
 
@@ -270,7 +274,9 @@ namespace Server
 		{
 			string path = c.Request.Url.AbsolutePath.Trim('/');
 			string body = null;
+			byte[] bytes = null;
 			if (c.Request.HttpMethod == "GET" && path == "ping") { body = "OK"; }
+			else if (c.Request.HttpMethod == "GET" && path.StartsWith("notice/")) { bytes = Picture; c.Response.ContentType = "image/png"; }
 			else if (c.Request.HttpMethod == "POST" && path.EndsWith(".nzin"))
 			{
 				string text;
@@ -285,8 +291,8 @@ namespace Server
 				}
 				Log?.WriteLine(path + " " + packet + " -> " + (body ?? "404"));
 			}
-			if (body == null) { c.Response.StatusCode = 404; return; }
-			byte[] bytes = Encoding.UTF8.GetBytes(body);
+			if (body == null && bytes == null) { c.Response.StatusCode = 404; return; }
+			bytes = bytes ?? Encoding.UTF8.GetBytes(body);
 			c.Response.ContentLength64 = bytes.Length;
 			c.Response.OutputStream.Write(bytes, 0, bytes.Length);
 		}
@@ -309,14 +315,14 @@ namespace Server
 					return Reply(u, p);
 
 				case "user/user120":
-					// The client's own timer gave a life: either the clock already gave it here, or it is given now.
+					// The client's own timer gave a life: either the clock already gave it here, or it is given now
+					// (with the lives already full, as after a life taken from the mail, nothing changes).
 					if (u.unreported_life > 0) { u.unreported_life--; }
 					else if (u.life < LIFE_MAX)
 					{
 						u.life++;
 						u.life_time = State.Now;
 					}
-					else { return Reply(u, p, "lives are full"); }
 					return Reply(u, p);
 
 				case "game/game300":
@@ -457,8 +463,7 @@ namespace Server
 				case "inventory/inventory000":
 					slot = Array.IndexOf(ItemIds, p.S("item_id"));
 					if (slot < 0) { return Reply(u, p, "unknown item_id"); }
-					if (u.items[slot] <= 0) { return Reply(u, p, "no such item left"); }
-					u.items[slot]--;
+					if (u.items[slot] > 0) { u.items[slot]--; }	// a use of an item there is none of (a queued row) leaves the count at 0
 					return Reply(u, p);
 
 				case "reward/reward200":
@@ -521,7 +526,7 @@ namespace Server
 			r["notice_list"] = new JsonArray(State.Notices.Select(n => (JsonNode)new JsonObject {
 				["title"] = n.title, ["image_url"] = n.image_url ?? Url + "notice/" + n.index_seq + ".png", ["description"] = n.description,
 				["link_url"] = n.link_url ?? Url, ["index_seq"] = n.index_seq, ["coercion_type"] = n.coercion_type }).ToArray());
-			r["event_info"] = new JsonArray();
+			r["event_info"] = new JsonArray(State.Events.Select(e => (JsonNode)e).ToArray());
 			if (bonus != null) { r["day_bonus"] = bonus; }
 			return r;
 		}
@@ -538,7 +543,7 @@ namespace Server
 				["friend_invite"] = "N",
 				["user"] = UserNode(u, "L"),
 				["my_inventory"] = new JsonArray(ItemIds.Select((id, i) => (JsonNode)new JsonObject { ["item_id"] = id, ["item_count"] = u.items[i] }).ToArray()),
-				["my_friend_map"] = new JsonArray(Friends(u, p.L("friend_list")).Select(f => (JsonNode)new JsonObject { ["user_id"] = f.user_id, ["LastStage"] = f.LastStage }).ToArray()),
+				["my_friend_map"] = new JsonArray(Friends(u, p.L("friend_list")).Select(f => (JsonNode)new JsonObject { ["user_id"] = Id(f), ["LastStage"] = f.LastStage }).ToArray()),
 			};
 			if (msg != null) { r["msg"] = msg; }
 			return r;
@@ -569,10 +574,16 @@ namespace Server
 			return ids.Select(State.Find).Where(f => f != null && f != u).Distinct().ToList();
 		}
 
+		/// <summary>A friend's id as the client knows it: the Facebook id its account was linked to (user200), else its user_id.</summary>
+		static string Id(User f)
+		{
+			return f.upgrade_id ?? f.user_id;
+		}
+
 		JsonArray Giftable(User u, List<string> ids)
 		{
 			return new JsonArray(Friends(u, ids).Select(f => (JsonNode)new JsonObject {
-				["user_id"] = f.user_id, ["send_yn"] = CanSend(u.life_sent, f.user_id) ? "Y" : "N", ["send_time"] = Time(u.life_sent, f.user_id) }).ToArray());
+				["user_id"] = Id(f), ["send_yn"] = CanSend(u.life_sent, f.user_id) ? "Y" : "N", ["send_time"] = Time(u.life_sent, f.user_id) }).ToArray());
 		}
 
 		/// <summary>Friends with a score for the stage by max_score, then the user's own row last (the client moves it to the top).</summary>
@@ -585,7 +596,7 @@ namespace Server
 			JsonObject own = null;
 			for (int i = 0; i < rows.Count; i++)
 			{
-				JsonObject row = new JsonObject { ["user_seq"] = rows[i].user_seq, ["max_score"] = Score(rows[i], stage), ["user_id"] = rows[i].user_id, ["ranking"] = i + 1 };
+				JsonObject row = new JsonObject { ["user_seq"] = rows[i].user_seq, ["max_score"] = Score(rows[i], stage), ["user_id"] = rows[i] == u ? u.user_id : Id(rows[i]), ["ranking"] = i + 1 };
 				if (rows[i] == u) { own = row; } else { list.Add(row); }
 			}
 			list.Add(own);

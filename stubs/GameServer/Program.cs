@@ -7,7 +7,7 @@ namespace Server
 	public static class Program
 	{
 		const string USAGE = "usage: GameServer [--port N] [--start-diamonds N] [--start-items N] [--coupon CODE=PRIZE]... [--notice \"TITLE|TEXT\"]...\n"
-			+ "                  [--ad-limit N] [--ad-reward PRIZE] [--day-bonus PRIZE] [--quiet]\n"
+			+ "                  [--event NAME]... [--ad-reward PRIZE] [--day-bonus PRIZE] [--quiet]\n"
 			+ "PRIZE: diaN (N diamonds), boltN (N lives), itemK (one item K = 1..6; hammer, shuffle, bomb, rainbow, footprint, clock)";
 
 		public static int Main(string[] args)
@@ -26,9 +26,9 @@ namespace Server
 						case "--port": port = int.Parse(value); i++; break;
 						case "--start-diamonds": state.StartDiamonds = int.Parse(value); i++; break;
 						case "--start-items": state.StartItems = int.Parse(value); i++; break;
-						case "--ad-limit": state.AdLimit = int.Parse(value); i++; break;
 						case "--ad-reward": state.AdReward = Prize(value); i++; break;
 						case "--day-bonus": state.DayBonus = Prize(value); i++; break;
+						case "--event": state.Events.Add(value); i++; break;
 						case "--quiet": quiet = true; break;
 						case "--coupon":
 						{
