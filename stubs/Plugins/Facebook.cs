@@ -1,4 +1,4 @@
-// Stands in for the Facebook Unity SDK (FB, FBResult and the delegates the game's ConsoleBase uses): a local sign-in with settable friend lists.
+// Stands in for the Facebook Unity SDK (FB, FBResult and the delegates the game's ConsoleBase uses): a local sign-in with friend lists from settings.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -40,7 +40,7 @@ public static class FB
 	/// <summary>Set by a test (or the player) to make the next logins fail as if cancelled.</summary>
 	public static bool LoginFails = false;
 
-	/// <summary>Friends who play the game, and friends who can be invited; empty until filled.</summary>
+	/// <summary>Friends who play the game, and friends who can be invited; each login adds the ids of env FB_FRIENDS and FB_INVITABLE_FRIENDS.</summary>
 	public static readonly List<FBFriend> Friends = new List<FBFriend>();
 	public static readonly List<FBFriend> InvitableFriends = new List<FBFriend>();
 
@@ -69,7 +69,7 @@ public static class FB
 	}
 
 	/// <summary>
-	/// Signs in as env FB_USER_ID (else "fb_user") unless LoginFails is set, and answers the callback.
+	/// Signs in as env FB_USER_ID (else "fb_user") with the friends of the settings unless LoginFails is set, and answers the callback.
 	/// </summary>
 	public static void Login(string scope = "", FacebookDelegate callback = null)
 	{
@@ -91,10 +91,21 @@ public static class FB
 			UserName = id;
 			UserPicture = DefaultPicture;
 			AccessToken = "token_" + id;
+			AddFriends(Friends, "FB_FRIENDS");
+			AddFriends(InvitableFriends, "FB_INVITABLE_FRIENDS");
 			IsLoggedIn = true;
 			result = new FBResult("{\"is_logged_in\":true,\"user_id\":\"" + UserId + "\",\"access_token\":\"" + AccessToken + "\"}");
 		}
 		if (callback != null) callback(result);
+	}
+
+	// Adds each id of the comma-separated setting not yet listed, named by its id, with the placeholder picture.
+	static void AddFriends(List<FBFriend> friends, string setting)
+	{
+		foreach (string id in (Environment.GetEnvironmentVariable(setting) ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+		{
+			if (!friends.Exists(f => f.id == id)) friends.Add(new FBFriend(id, id));
+		}
 	}
 
 	public static void Logout()

@@ -1,4 +1,4 @@
-// Stands in for the Android Java bridge: a device that records every call as "method(arg,...)" in Calls.
+// Stands in for the Android Java bridge: a device that records every call as "method(arg,...)" in Calls and prints it on standard error.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,7 @@ namespace UnityEngine
 		static void Record(string methodName, object[] args)
 		{
 			Calls.Add(methodName + "(" + string.Join(",", Array.ConvertAll(args ?? new object[0], a => a == null ? "null" : a.ToString())) + ")");
+			Console.Error.WriteLine("[android] " + Calls[Calls.Count - 1]);
 			if (methodName == "Back_KEY") Host.QuitRequested = true;
 		}
 

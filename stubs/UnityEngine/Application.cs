@@ -23,7 +23,7 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
-		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
+		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Console.Error.WriteLine("[url] " + url); }
 	}
 
 	public static class Time
