@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -46,11 +45,29 @@ public class OnlineTests : IDisposable
 	// The account the game logs in with, made on the server before the login.
 	User Account(GameRun game) => server.State.AddUser(game.Get<string>("User_Info", "user_ID"));
 
-	// A Facebook friend who plays ("Friends") or can be invited ("InvitableFriends").
-	static void FacebookFriend(GameRun game, string list, string id)
+	// Taps facebook at the title as a player who set FB_USER_ID, FB_FRIENDS and FB_INVITABLE_FRIENDS.
+	static void Facebook(GameRun game, string id, string friends, string invitable = null)
 	{
-		var engine = game.Load("UnityEngine");
-		((IList)engine.GetType("FB").GetField(list).GetValue(null)).Add(Activator.CreateInstance(engine.GetType("FBFriend"), id, id, null));
+		Environment.SetEnvironmentVariable("FB_USER_ID", id);
+		Environment.SetEnvironmentVariable("FB_FRIENDS", friends);
+		Environment.SetEnvironmentVariable("FB_INVITABLE_FRIENDS", invitable);
+		game.Do("tap facebook");
+		foreach (string s in new[] { "FB_USER_ID", "FB_FRIENDS", "FB_INVITABLE_FRIENDS" }) Environment.SetEnvironmentVariable(s, null);
+		game.Do("wait 1");
+	}
+
+	// A fresh account made by the client: a guest start, then a start that links it to Facebook.
+	GameRun Player(string id, string friends, string invitable = null)
+	{
+		string dir;
+		using (var guest = Title(server)) {
+			Menu(guest);
+			dir = guest.DataDir;
+		}
+		var game = Title(server, dir);
+		Facebook(game, id, friends, invitable);
+		Menu(game);
+		return game;
 	}
 
 	static string Server(GameRun game) => game.Get<string>("User_Info", "connect_server");
@@ -73,11 +90,10 @@ public class OnlineTests : IDisposable
 		me.stages[2] = new StageResult { score = 900, star = 2 };
 		server.State.AddUser("f1").LastStage = 12;
 		server.State.Notices.Add(new Notice { title = "Sale", description = "Half price", index_seq = "2" });
+		server.State.Events.Add("Double time");
 
 		using var game = Title(server, dir);
-		FacebookFriend(game, "Friends", "f1");
-		game.Do("tap facebook");
-		game.Do("wait 1");
+		Facebook(game, "fb_user", "f1");
 		Assert.Equal("fb_user", me.upgrade_id);
 
 		game.Do("tap start");
@@ -90,9 +106,17 @@ public class OnlineTests : IDisposable
 		Assert.Equal(new[] { "f1", "12" }, game.Get<List<string[]>>("User_Info", "Friends_Map").Single());
 		// The first run's notice was closed with "don't show today" (on by default).
 		Assert.Equal("Sale", game.Get<List<string[]>>("User_Info", "Notice_list").Single()[0]);
-		Assert.Equal(new[] { "notice", "fortunecookie" }, Popups(game));
+		Assert.Equal(new[] { "notice", "fortunecookie", "timebonus", "timebonus_close" }, Popups(game));
 		Assert.Contains("life [3]", game.Screen);
 		Assert.Contains("dia [42]", game.Screen);
+		// The notice's picture comes from the server.
+		dynamic picture = ((dynamic)game.Get("P_Control", "Instance")).pop_up.transform.FindChild("notice").FindChild("notice_img");
+		Assert.Equal(server.Url + "notice/2.png", picture.GetComponent(game.Load("UnityEngine").GetType("UITexture")).mainTexture.name);
+		game.Do("tap pop_up/close");
+		game.Do("wait 0.5");
+		game.Do("tap pop_up/bt_close");
+		game.Do("wait 0.5");
+		Assert.Contains("timebonus", game.Part("pop_up"));
 	}
 
 	[Fact]
@@ -137,56 +161,73 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void Mail_lists_accepts_one_and_accepts_all()
+	public void Mail_lists_accepts_one_and_accepts_all_and_the_next_start_uploads_the_item_uses_it_queued()
 	{
-		using var game = Title(server);
-		User me = Account(game);
-		server.State.DayBonus = "dia2";
-		server.State.AddPost(me, null, "COUPON", "item1");
-		Menu(game);
+		string dir;
+		User me;
+		using (var game = Title(server)) {
+			me = Account(game);
+			server.State.DayBonus = "dia2";
+			server.State.AddPost(me, null, "COUPON", "item1");
+			Menu(game);
 
-		game.Do("tap bt_mail");
-		Assert.Equal("Y", Server(game));
-		Assert.Equal(2, me.posts.Count);
-		Assert.Contains("row2", game.Screen);
-		game.Do("tap messages/1");
-		Assert.Single(me.posts);
-		game.Do("tap acceptall");
-		game.Do("wait 0.5");
-		Assert.Empty(me.posts);
-		Assert.Equal(1, me.items[0]);
-		Assert.Equal(32, me.diamond);
-		Assert.Equal(32, game.Get<int>("User_Info", "diamond"));
-		Assert.Equal(0, game.Get<int>("User_Info", "mail_count"));
+			game.Do("tap bt_mail");
+			Assert.Equal("Y", Server(game));
+			Assert.Equal(2, me.posts.Count);
+			Assert.Contains("row2", game.Screen);
+			game.Do("tap messages/2");
+			Assert.Single(me.posts);
+			game.Do("tap acceptall");
+			game.Do("wait 0.5");
+			Assert.Empty(me.posts);
+			Assert.Equal(1, me.items[0]);
+			Assert.Equal(32, me.diamond);
+			Assert.Equal(32, game.Get<int>("User_Info", "diamond"));
+			Assert.Equal(0, game.Get<int>("User_Info", "mail_count"));
+			// Each gift taken queued a use of the last item in the mailbox (Net_Control.cs:741, :775): two hammers.
+			Assert.Equal(new long[] { 0, 0 }, game.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
+			dir = game.DataDir;
+		}
+
+		using var again = Title(server, dir);
+		again.Do("tap start");
+		Assert.True(again.WaitFor("MenuScene"));
+		Assert.Empty(again.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
+		Assert.Equal(0, me.items[0]);
 	}
 
 	[Fact]
-	public void Friends_get_a_life_and_invitable_friends_an_invite()
+	public void Facebook_friends_see_each_other_send_a_life_and_invite()
 	{
-		using var game = Title(server);
-		User me = Account(game);
-		User friend = server.State.AddUser("f1");
-		FacebookFriend(game, "Friends", "f1");
-		FacebookFriend(game, "InvitableFriends", "i1");
-		FacebookFriend(game, "InvitableFriends", "i2");
-		game.Do("tap facebook");
-		Menu(game);
+		using var ann = Player("ann", "bob", "i1,i2");
+		using var bob = Player("bob", "ann");
+		User a = server.State.Find("ann"), b = server.State.Find("bob");
+		Assert.Equal(new[] { "ann", "1" }, bob.Get<List<string[]>>("User_Info", "Friends_Map").Single());
 
-		game.Do("tap bt_friend");
+		ann.Do("tap bt_friend");
 		Assert.Equal(1, Sent("friend/friend300"));
-		Assert.Equal("ok", game.Do("tap friends/1"));
-		Assert.Equal("Y", Server(game));
-		Assert.Equal("life_SEND", friend.posts.Single().post_type);
-		Assert.Equal(1, me.life_send_accrue_count);
-		game.Do("tap friends/close");
+		Assert.Equal("ok", ann.Do("tap friends/1"));
+		Assert.Equal(1, a.life_send_accrue_count);
+		ann.Do("tap friends/close");
+		bob.Do("tap bt_mail");
+		bob.Do("tap messages/2");
+		Assert.DoesNotContain(b.posts, p => p.post_type == "life_SEND");
+		Assert.Equal(6, b.life);
 
-		game.Do("tap bt_invite");
-		Assert.Equal(1, Sent("friend/friend000"));
-		Assert.Contains("row2", game.Screen);
-		game.Do("tap invite/all");
-		Assert.Equal("Y", Server(game));
-		Assert.Equal(new[] { "i1", "i2" }, me.invited.Keys.OrderBy(k => k));
-		Assert.Empty(game.Errors);
+		ann.Do("tap bt_invite");
+		Assert.Contains("row2", ann.Screen);
+		ann.Do("tap invite/all");
+		Assert.Equal(new[] { "i1", "i2" }, a.invited.Keys.OrderBy(k => k));
+
+		b.stages[1] = new StageResult { score = 900, star = 2 };
+		ann.Do("tap invite/close");
+		ann.Do("tap page0/0");
+		ann.Do("wait 2");
+		ann.Do("tap stage000");
+		ann.Do("wait 1");
+		Assert.Contains("user_id_text [bob]", ann.Part("ranking"));
+		Assert.Empty(ann.Errors);
+		Assert.Empty(bob.Errors);
 	}
 
 	[Fact]
@@ -276,6 +317,23 @@ public class OnlineTests : IDisposable
 		Assert.Equal(5, me.life);
 		Assert.Equal(5, game.Get<int>("User_Info", "life"));
 		Assert.Empty(game.Errors);
+	}
+
+	[Fact]
+	public void A_life_the_timer_gives_after_a_mail_life_filled_the_lives_is_no_error()
+	{
+		using var game = Title(server);
+		User me = Account(game);
+		me.life = 4;
+		me.life_time = DateTime.Now.AddSeconds(-590);
+		server.State.AddPost(me, null, "COUPON", "bolt1");
+		Menu(game);
+		game.Do("tap bt_mail");
+		game.Do("tap acceptall");
+		game.Do("wait 12");
+		Assert.Equal(1, Sent("user/user120"));
+		Assert.Equal("Y", Server(game));
+		Assert.DoesNotContain("serverERROR", game.Screen);
 	}
 
 	[Fact]
