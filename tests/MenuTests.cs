@@ -5,6 +5,8 @@ using Xunit;
 
 // The menu scene from the player: labels, maps, the stage popup, shops, settings, logins, mail,
 // fortune cookie, ads, the login popup queue and the back key.
+// One collection with OnlineTests, which sets the Facebook settings of the process for a login.
+[Collection("Facebook settings")]
 public class MenuTests
 {
 	// Boots offline and goes through the title (where atTitle may stand for earlier play) to the menu.

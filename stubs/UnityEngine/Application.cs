@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static string dataPath { get { return Host.DataPath; } }
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
 
-		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
+		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Console.Error.WriteLine("[url] " + url); }
 	}
 
 	public static class Time
