@@ -414,11 +414,11 @@ public class OnlineTests : IDisposable
 	{
 		using var game = Title(server);
 		User me = Account(game);
-		me.LastStage = 1;
+		me.LastStage = 4;	// stage 4 is a time stage: no shuffle cascade ends it early
 		Menu(game);
 		game.Do("tap page0/0");
 		game.Do("wait 2");
-		game.Do("tap stage001");
+		game.Do("tap stage003");
 		game.Do("tap start_item2");
 		game.Do("tap bt_buy_item");
 		Assert.Equal(1, me.items[1]);
@@ -426,6 +426,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, game.Get<int[]>("User_Info", "item")[1]);
 		game.Do("tap item_shop/close");
 
+		game.Set("UnityEngine.Random", "seed", 1);
 		game.Do("tap bt_start");
 		Assert.True(game.WaitFor("GameScene"));
 		game.Do("wait 3");
