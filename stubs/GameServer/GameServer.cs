@@ -214,6 +214,7 @@ namespace Server
 		public TextWriter Log;
 
 		// The blank placeholder picture (src/assets/fb_picture.png) served at each notice's image_url.
+		static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 		static readonly byte[] Picture = new BinaryReader(typeof(GameServer).Assembly.GetManifestResourceStream("fb_picture.png")).ReadBytes(1 << 16);
 
 		HttpListener listener;
@@ -286,7 +287,7 @@ namespace Server
 				lock (State) { reply = Handle(path.Substring(0, path.Length - 5), Packet.Parse(packet)); }
 				if (reply != null)
 				{
-					body = reply.ToJsonString(new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+					body = reply.ToJsonString(Json);
 					c.Response.ContentType = "application/json; charset=utf-8";
 				}
 				Log?.WriteLine(path + " " + packet + " -> " + (body ?? "404"));
@@ -392,7 +393,7 @@ namespace Server
 
 				case "friend/friend400":
 				{
-					List<User> to = p.L("send_list").Select(State.Find).Where(f => f != null && f != u && CanSend(u.life_sent, f.user_id)).Distinct().ToList();
+					List<User> to = Friends(u, p.L("send_list")).Where(f => CanSend(u.life_sent, f.user_id)).ToList();
 					if (to.Count == 0) { return Reply(u, p, "nobody to send a life to"); }
 					foreach (User f in to)
 					{

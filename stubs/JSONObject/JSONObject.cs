@@ -31,8 +31,7 @@ public class JSONObject
 		if (type != Type.ARRAY)
 		{
 			type = Type.ARRAY;
-			if (list == null)
-				list = new List<JSONObject>();
+			list = new List<JSONObject>();
 		}
 		list.Add(obj);
 	}
@@ -48,13 +47,7 @@ public class JSONObject
 		if (type != Type.OBJECT)
 		{
 			keys = new List<string>();
-			if (type == Type.ARRAY)
-			{
-				for (int i = 0; i < list.Count; i++)
-					keys.Add(i.ToString());
-			}
-			else
-				list = new List<JSONObject>();
+			list = new List<JSONObject>();
 			type = Type.OBJECT;
 		}
 		keys.Add(name);

@@ -71,10 +71,9 @@ public class EventDelegate
 	}
 }
 
-// Scales tweenTarget by pressed while held (at once, no tween).
+// Scales the button by pressed while held (at once, no tween).
 public class UIButtonScale : MonoBehaviour
 {
-	public Transform tweenTarget;
 	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
 
 	Vector3 mScale;
@@ -85,9 +84,7 @@ public class UIButtonScale : MonoBehaviour
 		if (mStarted)
 			return;
 		mStarted = true;
-		if (tweenTarget == null)
-			tweenTarget = transform;
-		mScale = tweenTarget.localScale;
+		mScale = transform.localScale;
 	}
 
 	void OnPress(bool isPressed)
@@ -95,7 +92,7 @@ public class UIButtonScale : MonoBehaviour
 		if (!enabled)
 			return;
 		Start();
-		tweenTarget.localScale = isPressed ? Vector3.Scale(mScale, pressed) : mScale;
+		transform.localScale = isPressed ? Vector3.Scale(mScale, pressed) : mScale;
 	}
 }
 
@@ -104,7 +101,6 @@ public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
 	public string functionName;
-	public bool includeChildren;
 
 	void OnClick()
 	{
@@ -112,12 +108,6 @@ public class UIButtonMessage : MonoBehaviour
 			return;
 		if (target == null)
 			target = gameObject;
-		if (includeChildren)
-		{
-			foreach (Transform t in target.GetComponentsInChildren<Transform>())
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
-		else
-			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

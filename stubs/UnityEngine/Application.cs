@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static string dataPath { get { return Host.DataPath; } }
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
 
-		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Console.Error.WriteLine("[url] " + url); }
+		public static void OpenURL(string url) { Console.Error.WriteLine("[url] " + url); }
 	}
 
 	public static class Time
@@ -47,9 +47,7 @@ namespace UnityEngine
 	{
 		static readonly bool s_On = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
 
-		static void Write(string kind, object message) { if (s_On) Console.Error.WriteLine(kind + message); }
-
-		public static void Log(object message) { Write("", message); }
+		public static void Log(object message) { if (s_On) Console.Error.WriteLine(message); }
 	}
 
 	public static class Resources

@@ -44,7 +44,7 @@ namespace UnityEngine
 		static string s_PendingLevel;
 		static int s_Building, s_MakingAssets;
 		static bool s_LevelJustLoaded, s_InFrame;
-		static string s_PersistentDataPath, s_DataPath;
+		static string s_PersistentDataPath;
 
 		// the clock, read by Time
 		internal static double s_Time, s_LevelLoadTime;
@@ -52,7 +52,6 @@ namespace UnityEngine
 		internal static int s_FrameCount;
 		internal static string s_LoadedLevelName = "";
 
-		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool QuitRequested;
 		// Exceptions thrown by game code (caught as Unity does) and engine errors, oldest first (at most 1000).
 		public static readonly List<string> Errors = new List<string>();
@@ -71,11 +70,7 @@ namespace UnityEngine
 			set { s_PersistentDataPath = value; PlayerPrefs.Unload(); }
 		}
 
-		public static string DataPath
-		{
-			get { return s_DataPath ?? Path.Combine(AppContext.BaseDirectory, "assets"); }
-			set { s_DataPath = value; }
-		}
+		public static string DataPath { get { return Path.Combine(AppContext.BaseDirectory, "assets"); } }
 
 		// ---- registration and building ----
 
@@ -107,10 +102,7 @@ namespace UnityEngine
 			{
 				Func<Object> build;
 				if (!s_Resources.TryGetValue(path, out build)) return null;
-				s_Building++;
-				s_MakingAssets++;
-				try { o = build(); }
-				finally { s_MakingAssets--; s_Building--; }
+				o = build();
 				s_ResourceCache[path] = o;
 			}
 			if (type == null || o == null || type.IsInstanceOfType(o)) return o;
@@ -140,10 +132,10 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		public static void Start(string firstScene = null)
+		public static void Start()
 		{
-			if (s_SceneNames.Count == 0 && firstScene == null) throw new InvalidOperationException("no scene registered");
-			LoadScene(firstScene ?? s_SceneNames[0]);
+			if (s_SceneNames.Count == 0) throw new InvalidOperationException("no scene registered");
+			LoadScene(s_SceneNames[0]);
 		}
 
 		// Destroys every object not kept by DontDestroyOnLoad, builds the scene (Awake deferred), then wakes it.
@@ -368,7 +360,6 @@ namespace UnityEngine
 			s_DeltaTime = 0;
 			s_FrameCount = 0;
 			s_LoadedLevelName = "";
-			OpenedUrls.Clear();
 			QuitRequested = false;
 			Errors.Clear();
 			s_Reported.Clear();
@@ -402,7 +393,6 @@ namespace UnityEngine
 
 		internal static void HierarchyActiveChanged(GameObject root)
 		{
-			if (root.m_IsAsset) return;
 			bool active = root.activeInHierarchy;
 			foreach (GameObject go in Subtree(root))
 			{

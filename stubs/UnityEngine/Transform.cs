@@ -38,9 +38,9 @@ namespace UnityEngine
 		}
 
 		// Setting parent keeps the world position, rotation and scale, as in Unity.
-		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
 
-		public void SetParent(Transform p, bool worldPositionStays)
+		void SetParent(Transform p)
 		{
 			if (!Alive(p)) p = null;
 			if (p == m_Parent) return;
@@ -50,12 +50,9 @@ namespace UnityEngine
 			if (m_Parent != null) m_Parent.m_Children.Remove(this);
 			m_Parent = p;
 			if (p != null) p.m_Children.Add(this);
-			if (worldPositionStays)
-			{
-				position = pos;
-				rotation = rot;
-				m_LocalScale = p == null ? scale : Divide(scale, p.lossyScale);
-			}
+			position = pos;
+			rotation = rot;
+			m_LocalScale = p == null ? scale : Divide(scale, p.lossyScale);
 			if (wasActive != m_GameObject.activeInHierarchy) Host.HierarchyActiveChanged(m_GameObject);
 		}
 

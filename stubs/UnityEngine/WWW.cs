@@ -18,10 +18,10 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 
-		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url) : this(url, (byte[])null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data) { }
 
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		WWW(string url, byte[] postData)
 		{
 			this.url = url;
 			try
@@ -32,7 +32,7 @@ namespace UnityEngine
 					ReadFile(url.Substring(11, bang - 11) + "/" + url.Substring(bang + 9));
 				}
 				else if (url.StartsWith("file://")) ReadFile(url.Substring(7));
-				else if (url.StartsWith("http://") || url.StartsWith("https://")) Request(postData, headers);
+				else if (url.StartsWith("http://") || url.StartsWith("https://")) Request(postData);
 				else m_Error = "<url> malformed";
 			}
 			catch (Exception e)
@@ -48,20 +48,13 @@ namespace UnityEngine
 			m_Bytes = File.ReadAllBytes(path);
 		}
 
-		void Request(byte[] postData, Dictionary<string, string> headers)
+		void Request(byte[] postData)
 		{
 			HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
-			string contentType = "application/x-www-form-urlencoded";
-			if (headers != null)
-				foreach (KeyValuePair<string, string> h in headers)
-				{
-					if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase)) contentType = h.Value;
-					else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
-				}
 			if (postData != null)
 			{
 				request.Content = new ByteArrayContent(postData);
-				request.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+				request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 			}
 			HttpResponseMessage response;
 			try { response = s_Client.Send(request); }
@@ -125,11 +118,6 @@ namespace UnityEngine
 				}
 				return Encoding.UTF8.GetBytes(sb.ToString());
 			}
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
 		}
 	}
 }
