@@ -196,7 +196,6 @@ public class SetBlock
 			break;
 		// bonus icon for bonus slot n (1-9), flies to the slot tagged n when cleared
 		case 400:
-			b.Change_block_turn = 3;
 			Face(g);
 			b.Special_object = Overlay(b.Block_object, "bonus", "6sb_" + (n - 1), n.ToString());
 			break;
@@ -217,15 +216,11 @@ public class SetBlock
 			break;
 		// bomb: n = 1 row, 2 column, 3 row and column, 4 the 3 x 3 around it
 		case 700:
-			b.Change_block_turn = 3;
 			Face(g);
 			b.Special_object = Place("bomb", b.Block_object, Vector3.zero);
-			foreach(Transform child in b.Special_object.GetComponentsInChildren<Transform>(true))
+			foreach(GameObject child in Util.Select_FindChild_List(b.Special_object, true))
 			{
-				if(child != b.Special_object.transform)
-				{
-					child.gameObject.SetActive(child.tag == "0" || child.tag == n.ToString());
-				}
+				child.SetActive(child.tag == "0" || child.tag == n.ToString());
 			}
 			// G_Main.Change_Block_size takes the 10 back when the bomb turns plain again.
 			foreach(UISprite sprite in b.Block_object.GetComponentsInChildren<UISprite>(true))
