@@ -54,6 +54,12 @@ public static class Build
 		message.functionName = functionName;
 	}
 
+	// A button wired through NGUI's On Click notify: the method is called with its parameters left empty.
+	public static void Notify(GameObject parent, string name, MonoBehaviour target, string method)
+	{
+		Child(parent, name).AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+	}
+
 	// A hidden popup under pop_up with a close button sending closeFunction to target.
 	public static GameObject Popup(GameObject popUp, string name, GameObject target, string closeFunction)
 	{

@@ -80,7 +80,7 @@ public static class Player
 		if (!Cell(to, out x, out y)) return "not a cell: " + to;
 		GameObject tile = Host.FindActive("block_main/" + from);
 		if (tile == null) return "no tile " + from;
-		Host.Drag(tile, new Vector3(96 * x - 288, 336 - 96 * y, tile.transform.localPosition.z));
+		Host.Drag(tile, GameScene.CellPosition(x, y, tile.transform.localPosition.z));
 		Host.Frame();
 		return "ok";
 	}

@@ -9,6 +9,9 @@ public static class GameScene
 	const int Items = 6;
 	const int BonusSlots = 9;
 
+	// Where cell X_Y lies on the board, as SetBlock places its tile.
+	public static Vector3 CellPosition(int x, int y, float z) { return new Vector3(96 * x - 288, 336 - 96 * y, z); }
+
 	public static void Build()
 	{
 		GameObject root = new GameObject("G_Main");
@@ -80,7 +83,7 @@ public static class GameScene
 		for (int x = 0; x < 7; x++) {
 			for (int y = 0; y < 8; y++) {
 				GameObject cell = UI.Child(backs, x + "_" + y);
-				cell.transform.localPosition = new Vector3(96 * x - 288, 336 - 96 * y, 0);
+				cell.transform.localPosition = CellPosition(x, y, 0);
 				bool even = (x + y) % 2 == 0;
 				UI.Sprite(cell, "back_1", "back_1", even);
 				UI.Sprite(cell, "back_2", "back_2", !even);
@@ -141,7 +144,6 @@ public static class GameScene
 		int[,] tutorial = Variable.Instance.tutorial_max;
 		for (int i = 0; i < tutorial.Length / 2; i++) {
 			string stage = "stage" + tutorial[i, 0];
-			if (Util.OBJ_FindChild(main.tutorial_obj, stage) != null) continue;
 			GameObject steps = UI.Child(main.tutorial_obj, stage, false);
 			for (int k = 1; k <= tutorial[i, 1]; k++) {
 				UI.Label(steps, stage + "_" + k, "Tutorial " + tutorial[i, 0] + "-" + k, false);
@@ -210,8 +212,8 @@ public static class GameScene
 	static GameObject Result(GameObject popUp, string name, GameObject root)
 	{
 		GameObject popup = UI.Child(popUp, name, false);
-		// NGUI's On Click notify with its argument left empty: back_button(null) leaves for the map.
-		UI.Child(popup, "close").AddComponent<UIButton>().onClick.Add(new EventDelegate(root.GetComponent<G_Main>(), "back_button"));
+		// Through NGUI's On Click notify: back_button(null) leaves for the map.
+		UI.Notify(popup, "close", root.GetComponent<G_Main>(), "back_button");
 		return popup;
 	}
 }

@@ -326,7 +326,7 @@ public static class MenuScene
 		GameObject fortune = UI.Child(popUp, "fortunecookie", false);
 		UI.Button(fortune, "bt_close", popupControl, "fortune_exit", false);
 		// Its method takes an optional bool, so NGUI calls it through the button's click delegate (as "again" below).
-		UI.Child(UI.Child(fortune, "fortune_scene_1", false), "free").AddComponent<UIButton>().onClick.Add(new EventDelegate(popupControl.GetComponent<P_Control>(), "fortunecookie"));
+		UI.Notify(UI.Child(fortune, "fortune_scene_1", false), "free", popupControl.GetComponent<P_Control>(), "fortunecookie");
 		UI.Button(UI.Child(fortune, "fortune_scene_4", false), "buy", popupControl, "fortune_notFree");
 		UI.Sprite(fortune, "cookie_choice", "cookie_choice", false);
 		GameObject choose = UI.Child(fortune, "fortune_scene_2", false);
@@ -335,7 +335,7 @@ public static class MenuScene
 			UI.Button(choose, "cookie" + i, popupControl, "fortune_click", true, i.ToString());
 			UI.Sprite(animation, "choose_cookie0" + i, "cookie_open", false);
 		}
-		UI.Child(UI.Child(fortune, "fortune_scene_3", false), "again").AddComponent<UIButton>().onClick.Add(new EventDelegate(popupControl.GetComponent<P_Control>(), "fortunecookie"));
+		UI.Notify(UI.Child(fortune, "fortune_scene_3", false), "again", popupControl.GetComponent<P_Control>(), "fortunecookie");
 		for (int i = 0; i < 14; i++) {
 			GameObject item = UI.Child(fortune, "get_item" + i, false);
 			UI.Sprite(item, "first", "get_item" + i, false);
