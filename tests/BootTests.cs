@@ -59,30 +59,26 @@ public class BootTests
 	[Fact]
 	public void Logo_starts_the_services_and_opens_the_title_once_loaded_after_0_8_s()
 	{
-		var server = Server.GameServer.Start(0);
+		using var server = Server.GameServer.Start(0);
 		string dir = NewDir();
 		string today = DateTime.Today.ToString(), yesterday = DateTime.Today.AddDays(-1).ToString();
 		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new Dictionary<string, object> {
 			["Setting_1"] = 0, ["user_ID"] = "guest42", ["dontShow"] = "3\t" + today + "\n4\t" + yesterday }));
-		try {
-			using var game = new GameRun(server.Url, dir);
-			game.Do("wait 0.5");
-			Assert.Equal("LogoScene", game.Scene);
-			Assert.Equal("PlayGamesPlatform", game.Get("UnityEngine.Social", "Active").GetType().Name);
-			Assert.True(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
-			Assert.False(game.Get<bool[]>("User_Info", "Setting")[1]);
-			Assert.Equal("guest42", game.Get<string>("User_Info", "user_ID"));
-			Assert.Equal("3", Assert.Single(game.Get<List<string[]>>("User_Info", "dontShow"))[0]);
-			Assert.Equal("Sound_Var", game.Get("User_Info", "Sound").GetType().Name);
-			Assert.True(game.Get<bool>("FB", "IsInitialized"));
-			Assert.True(game.Get<bool>("User_Info", "Connect_Network"));
-			Assert.Contains("show_banner()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
-			game.Do("wait 0.5");
-			Assert.Equal("TitleScene", game.Scene);
-			Assert.Empty(game.Errors);
-		} finally {
-			server.Stop();
-		}
+		using var game = new GameRun(server.Url, dir);
+		game.Do("wait 0.5");
+		Assert.Equal("LogoScene", game.Scene);
+		Assert.Equal("PlayGamesPlatform", game.Get("UnityEngine.Social", "Active").GetType().Name);
+		Assert.True(game.Get<bool>("User_Info", "GOOGLE_LOGIN"));
+		Assert.False(game.Get<bool[]>("User_Info", "Setting")[1]);
+		Assert.Equal("guest42", game.Get<string>("User_Info", "user_ID"));
+		Assert.Equal("3", Assert.Single(game.Get<List<string[]>>("User_Info", "dontShow"))[0]);
+		Assert.Equal("Sound_Var", game.Get("User_Info", "Sound").GetType().Name);
+		Assert.True(game.Get<bool>("FB", "IsInitialized"));
+		Assert.True(game.Get<bool>("User_Info", "Connect_Network"));
+		Assert.Contains("show_banner()", game.Get<List<string>>("UnityEngine.AndroidJavaObject", "Calls"));
+		game.Do("wait 0.5");
+		Assert.Equal("TitleScene", game.Scene);
+		Assert.Empty(game.Errors);
 	}
 
 	[Fact]

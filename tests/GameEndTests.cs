@@ -19,16 +19,6 @@ public class GameEndTests
 		return game;
 	}
 
-	// Stage 1: steps through its three tutorial steps, then sets the goals left and the moves left.
-	static void Stage1(GameRun game, int goals, int moves)
-	{
-		for (int i = 0; i < 3; i++) game.Do("tap bg_pattern");
-		game.Do("wait 1");
-		int[,] target = game.Var.Stage_Info.Target;
-		target[0, 1] = target[1, 1] = goals;
-		game.Var.Stage_Info.move_or_time_max = moves;
-	}
-
 	// Until the board has settled and takes a move again (state 5).
 	static void Settle(GameRun game)
 	{
@@ -49,7 +39,7 @@ public class GameEndTests
 	{
 		using var game = Stage(1);
 		// The last move (3_6 onto 3_7 clears row 7) ends the goals, with 5000 points already made.
-		Stage1(game, 0, 1);
+		game.Stage1(0, 1);
 		game.Var.Stage_Info.score = 5000;
 		game.Do("drag 3_6 3_7");
 		game.Do("wait 4");
@@ -76,7 +66,7 @@ public class GameEndTests
 		Assert.True(game.WaitFor("GameScene"));
 		game.Do("wait 4");
 		Assert.Equal(4, game.Get<int>("User_Info", "life"));
-		Stage1(game, 0, 1);
+		game.Stage1(0, 1);
 		game.Do("drag 3_6 3_7");
 		game.Do("wait 4");
 		popup = game.Part("stage_clear");
@@ -98,7 +88,7 @@ public class GameEndTests
 		int[] price;
 		using (var game = Stage(1)) {
 			price = game.Get<int[]>("User_Info", "result_re_val");
-			Stage1(game, 8, 1);
+			game.Stage1(8, 1);
 			game.Do("drag 3_6 3_7");
 			game.Do("wait 3");
 			Assert.Equal("fail", (string)game.Var.Stage_Info.result);
@@ -116,7 +106,7 @@ public class GameEndTests
 			Assert.Contains("Now_Max [20]", game.Screen);
 
 			// Continue without the diamonds opens the diamond shop; closing it leaves for the map.
-			Stage1(game, 8, 1);
+			game.Stage1(8, 1);
 			game.Do("drag 3_6 3_7");
 			game.Do("wait 3");
 			game.Do("tap bt_moremoves");
@@ -198,13 +188,7 @@ public class GameEndTests
 		game.Do("drag 0_0 1_0");
 		for (int i = 0; i < 20 && !game.Get<bool>("User_Info", "choco_time"); i++) game.Do("wait 0.25");
 		Assert.True(game.Get<bool>("User_Info", "choco_time"));
-		int Specials()
-		{
-			dynamic v = game.Var;
-			int n = 0;
-			for (int x = 0; x < 7; x++) for (int y = 0; y < 8; y++) if (v.Block_Data[x, y].Block_type / 100 == 7) n++;
-			return n;
-		}
+		int Specials() => GameTests.Count(game, t => t / 100 == 7);
 		// The first 3 s tick is skipped; then each tick turns one block into a bomb.
 		game.Do("wait 3.5");
 		Assert.Equal(0, Specials());

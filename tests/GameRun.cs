@@ -37,20 +37,25 @@ public sealed class GameRun : IDisposable
 	// A static field or property of a type of the game or the engine, e.g. Get("User_Info", "life").
 	public object Get(string type, string member)
 	{
-		Type t = Fresh.Select(a => Load(a).GetType(type)).First(x => x != null);
-		const BindingFlags any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-		FieldInfo field = t.GetField(member, any);
-		return field != null ? field.GetValue(null) : t.GetProperty(member, any).GetValue(null);
+		(FieldInfo field, PropertyInfo property) = Member(type, member);
+		return field != null ? field.GetValue(null) : property.GetValue(null);
 	}
 
 	public T Get<T>(string type, string member) => (T)Get(type, member);
 
 	public void Set(string type, string member, object value)
 	{
+		(FieldInfo field, PropertyInfo property) = Member(type, member);
+		if (field != null) field.SetValue(null, value); else property.SetValue(null, value);
+	}
+
+	// The static field of that name, else the static property.
+	(FieldInfo, PropertyInfo) Member(string type, string member)
+	{
 		Type t = Fresh.Select(a => Load(a).GetType(type)).First(x => x != null);
 		const BindingFlags any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 		FieldInfo field = t.GetField(member, any);
-		if (field != null) field.SetValue(null, value); else t.GetProperty(member, any).SetValue(null, value);
+		return (field, field == null ? t.GetProperty(member, any) : null);
 	}
 
 	// Runs until the scene is loaded or the seconds are spent.
@@ -101,7 +106,7 @@ public sealed class GameRun : IDisposable
 		return values;
 	}
 
-	// Offline from the start through the title (where atTitle may change the state; then the offline notice's OK and start) to the menu.
+	// From the start through the title (where atTitle may change the state; then the offline notice's OK, if shown, and start) to the menu.
 	public GameRun ToMenu(Action<GameRun> atTitle = null, int titleWait = 2, int menuWait = 1)
 	{
 		Assert.True(WaitFor("TitleScene"));
@@ -114,14 +119,30 @@ public sealed class GameRun : IDisposable
 		return this;
 	}
 
-	// From the menu: opens the stage (1-based) on its map, seeds the engine's Random if a seed is given, starts it
-	// and waits for the game scene, then the seconds given.
-	public void EnterStage(int stage, int? seed = null, int wait = 4)
+	// From the menu: opens the stage's popup (1-based) on its map.
+	public void OpenStage(int stage)
 	{
 		Assert.Equal("ok", Do("tap page0/" + (stage - 1) / 20));
 		Do("wait 2");
 		Assert.Equal("ok", Do($"tap stage{stage - 1:D3}"));
 		Do("wait 1");
+	}
+
+	// Stage 1 entered: steps through its three tutorial steps, then sets the goals left and the moves left.
+	public void Stage1(int goals, int moves)
+	{
+		for (int i = 0; i < 3; i++) Do("tap bg_pattern");
+		Do("wait 1");
+		int[,] target = Var.Stage_Info.Target;
+		target[0, 1] = target[1, 1] = goals;
+		Var.Stage_Info.move_or_time_max = moves;
+	}
+
+	// From the menu: opens the stage (1-based) on its map, seeds the engine's Random if a seed is given, starts it
+	// and waits for the game scene, then the seconds given.
+	public void EnterStage(int stage, int? seed = null, int wait = 4)
+	{
+		OpenStage(stage);
 		if (seed != null) Set("UnityEngine.Random", "seed", seed.Value);
 		Do("tap bt_start");
 		Assert.True(WaitFor("GameScene"));

@@ -43,7 +43,7 @@ public class GameTests
 
 	static int Type(GameRun game, int x, int y) => Cell(game, x, y).Block_type;
 
-	static int Count(GameRun game, System.Func<int, bool> type)
+	internal static int Count(GameRun game, System.Func<int, bool> type)
 	{
 		int n = 0;
 		for (int x = 0; x < 7; x++) for (int y = 0; y < 8; y++) if (type(Type(game, x, y))) n++;

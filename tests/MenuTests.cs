@@ -13,16 +13,7 @@ public class MenuTests
 	static GameRun Menu(string dataDir = null, System.Action<GameRun> atTitle = null) => new GameRun(null, dataDir).ToMenu(atTitle);
 
 	// Boots against the server and goes through the title to the menu, the login popups still queued.
-	static GameRun Online(GameServer server, string dataDir = null)
-	{
-		var game = new GameRun(server.Url, dataDir);
-		Assert.True(game.WaitFor("TitleScene"));
-		game.Do("wait 2");
-		game.Do("tap start");
-		Assert.True(game.WaitFor("MenuScene"));
-		game.Do("wait 1");
-		return game;
-	}
+	static GameRun Online(GameServer server, string dataDir = null) => new GameRun(server.Url, dataDir).ToMenu();
 
 	// Closes the login popups with the back key.
 	static void CloseQueue(GameRun game)

@@ -131,11 +131,7 @@ public class OnlineTests : IDisposable
 			dir = first.DataDir;
 			first.EnterStage(1, seed: 7);
 			// Past stage 1's tutorial, the last move (3_6 onto 3_7 clears row 7) ends the goals with 5000 points made.
-			for (int i = 0; i < 3; i++) first.Do("tap bg_pattern");
-			first.Do("wait 1");
-			int[,] target = first.Var.Stage_Info.Target;
-			target[0, 1] = target[1, 1] = 0;
-			first.Var.Stage_Info.move_or_time_max = 1;
+			first.Stage1(0, 1);
 			first.Var.Stage_Info.score = 5000;
 			first.Do("drag 3_6 3_7");
 			for (int i = 0; i < 20 && first.Popup != "stage_clear"; i++) first.Do("wait 0.5");
@@ -152,10 +148,7 @@ public class OnlineTests : IDisposable
 		Menu(game);
 		Assert.Equal(2, game.Get<int[,]>("User_Info", "Clear_stage_Ranking")[0, 1]);
 		Assert.Equal(2, game.Get<int>("User_Info", "lastStage"));
-		game.Do("tap page0/0");
-		game.Do("wait 2");
-		game.Do("tap stage000");
-		game.Do("wait 1");
+		game.OpenStage(1);
 		// The stage_start ranking (game000) shows the kept score.
 		Assert.Contains($"user_score_text [{me.stages[1].score}]", game.Part("ranking"));
 		Assert.Empty(game.Errors);
@@ -222,10 +215,7 @@ public class OnlineTests : IDisposable
 
 		b.stages[1] = new StageResult { score = 900, star = 2 };
 		ann.Do("tap invite/close");
-		ann.Do("tap page0/0");
-		ann.Do("wait 2");
-		ann.Do("tap stage000");
-		ann.Do("wait 1");
+		ann.OpenStage(1);
 		Assert.Contains("user_id_text [bob]", ann.Part("ranking"));
 		Assert.Empty(ann.Errors);
 		Assert.Empty(bob.Errors);
