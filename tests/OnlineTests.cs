@@ -57,7 +57,8 @@ public class OnlineTests : IDisposable
 		game.Do("wait 1");
 	}
 
-	// A fresh account made by the client: a guest start, then a start that links it to Facebook.
+	// A fresh account made by the client: a guest start, then a start that links it to Facebook
+	// (the mail names a friend only for ids of six or more characters, as Facebook ids are).
 	GameRun Player(string id, string friends, string invitable = null)
 	{
 		string dir;
@@ -193,10 +194,10 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void Facebook_friends_see_each_other_send_a_life_and_invite()
 	{
-		using var ann = Player("ann", "bob", "i1,i2");
-		using var bob = Player("bob", "ann");
-		User a = server.State.Find("ann"), b = server.State.Find("bob");
-		Assert.Equal(new[] { "ann", "1" }, bob.Get<List<string[]>>("User_Info", "Friends_Map").Single());
+		using var ann = Player("ann_fb", "bob_fb", "i1,i2");
+		using var bob = Player("bob_fb", "ann_fb");
+		User a = server.State.Find("ann_fb"), b = server.State.Find("bob_fb");
+		Assert.Equal(new[] { "ann_fb", "1" }, bob.Get<List<string[]>>("User_Info", "Friends_Map").Single());
 
 		ann.Do("tap bt_friend");
 		Assert.Equal(1, Sent("friend/friend300"));
@@ -204,6 +205,7 @@ public class OnlineTests : IDisposable
 		Assert.Equal(1, a.life_send_accrue_count);
 		ann.Do("tap friends/close");
 		bob.Do("tap bt_mail");
+		Assert.Contains("text_item [(ann_fb님 선물) life  +1]", bob.Screen);
 		bob.Do("tap messages/2");
 		Assert.DoesNotContain(b.posts, p => p.post_type == "life_SEND");
 		Assert.Equal(6, b.life);
@@ -216,7 +218,7 @@ public class OnlineTests : IDisposable
 		b.stages[1] = new StageResult { score = 900, star = 2 };
 		ann.Do("tap invite/close");
 		ann.OpenStage(1);
-		Assert.Contains("user_id_text [bob]", ann.Part("ranking"));
+		Assert.Contains("user_id_text [bob_fb]", ann.Part("ranking"));
 		Assert.Empty(ann.Errors);
 		Assert.Empty(bob.Errors);
 	}

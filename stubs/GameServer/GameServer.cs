@@ -123,7 +123,7 @@ namespace Server
 			string item_id, item_type;
 			int count;
 			if (!GameServer.ParsePrize(prize, out item_id, out item_type, out count)) { throw new ArgumentException("unknown prize " + prize); }
-			Post p = new Post { post_seq = next_post_seq++, from_user_id = from == null ? "system" : from.user_id, from_user_seq = from == null ? 0 : from.user_seq,
+			Post p = new Post { post_seq = next_post_seq++, from_user_id = from == null ? "system" : GameServer.Id(from), from_user_seq = from == null ? 0 : from.user_seq,
 				post_type = post_type, item_id = item_id, item_type = item_type, item_count = count, reg_date = Now };
 			to.posts.Add(p);
 			return p;
@@ -576,7 +576,7 @@ namespace Server
 		}
 
 		/// <summary>A friend's id as the client knows it: the Facebook id its account was linked to (user200), else its user_id.</summary>
-		static string Id(User f)
+		internal static string Id(User f)
 		{
 			return f.upgrade_id ?? f.user_id;
 		}
