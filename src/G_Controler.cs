@@ -1028,10 +1028,10 @@ public class G_Controler : MonoBehaviour
         for (int l = 0; l < 3; l++)
         {
             // A star's burst animation is flagged only if this clear takes the score from below
-            // that star's threshold to above it.
+            // that star's threshold to it or above.
             if (Variable.Instance.Stage_Info.score < Variable.Instance.Stage_Info.mission_score[l])
             {
-                if (Variable.Instance.Stage_Info.score + _local_score > Variable.Instance.Stage_Info.mission_score[l])
+                if (Variable.Instance.Stage_Info.score + _local_score >= Variable.Instance.Stage_Info.mission_score[l])
                 {
                     _arr_level[l] = true;
                 }
@@ -1766,9 +1766,8 @@ public class G_Controler : MonoBehaviour
         if (x > 0 && Variable.Instance.Block_Data[x - 1, y].Block_object.tag == Variable.Instance.Block_Data[x, y].Block_object.tag &&
             Variable.Instance.Block_Data[x - 1, y].Block_Destroy_turn == 0)
         {
-            if (Block_type_check(Variable.Instance.Block_Data[x - 1, y], 1))
+            if (Block_type_check(Variable.Instance.Block_Data[x - 1, y], 1) && !bArr.Contains(Variable.Instance.Block_Data[x - 1, y]))
             {
-                if (bArr.Contains(Variable.Instance.Block_Data[x - 1, y])) { return; }
                 bArr.Add(Variable.Instance.Block_Data[x - 1, y]);
                 CheckBlock(x - 1, y, bArr);
             }
@@ -1777,27 +1776,24 @@ public class G_Controler : MonoBehaviour
         if (x < 6 && Variable.Instance.Block_Data[x + 1, y].Block_object.tag == Variable.Instance.Block_Data[x, y].Block_object.tag &&
             Variable.Instance.Block_Data[x + 1, y].Block_Destroy_turn == 0)
         {
-            if (Block_type_check(Variable.Instance.Block_Data[x + 1, y], 1))
+            if (Block_type_check(Variable.Instance.Block_Data[x + 1, y], 1) && !bArr.Contains(Variable.Instance.Block_Data[x + 1, y]))
             {
-                if (bArr.Contains(Variable.Instance.Block_Data[x + 1, y])) { return; }
                 bArr.Add(Variable.Instance.Block_Data[x + 1, y]);
                 CheckBlock(x + 1, y, bArr);
             }
         }
         if (y > 0 && Variable.Instance.Block_Data[x, y - 1].Block_object.tag == Variable.Instance.Block_Data[x, y].Block_object.tag && Variable.Instance.Block_Data[x, y - 1].Block_Destroy_turn == 0)
         {
-            if (Block_type_check(Variable.Instance.Block_Data[x, y - 1], 1))
+            if (Block_type_check(Variable.Instance.Block_Data[x, y - 1], 1) && !bArr.Contains(Variable.Instance.Block_Data[x, y - 1]))
             {
-                if (bArr.Contains(Variable.Instance.Block_Data[x, y - 1])) { return; }
                 bArr.Add(Variable.Instance.Block_Data[x, y - 1]);
                 CheckBlock(x, y - 1, bArr);
             }
         }
         if (y < 7 && Variable.Instance.Block_Data[x, y + 1].Block_object.tag == Variable.Instance.Block_Data[x, y].Block_object.tag && Variable.Instance.Block_Data[x, y + 1].Block_Destroy_turn == 0)
         {
-            if (Block_type_check(Variable.Instance.Block_Data[x, y + 1], 1))
+            if (Block_type_check(Variable.Instance.Block_Data[x, y + 1], 1) && !bArr.Contains(Variable.Instance.Block_Data[x, y + 1]))
             {
-                if (bArr.Contains(Variable.Instance.Block_Data[x, y + 1])) { return; }
                 bArr.Add(Variable.Instance.Block_Data[x, y + 1]);
                 CheckBlock(x, y + 1, bArr);
             }

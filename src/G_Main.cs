@@ -370,7 +370,8 @@ public class G_Main : MonoBehaviour
 				time_mode_Check = false;
 				Game_State();
 				
-			}else if(choco_bombs_on)
+			}
+			if(choco_bombs_on)
 			{
 				choco_bombs_on = false;
 				Variable.Instance.Block_Data[chocoBomb_x, chocoBomb_y].Special_object = null;
@@ -1658,8 +1659,12 @@ public class G_Main : MonoBehaviour
 				}else
 				{
 					newRecord= true;
-					User_Info.Clear_stage_Ranking[Variable.Instance.Stage_Info.stage , 0] = int.Parse(Now_Score.text);
-					User_Info.Clear_stage_Ranking[Variable.Instance.Stage_Info.stage, 1] = getStar;
+					// The table grows to this stage's row, keeping the rows it held.
+					int[,] grown = new int[Variable.Instance.Stage_Info.stage, 2];
+					System.Array.Copy(User_Info.Clear_stage_Ranking, grown, User_Info.Clear_stage_Ranking.Length);
+					User_Info.Clear_stage_Ranking = grown;
+					User_Info.Clear_stage_Ranking[Variable.Instance.Stage_Info.stage - 1, 0] = int.Parse(Now_Score.text);
+					User_Info.Clear_stage_Ranking[Variable.Instance.Stage_Info.stage - 1, 1] = getStar;
 				}
 				Net_Control.Instance.PostGameResult();
 				GameObject newrecord = Util.FindChild("stage_clear", "newrecord", true);

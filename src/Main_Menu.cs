@@ -472,8 +472,8 @@ public class Main_Menu : MonoBehaviour
 				// 친구들 아이콘		
 
 		if (Friends_map.Count > 0) {
-			// Only the list is emptied here. The friend icons from earlier calls are not
-			// destroyed.
+			// The friend icons from earlier calls are destroyed before the list is emptied.
+			foreach (GameObject icon in Friends_map) DestroyObject(icon);
 			Friends_map.RemoveRange (0, Friends_map.Count);
 		}
 

@@ -673,8 +673,8 @@ public  void Postpost_GET(int _all)
         WWWForm form = new WWWForm();
         if (_all != -1)
         {
-            // The post sequence is converted to float before it is sent.
-            data.AddField("post_seq", (float)Main_Menu.Instance.post[_all - 1].post_seq);
+            // The post sequence is sent as text, since a float would round sequences above 2^24.
+            data.AddField("post_seq", Main_Menu.Instance.post[_all - 1].post_seq.ToString());
         }
         data.AddField("user_seq", User_Info.user_SEQ);
             form.AddField("packet_data", data.ToString());
@@ -706,11 +706,11 @@ public  void Postpost_GET(int _all)
                     Main_Menu.Instance.Set_dia_life_Text();
                     int _index = -1;
                     DBControl.Instance.insert_user_item("USER_Item.db");
-                    // For a single gift, the loop leaves _index at the last matching item in the
-                    // mailbox, and one use record is written for that item.
+                    // For a single gift, the loop looks only at the accepted post, and one use
+                    // record is written for its item.
                     if (_all != -1)
                     {
-                        for (int i = 0; i < Main_Menu.Instance.post.Count; i++)
+                        for (int i = _all - 1; i < _all; i++)
                         {
                             switch (Main_Menu.Instance.post[i].item_id)
                             {
@@ -2030,10 +2030,11 @@ public  void Postpost_GET(int _all)
             Util.Debug_PJO("reward Ok!: " + www.text);
             JSONNode json = JSON.Parse(www.text);
             www.Dispose();
-            string _str = json["msg_code"];
+            string _str = json != null ? (string)json["msg_code"] : string.Empty;
     
-            // Ad rewards are judged by msg_code "000" rather than by the success field. In both
-            // cases the popup is closed and the result is passed to vungle_reward.
+            // Ad rewards are judged by msg_code "000" rather than by the success field; a failed
+            // request (no body) counts as an error. In both cases the popup is closed and the
+            // result is passed to vungle_reward.
             if (_str.Equals("000"))
             {
                 User_Info.mail_count = int.Parse(json["mail_info"]);

@@ -318,7 +318,7 @@ public class P_Control : MonoBehaviour
 					Util.PlaySound(User_Info.Sound.sound[20]);
 					Net_Control.Instance.PostDid_attach("time");
 				}
-				else{
+				else if(User_Info.diamond < User_Info.result_re_val[3]){
 					G_Main.Instance.Exit();
 					Dia_Buy();
 				}
@@ -330,7 +330,7 @@ public class P_Control : MonoBehaviour
 					Net_Control.Instance.PostDid_attach("move");
 					Util.PlaySound(User_Info.Sound.sound[20]);
 				}
-				else{
+				else if(User_Info.diamond < User_Info.result_re_val[1]){
 					G_Main.Instance.Exit();
 					Dia_Buy();
 				}

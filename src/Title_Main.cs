@@ -119,11 +119,12 @@ public class Title_Main : MonoBehaviour
         else
         {
 
-            StreamReader sr = new StreamReader(filePath);
-            
+            // An achievement added after the file was written has no line yet and starts at 0.
+            using (StreamReader sr = new StreamReader(filePath))
             for (int a = 0; a < User_Info.achieve_val.Length; a++)
             {
-                User_Info.achieve_val[a] = int.Parse(Util.AESDecrypt256(sr.ReadLine()));
+                string line = sr.ReadLine();
+                User_Info.achieve_val[a] = line == null ? 0 : int.Parse(Util.AESDecrypt256(line));
                 // Field [1] of each achievement row is its target count and field [2] is its
                 // Google Play id. Reaching the target reports 100% and sets the value to -1 so it
                 // is not reported again.
@@ -134,8 +135,6 @@ public class Title_Main : MonoBehaviour
                     gt = true;
                 }
             }
-
-            sr.Close();
         }
 
         // Write the file back only when some value changed to -1.
@@ -219,12 +218,13 @@ public class Title_Main : MonoBehaviour
     void Update()
     {
         // While there is no connection and offline mode is off, stop here and mark the network as
-        // busy so neither the upload nor the scene switch can fire.
+        // busy so neither the upload nor the scene switch can fire, until the connection returns.
         if (!User_Info.Connect_Network && !User_Info.no_Network_Mode)
         {
             network_ing = true;
             return;
         }
+        network_ing = false;
 
         
         if (!User_Info.Connect_Network && User_Info.no_Network_Mode)

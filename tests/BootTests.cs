@@ -107,8 +107,9 @@ public class BootTests
 		string dir = NewDir();
 		using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(Assets, "Achievement.json")))) {
 			int rows = doc.RootElement.EnumerateObject().Sum(p => p.Value.GetArrayLength());
-			// Row 0 ("...,5,achievement_01") reached, row 1 already reported, the rest at 0.
-			File.WriteAllLines(Path.Combine(dir, "Achieve_txt.txt"), Enumerable.Range(0, rows)
+			// Row 0 ("...,5,achievement_01") reached, row 1 already reported, the rest at 0 but the last,
+			// which has no line yet (an achievement added after the file was written).
+			File.WriteAllLines(Path.Combine(dir, "Achieve_txt.txt"), Enumerable.Range(0, rows - 1)
 				.Select(i => Util.AESEncrypt256(i == 0 ? "5" : i == 1 ? "-1" : "0")));
 		}
 		Sql(dir, "Game_Data.db", "INSERT INTO stage_info VALUES (0, 900, 3, -1), (20, 500, 2, 1)");
@@ -123,6 +124,7 @@ public class BootTests
 		Assert.Equal("[achievement_01, 100]", Assert.Single(reports.Cast<object>()).ToString());
 		string[] lines = File.ReadAllLines(Path.Combine(dir, "Achieve_txt.txt"));
 		Assert.Equal(new[] { "-1", "-1", "0" }, lines.Take(3).Select(Util.AESDecrypt256));
+		Assert.Equal("0", Util.AESDecrypt256(lines.Last()));
 
 		Assert.Equal(3, game.Get<int>("User_Info", "life"));
 		Assert.Equal(22, game.Get<int>("User_Info", "lastStage"));

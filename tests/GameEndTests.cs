@@ -178,10 +178,12 @@ public class GameEndTests
 		Assert.Empty(game.Errors);
 	}
 
-	[Fact]
-	public void Bonus_phase_with_all_nine_slots_drops_a_special_every_3_seconds()
+	[Theory]
+	[InlineData(2)]
+	[InlineData(4)]	// a time stage, its clock running
+	public void Bonus_phase_with_all_nine_slots_drops_a_special_every_3_seconds(int stage)
 	{
-		using var game = Stage(2);
+		using var game = Stage(stage);
 		bool[] slots = game.Var.bonustime;
 		for (int i = 0; i < 9; i++) slots[i] = true;
 		// The phase begins when the board settles after a move.

@@ -97,6 +97,10 @@ public class OnlineTests : IDisposable
 		using var game = Title(server, dir);
 		Facebook(game, "fb_user", "f1");
 		Assert.Equal("fb_user", me.upgrade_id);
+		// With offline mode off, the connection drops for a moment; the start's request finds it back.
+		game.Set("User_Info", "no_Network_Mode", false);
+		game.Set("User_Info", "Connect_Network", false);
+		game.Do("wait 0.1");
 
 		game.Do("tap start");
 		Assert.True(game.WaitFor("MenuScene"));
@@ -163,15 +167,17 @@ public class OnlineTests : IDisposable
 		using (var game = Title(server)) {
 			me = Account(game);
 			server.State.DayBonus = "dia2";
+			server.State.next_post_seq = 16777217;	// a float would send 16777216
 			server.State.AddPost(me, null, "COUPON", "item1");
+			server.State.AddPost(me, null, "COUPON", "item3");
 			Menu(game);
 
 			game.Do("tap bt_mail");
 			Assert.Equal("Y", Server(game));
-			Assert.Equal(2, me.posts.Count);
-			Assert.Contains("row2", game.Screen);
-			game.Do("tap messages/2");
-			Assert.Single(me.posts);
+			Assert.Equal(3, me.posts.Count);
+			Assert.Contains("text_item [HAMMER  +1]", game.Part("row1"));
+			game.Do("tap messages/1");
+			Assert.Equal(new[] { "diamond", "Game_ITEM_BOMB" }, me.posts.Select(p => p.item_id).OrderBy(i => i));
 			game.Do("tap acceptall");
 			game.Do("wait 0.5");
 			Assert.Empty(me.posts);
@@ -179,8 +185,8 @@ public class OnlineTests : IDisposable
 			Assert.Equal(32, me.diamond);
 			Assert.Equal(32, game.Get<int>("User_Info", "diamond"));
 			Assert.Equal(0, game.Get<int>("User_Info", "mail_count"));
-			// Each gift taken queued a use of the last item in the mailbox (Net_Control.cs:741, :775): two hammers.
-			Assert.Equal(new long[] { 0, 0 }, game.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
+			// Each gift taken queued a use of its item (Net_Control.cs:741, :775): the hammer, then the bomb.
+			Assert.Equal(new long[] { 0, 2 }, game.Query("Item_Use.db", "SELECT itemindex FROM item_use"));
 			dir = game.DataDir;
 		}
 
@@ -249,6 +255,13 @@ public class OnlineTests : IDisposable
 		}
 		Assert.Equal(mail + 2, me.posts.Count);
 		Assert.Equal(mail + 2, game.Get<int>("User_Info", "mail_count"));
+
+		// A reward request that fails (the server answers 500 with no body) shows the error text.
+		server.State.AdReward = "none";
+		game.Do("tap bt_vungle");
+		game.Do("tap vungle_mine/ok");
+		game.Do("wait 1.5");
+		Assert.Contains("Cannot access the server now.", game.Part("vungle_reward"));
 		Assert.Empty(game.Errors);
 	}
 
