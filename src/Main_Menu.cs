@@ -682,7 +682,8 @@ public class Main_Menu : MonoBehaviour
 						select_step.transform.FindChild("stage_on").gameObject.SetActive(false);
 					}
 
-					if(i == User_Info.lastStage - 1) {
+					// A redraw finds the effect already there and adds no second one.
+					if(i == User_Info.lastStage - 1 && select_step.transform.FindChild(present_map_ani.name + "(Clone)") == null) {
 						GameObject star_ani = Instantiate(present_map_ani, Vector3.zero, Quaternion.identity) as GameObject;
 						star_ani.transform.parent = select_step.transform;
 						star_ani.transform.localScale = new Vector3(1, 1, 1);
